@@ -1,0 +1,7 @@
+namespace Branevia.hcapi.model.request.leaderboard
+{
+    public abstract class LeaderboardRequest : UserRequest
+    {
+        public string track;
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class GoogleCloudSettings : ScriptableObject
+{
+    public string AppAddress; 
+    public string AppSecret; 
+}

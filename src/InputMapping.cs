@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class InputMapping : MonoBehaviour {
+
+	private KeyCode[] m_inputMapping;
+}

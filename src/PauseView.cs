@@ -1,0 +1,53 @@
+using com.branevia.retroracers.view;
+using UnityEngine;
+
+public class PauseView : BaseView
+{
+    protected PauseController m_controller
+    {
+        get
+        {
+            return base.m_controller as PauseController;
+        }
+    }
+
+    public void OnToggleSoundOn()
+    {
+        m_controller.OnToggleSound(true);
+    }
+
+    public void OnToggleSoundOff()
+    {
+        m_controller.OnToggleSound(false);
+    }
+
+    public void OnToggleEffectsOn()
+    {
+        m_controller.OnToggleEffects(true);
+    }
+
+    public void OnToggleEffectsOff()
+    {
+        m_controller.OnToggleEffects(false);
+    }
+
+    public void OnResumeClick()
+    {
+        m_controller.OnResumeClick();
+    }
+
+    public void OnRetryClick()
+    {
+        m_controller.OnRetryClick();
+    }
+
+    public void OnControlsClick()
+    {
+        m_controller.OnControlsClick();
+    }
+
+    public void OnQuitClick()
+    {
+        m_controller.OnQuitClick();
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static class SocialManagerFactory
+{
+	public static SocialManager GetSocialManager()
+	{
+            return new AndroidSocialManager();
+	}
+}
