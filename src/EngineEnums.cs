@@ -34,21 +34,6 @@ public enum MotorType
     PerformanceCar,
     SuperCar
 }
-public enum EProjectScene
-{
-    /// <summary>
-    /// Value 0, so an unset EProjectScene reads as InvalidScene.
-    /// </summary>
-    InvalidScene,
-    Title,
-	Map,
-    Loading,
-    Game,
-	Credits,
-    Congratulations,
-    BarryEasterEgg,
-    GameOver
-}
 public enum EnumFlagAttributeOption
 {
 	Horizontal,

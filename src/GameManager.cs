@@ -83,6 +83,8 @@ public class GameManager : MonoBehaviour
 
     private void OnDestroy()
     {
+        if (m_playerCar == null || m_playerCar.CarEngine == null)
+            return;
         m_playerCar.OnLapChange -= HandlePlayerLapChange;
         m_playerCar.CarEngine.OnOutOfFuel -= OutOfFuelEndGame;
     }
@@ -111,7 +113,7 @@ public class GameManager : MonoBehaviour
         com.branevia.retroracers.model.item.player.race.PlayerRace playerRace;
         if (GetPlayerRace(StaticData.Race, out playerRace))
         {
-            TelemetryManager.DispatchRaceFailed(playerRace.TimesRaced, RRApplication.Instance.Upgrades.ActiveUpgradesMask);
+            TelemetryManager.DispatchRaceFailed(playerRace.TimesRaced, RRApplication.Instance.Upgrades.ActiveUpgradesMask, false);
         }
 
         UserProfilePersistence.Instance.CommitProfile();

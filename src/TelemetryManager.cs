@@ -3,19 +3,9 @@ using Branevia.HorizonChase.Services;
 
 using Branevia.HorizonChase.Telemetry.Model;
 using Branevia.HorizonChase.Telemetry.Helper;
-using Branevia.HorizonChase.Telemetry.Model.RaceFailedEvent;
-using Branevia.HorizonChase.Telemetry.Model.CupCompletedEvent;
-using Branevia.HorizonChase.Telemetry.Model.CupUnlockedEvent;
-using Branevia.HorizonChase.Telemetry.Model.RaceCompletedEvent;
-using Branevia.HorizonChase.Telemetry.Model.CarUnlockedEvent;
-using Branevia.HorizonChase.Telemetry.Model.GameCompletedEvent;
-using Branevia.HorizonChase.Telemetry.Model.UpgradeUnlockedEvent;
-using Branevia.HorizonChase.Telemetry.Model.FirstRaceCompletedEvent;
-using Branevia.HorizonChase.Telemetry.Model.SessionStartedEvent;
 using com.branevia.retroracers.model.item.player.car;
 using com.branevia.platform;
 using com.branevia.retroracers.model.item.player.upgrade;
-using Branevia.HorizonChase.Telemetry.Model.SessionEndedEvent;
 
 using UnityEngine;
 

@@ -64,6 +64,7 @@ public class UserProfilePersistence
 		{
 			UnityEngine.Debug.Log("[UserProfilePersistence] Profile loaded.");
 			this.m_profile = p_profile;
+			this.SetupGameLanguage();
 			if (this.m_shouldDoSocialLogin != null && this.m_profile.ShouldDoSocialLogin != this.m_shouldDoSocialLogin.Value)
 			{
 				this.m_profile.ShouldDoSocialLogin = this.m_shouldDoSocialLogin.Value;

@@ -1,0 +1,47 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace Game.Tests
+{
+    /// <summary>Runs the player program as a person would: a fresh process, typed commands, its own save folder.</summary>
+    public sealed class PlayerRun : IDisposable
+    {
+        public readonly string SaveDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+        public string Run(string p_commands, string p_language = null)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\"")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                UseShellExecute = false,
+                WorkingDirectory = AppContext.BaseDirectory
+            };
+            info.Environment["GAME_SAVE_DIR"] = SaveDir;
+            if (p_language != null)
+            {
+                info.Environment["GAME_LANGUAGE"] = p_language;
+            }
+            using (Process process = Process.Start(info))
+            {
+                process.StandardInput.Write(p_commands.Replace(";", "\n") + "\n");
+                process.StandardInput.Close();
+                string output = process.StandardOutput.ReadToEnd();
+                if (!process.WaitForExit(120000))
+                {
+                    process.Kill();
+                }
+                return output;
+            }
+        }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(SaveDir))
+            {
+                Directory.Delete(SaveDir, true);
+            }
+        }
+    }
+}
