@@ -13,7 +13,7 @@ using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 
-public static class SceneTable
+public static partial class SceneTable
 {
     private static readonly string[] SOUNDS =
     {
@@ -23,6 +23,7 @@ public static class SceneTable
 
     private const string AUDIO = "DoctorAudio: Branevia.DoctorAudio.DoctorAudio";
 
+    /// <summary>The scenes whose objects are fixed lines; other parts of the table (SceneTable.*.cs) add scenes built from the game's data.</summary>
     public static readonly Dictionary<string, string[]> SCENES = new Dictionary<string, string[]>
     {
         { "title", new[]
@@ -38,7 +39,6 @@ public static class SceneTable
             }
         },
         { "loading", new[] { "Label: Text{\"text\":\"loading\"} TextLocalize" } },
-        { "map", new[] { "Scene: RRScene", "Map: RRMap" } },
     };
 
     public static void Register()
@@ -50,6 +50,12 @@ public static class SceneTable
             string[] lines = scene.Value;
             Runtime.RegisterScene(scene.Key, () => Build(lines));
         }
+        Runtime.RegisterScene("map", () => Build(MapScene()));
+        Runtime.RegisterScene("game", () => Build(RaceScene()));
+        Runtime.RegisterScene("credits", () => Build(CreditsScene()));
+        Runtime.RegisterScene("game_over", () => Build(GameOverScene()));
+        Runtime.RegisterScene("congratulations", () => Build(CongratulationsScene()));
+        Runtime.RegisterScene("easter_egg", () => Build(EasterEggScene()));
     }
 
     /// <summary>Creates the scene's objects; the title scene also holds DoctorAudio and its sound groups, kept across scenes.</summary>

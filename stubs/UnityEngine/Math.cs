@@ -560,6 +560,10 @@ namespace UnityEngine
         // Keys in ascending time order; outside their range the curve holds the end values.
         public Keyframe[] keys;
 
+        public AnimationCurve() : this(new Keyframe[0])
+        {
+        }
+
         public AnimationCurve(params Keyframe[] p_keys)
         {
             keys = p_keys ?? new Keyframe[0];
