@@ -26,7 +26,10 @@ namespace UnityEngine
         private static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
         private static string s_root;
 
-        /// <summary>The game's data folder: GAME_RESOURCES, else a Resources folder beside the program.</summary>
+        /// <summary>
+        /// The game's data folder: GAME_RESOURCES, else a Resources folder beside the program. Several folders
+        /// separated by the path separator are searched in order (e.g. a folder of changed settings, then the game's).
+        /// </summary>
         public static string Root
         {
             get { return s_root ?? (s_root = Environment.GetEnvironmentVariable("GAME_RESOURCES") ?? Path.Combine(AppContext.BaseDirectory, "Resources")); }
@@ -40,7 +43,12 @@ namespace UnityEngine
             {
                 return asset;
             }
-            string file = Path.Combine(Root, p_path);
+            string file = Root.Split(Path.PathSeparator).Select(r => Path.Combine(r, p_path))
+                .FirstOrDefault(f => File.Exists(f + ".json") || File.Exists(f + ".txt"));
+            if (file == null)
+            {
+                return null;
+            }
             if (File.Exists(file + ".json"))
             {
                 JsonData data = JsonMapper.ToObject(File.ReadAllText(file + ".json"));
