@@ -121,7 +121,7 @@ public class GooglePlayPersistenceProvider : IUserProfilePersistenceProvider
     /// </summary>
     public void Save(UserProfile p_profile, Action<UserProfile> p_profileStoredCallback)
     {
-        // As in Load, attaching first lets the sign-in and busy exits report null through
+        // As in Load, attaching first lets the sign-in exit report null through
         // DispatchProfileSaved.
         this.m_onProfileStored += p_profileStoredCallback;
 
@@ -135,7 +135,9 @@ public class GooglePlayPersistenceProvider : IUserProfilePersistenceProvider
         if (this.m_currentState != ActivityState.Idle)
         {
             Debug.Log("[GooglePlayPersistenceProvider] Error saving profile, profiler is busy: " + this.m_currentState);
-            this.DispatchProfileSaved(null);
+            // Only this caller hears null; the operation in flight keeps its state and callbacks.
+            this.m_onProfileStored -= p_profileStoredCallback;
+            p_profileStoredCallback.SafeCall(null);
             return;
         }
 

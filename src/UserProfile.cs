@@ -168,6 +168,7 @@ public class UserProfile {
 	public static UserProfile Deserialize(byte[] p_data)
 	{
 		UserProfile decodedProfile = null;
+		if (p_data.Length == 0) return null;
 		var bf = new BinaryFormatter ();
 		using (var ms = new System.IO.MemoryStream (p_data)) {
 			decodedProfile = (UserProfile)bf.Deserialize (ms);
