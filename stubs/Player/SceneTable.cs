@@ -3,15 +3,22 @@
  * game's code expects in it, and the few children the code looks up by name. One line an object:
  *   [!]path/to/object: Type Type{"field": value, ...} ...
  * `!` makes the object start inactive; the JSON sets inspector values (an object reference is a
- * path in the scene); "$onClick" on a Button wires a public handler as `Type.Method args`.
+ * path in the scene). Persistent listeners, as the inspector wires them: "$on": {"member": handler
+ * or [handlers]}, member a UnityEvent field or property (an EventTrigger takes an event type, e.g.
+ * PointerClick), handler `[path:]Type.Method args` run on the Type at the path, else on the
+ * object's own or its parents', else the scene's; with no args it gets the event's own.
+ * "$onClick" is short for {"onClick": handler}.
  * Every other reference the code leaves to the inspector is filled by the engine's generic rule.
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Linq.Expressions;
+using System.Reflection;
 using LitJson;
 using UnityEngine;
-using UnityEngine.UI;
+using UnityEngine.EventSystems;
 
 public static partial class SceneTable
 {
@@ -58,13 +65,14 @@ public static partial class SceneTable
         Runtime.RegisterScene("easter_egg", () => Build(EasterEggScene()));
     }
 
-    /// <summary>Creates the scene's objects; the title scene also holds DoctorAudio and its sound groups, kept across scenes.</summary>
+    /// <summary>Creates the scene's objects; the title scene also holds DoctorAudio and its sound groups (one a car for its sting), kept across scenes.</summary>
     public static void Build(IEnumerable<string> p_lines)
     {
         List<string> lines = new List<string>(p_lines);
         if (lines.Contains(AUDIO))
         {
-            lines.AddRange(SOUNDS.Select(s => "DoctorAudio/" + s + ": Branevia.DoctorAudio.View.SoundGroup"));
+            IEnumerable<string> carSounds = GameItemContainer.Instance.GetItemsOfType<CarModel>().Select(c => "sfx_ui_race_totalscoreshine_" + c.ItemId);
+            lines.AddRange(SOUNDS.Concat(carSounds).Select(s => "DoctorAudio/" + s + ": Branevia.DoctorAudio.View.SoundGroup"));
         }
         List<KeyValuePair<Component, JsonData>> values = new List<KeyValuePair<Component, JsonData>>();
         foreach (string line in lines)
@@ -106,8 +114,14 @@ public static partial class SceneTable
             Serializer.Populate(pair.Key, pair.Value, Resolve);
             if (pair.Value.Keys.Contains("$onClick"))
             {
-                string[] handler = ((string)pair.Value["$onClick"]).Split(' ');
-                ((Button)pair.Key).onClick.AddListener(() => Program.Call(handler[0], handler.Skip(1).ToArray()));
+                Listen(pair.Key, "onClick", pair.Value["$onClick"]);
+            }
+            if (pair.Value.Keys.Contains("$on"))
+            {
+                foreach (string member in pair.Value["$on"].Keys)
+                {
+                    Listen(pair.Key, member, pair.Value["$on"][member]);
+                }
             }
         }
     }
@@ -132,6 +146,54 @@ public static partial class SceneTable
             current = child == null ? null : child.gameObject;
         }
         return current;
+    }
+
+    private static void Listen(Component p_owner, string p_member, JsonData p_handlers)
+    {
+        for (int i = 0; i < (p_handlers.IsArray ? p_handlers.Count : 1); i++)
+        {
+            Action<object[]> call = Handler(p_owner, (string)(p_handlers.IsArray ? p_handlers[i] : p_handlers));
+            EventTrigger trigger = p_owner as EventTrigger;
+            if (trigger != null)
+            {
+                EventTrigger.Entry entry = new EventTrigger.Entry { eventID = (EventTriggerType)Enum.Parse(typeof(EventTriggerType), p_member) };
+                entry.callback.AddListener(p_data => call(new object[0]));
+                trigger.triggers.Add(entry);
+                continue;
+            }
+            FieldInfo field = Serializer.SerializedFields(p_owner.GetType()).FirstOrDefault(f => f.Name == p_member);
+            object unityEvent = field != null ? field.GetValue(p_owner) : p_owner.GetType().GetProperty(p_member).GetValue(p_owner);
+            MethodInfo add = unityEvent.GetType().GetMethod("AddListener");
+            Type action = add.GetParameters()[0].ParameterType;
+            ParameterExpression[] parameters = action.GetMethod("Invoke").GetParameters().Select(p => Expression.Parameter(p.ParameterType)).ToArray();
+            Expression arguments = Expression.NewArrayInit(typeof(object), parameters.Select(p => Expression.Convert(p, typeof(object))));
+            add.Invoke(unityEvent, new object[] { Expression.Lambda(action, Expression.Invoke(Expression.Constant(call), arguments), parameters).Compile() });
+        }
+    }
+
+    private static Action<object[]> Handler(Component p_owner, string p_handler)
+    {
+        string[] words = p_handler.Split(' ');
+        int colon = words[0].IndexOf(':');
+        int dot = words[0].LastIndexOf('.');
+        Type type = Serializer.FindType(words[0].Substring(colon + 1, dot - colon - 1));
+        string name = words[0].Substring(dot + 1);
+        return p_args =>
+        {
+            object target = colon > 0 ? Resolve(words[0].Substring(0, colon), type) : type == typeof(GameObject) ? p_owner.gameObject : null;
+            for (Transform t = p_owner.transform; target == null && t != null; t = t.parent)
+            {
+                target = t.GetComponent(type);
+            }
+            object[] args = words.Length > 1 ? words.Skip(1).ToArray() : p_args;
+            MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+                .First(m => m.Name == name && m.GetParameters().Count(p => !p.IsOptional) <= args.Length);
+            object[] values = method.GetParameters().Select((p, i) => i >= args.Length ? p.DefaultValue
+                : !(args[i] is string) || p.ParameterType == typeof(string) ? args[i]
+                : p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, (string)args[i], true)
+                : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+            method.Invoke(method.IsStatic ? null : target ?? UnityEngine.Object.FindObjectOfType(type), values);
+        };
     }
 
     private static UnityEngine.Object Resolve(string p_path, Type p_type)

@@ -7,7 +7,7 @@
  * - a built scene's unassigned references are filled by one rule: a game component gets the
  *   scene's component of that type (created if there is none), an engine object gets a blank
  *   placeholder named after the field, a data asset is loaded by the name `<Owner>/<field>` or
- *   `<Type>`;
+ *   `<Type>`; the engine objects of a component's [Serializable] groups get placeholders too;
  * - Instantiate clones an object hierarchy or an asset.
  */
 using System;
@@ -89,9 +89,11 @@ namespace UnityEngine
             Type type;
             if (!s_types.TryGetValue(p_name, out type))
             {
-                type = AppDomain.CurrentDomain.GetAssemblies()
+                // A short name prefers an engine or game object type (assets and components are), whatever else is loaded.
+                List<Type> types = AppDomain.CurrentDomain.GetAssemblies()
                     .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
-                    .FirstOrDefault(t => t.FullName == p_name || t.Name == p_name);
+                    .Where(t => t.FullName == p_name || t.Name == p_name).ToList();
+                type = types.FirstOrDefault(t => t.FullName == p_name) ?? types.FirstOrDefault(t => typeof(Object).IsAssignableFrom(t)) ?? types.FirstOrDefault();
                 if (type == null)
                 {
                     throw new ArgumentException("Unknown asset type " + p_name);
@@ -278,15 +280,31 @@ namespace UnityEngine
                 }
                 foreach (FieldInfo field in SerializedFields(component.GetType()))
                 {
-                    if (field.GetValue(component) as Object == null && typeof(Object).IsAssignableFrom(field.FieldType))
-                    {
-                        Object value = Fill(component, field);
-                        if (value != null)
-                        {
-                            field.SetValue(component, value);
-                        }
-                    }
+                    Wire(component, component, field, 0);
                 }
+            }
+        }
+
+        // A [Serializable] group of the game's (a struct or class field) gets placeholders for the engine objects it leaves unassigned.
+        private static void Wire(Component p_owner, object p_target, FieldInfo p_field, int p_depth)
+        {
+            Type type = p_field.FieldType;
+            object value = p_field.GetValue(p_target);
+            if (typeof(Object).IsAssignableFrom(type))
+            {
+                Object filled = value as Object == null && (p_depth == 0 || type.Assembly == typeof(Object).Assembly) ? Fill(p_owner, p_field) : null;
+                if (filled != null)
+                {
+                    p_field.SetValue(p_target, filled);
+                }
+            }
+            else if (value != null && p_depth < 4 && type.Assembly == p_owner.GetType().Assembly && type.IsDefined(typeof(SerializableAttribute), false))
+            {
+                foreach (FieldInfo nested in SerializedFields(type))
+                {
+                    Wire(p_owner, value, nested, p_depth + 1);
+                }
+                p_field.SetValue(p_target, value);
             }
         }
 
