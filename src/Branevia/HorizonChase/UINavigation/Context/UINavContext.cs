@@ -3,7 +3,7 @@
  * (rows of columns; a null entry is an empty cell) set from code with SetControls, or else the
  * inspector's list walked as one line, and the active control. An input runs the active control's
  * action for it, then the context's default action; a direction neither consumes moves to the next
- * control that way in the grid.
+ * control that way in the grid, skipping controls that are hidden.
  */
 using System;
 using System.Collections.Generic;
@@ -134,7 +134,7 @@ namespace Branevia.HorizonChase.UINavigation.Context
 
             for (int column = v_column + p_columnStep; column >= 0 && column < v_rows[v_row].Count; column += p_columnStep)
             {
-                if (v_rows[v_row][column] != null)
+                if (IsLive(v_rows[v_row][column]))
                 {
                     SetActiveControl(v_rows[v_row][column]);
                     return;
@@ -142,14 +142,19 @@ namespace Branevia.HorizonChase.UINavigation.Context
             }
         }
 
-        // The control of the row closest to the given column, or null for a row with none.
+        private static bool IsLive(UINavControl p_control)
+        {
+            return p_control != null && p_control.isActiveAndEnabled;
+        }
+
+        // The shown control of the row closest to the given column, or null for a row with none.
         private static UINavControl Nearest(List<UINavControl> p_row, int p_column)
         {
             for (int distance = 0; distance < p_row.Count + p_column; distance++)
             {
                 foreach (int column in new[] { p_column - distance, p_column + distance })
                 {
-                    if (column >= 0 && column < p_row.Count && p_row[column] != null)
+                    if (column >= 0 && column < p_row.Count && IsLive(p_row[column]))
                     {
                         return p_row[column];
                     }

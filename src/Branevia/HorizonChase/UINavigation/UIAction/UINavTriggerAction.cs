@@ -1,6 +1,6 @@
 /*
  * Fires one event type (pointer click or submit) on a target EventTrigger, as a click or a submit
- * on that object would.
+ * on that object would: only while the object is shown.
  */
 namespace Branevia.HorizonChase.UINavigation.UIAction
 {
@@ -33,6 +33,10 @@ namespace Branevia.HorizonChase.UINavigation.UIAction
 
 		protected override void DoExecute(UINavContext p_currentContext)
 		{
+			if(!m_target.gameObject.activeInHierarchy)
+			{
+				return;
+			}
 			switch(m_eventType)
 			{
 				case EventType.PointerClick:
