@@ -23,8 +23,11 @@ public class FacebookGetScoreHelper
 	{
 		m_onResult = p_onResult;
 
+		// Logged out there is no token: the request then lacks its ids and is refused as invalid.
+		AccessToken token = AccessToken.CurrentAccessToken;
+		string userId = token == null ? null : token.UserId;
 		var ids = new List<string>();
-		ids.Add(AccessToken.CurrentAccessToken.UserId);
+		ids.Add(userId);
 		string[] friendIds = FacebookManager.Instance.FriendIds;
 		if (friendIds != null)
 		{
@@ -32,8 +35,8 @@ public class FacebookGetScoreHelper
 		}
 
 		var request = new GetScoreRequest();
-		request.fbid  = AccessToken.CurrentAccessToken.UserId;
-		request.token = AccessToken.CurrentAccessToken.TokenString;
+		request.fbid  = userId;
+		request.token = token == null ? null : token.TokenString;
 		request.track = p_raceId;
 		request.ids   = string.Join(",", ids.ToArray());
 

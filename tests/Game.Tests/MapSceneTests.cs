@@ -47,6 +47,9 @@ namespace Game.Tests
         /// <summary>The profile stored in the player's save folder, as a fresh start loads it.</summary>
         private static UserProfilePersistence Load(PlayerRun p_player)
         {
+            // Nobody signed in to Google Play here: the stored local profile is read at once.
+            Social.Active = null;
+            SocialManager.Cleanup();
             Application.persistentDataPath = p_player.SaveDir;
             PlayerPrefs.Reload();
             UserProfilePersistence.Instance.Load();
