@@ -1,7 +1,8 @@
 /*
- * The game's music and mixer state, kept across scenes. In a race it plays the race's music (the
- * race snapshot); at the race end it switches to the results snapshot, which ducks the music.
- * Music and sound effects follow the profile and the options.
+ * The game's music and mixer state, kept across scenes. In a race it plays the race's music, or
+ * the classic tune when the profile has it on (the race snapshot); at the race end it switches to
+ * the results snapshot, which ducks the music. Music and sound effects follow the profile and the
+ * options.
  */
 using UnityEngine;
 
@@ -16,6 +17,9 @@ public class AudioManager : MonoBehaviour
 	private const float RESULTS_MUSIC_VOLUME = 0.4f;
 
 	private static bool s_musicOn = true;
+
+	[SerializeField]
+	private AudioClip m_classicTune;
 
 	private AudioSource m_music;
 
@@ -62,9 +66,10 @@ public class AudioManager : MonoBehaviour
 			return;
 		}
 
-		AudioClip music = application.RaceDataManager.Data.Music;
+		AudioClip music = UserProfilePersistence.Instance.UserProfile.ClassicTuneOn && m_classicTune != null ? m_classicTune : application.RaceDataManager.Data.Music;
 		if (music != null && m_music.clip != music)
 		{
+			Debug.Log("[AudioManager] Music: " + music.name);
 			Snapshot = ESnapshot.Race;
 			m_music.volume = 1f;
 			m_music.clip = music;

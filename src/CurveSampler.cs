@@ -131,11 +131,11 @@ public class CurveSampler : MonoBehaviour
     #region Virtual Methods
     protected virtual float GetPercentByNode(int p_nodeIndex)
     {
-        return 0.1f;
+        return p_nodeIndex * RRApplication.Instance.Track.PlayerViewDistance / m_numSamples;
     }
     public virtual float GetViewDistance()
     {
-        return m_numSamples * GetPercentByNode( m_numSamples );
+        return GetPercentByNode( m_numSamples );
     }
     #endregion Virtual Methods
 }

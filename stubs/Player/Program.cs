@@ -5,7 +5,8 @@
  *   press KEY | hold KEY | release KEY   a key for one frame, or held until released
  *   call Type.Method [args...]    what a button wired to that public handler does, on the
  *                                 active component of that type, during the next frame
- *   screen                        the scene's name and every active Text, by object name
+ *   screen                        the scene's name and every active Text, filled Image (gauge) and
+ *                                 playing animation, by object name
  *   quit
  * Lines starting with # are comments. Debug.Log lines go to standard output.
  */
@@ -139,7 +140,7 @@ public static class Program
         return System.Convert.ChangeType(p_value, p_type, CultureInfo.InvariantCulture);
     }
 
-    /// <summary>The scene's name, then each active Text as `object name: text`.</summary>
+    /// <summary>The scene's name, then each active Text as `object name: text`, each filled Image (a gauge) as `name: NN%` and each playing animation as `name: [clip]`.</summary>
     public static string Screen()
     {
         string screen = "[scene " + Runtime.LoadedScene + "]";
@@ -148,6 +149,23 @@ public static class Program
             if (text.enabled && !string.IsNullOrEmpty(text.text))
             {
                 screen += Environment.NewLine + text.name + ": " + text.text;
+            }
+        }
+        foreach (Image image in UnityEngine.Object.FindObjectsOfType<Image>())
+        {
+            if (image.enabled && image.type == Image.Type.Filled)
+            {
+                screen += Environment.NewLine + image.name + ": " + Mathf.RoundToInt(image.fillAmount * 100f) + "%";
+            }
+        }
+        foreach (Animation animation in UnityEngine.Object.FindObjectsOfType<Animation>())
+        {
+            foreach (AnimationState state in animation)
+            {
+                if (animation.enabled && state.enabled)
+                {
+                    screen += Environment.NewLine + animation.name + ": [" + state.name + "]";
+                }
             }
         }
         return screen;

@@ -1,12 +1,129 @@
 /*
- * The scene table's race scene (see SceneTable.cs).
+ * The scene table's race scene (see SceneTable.cs): the managers that need inspector data, the
+ * player's spline follower and car view, the visible track, and the in-race UI with the views and
+ * `_call_...` triggers the code finds by name under it. A race scene named after a race id (the
+ * code resolves the race from the scene name) is the same scene.
  */
 using System.Collections.Generic;
+using System.Linq;
+using com.branevia.retroracers.model.item.game.race;
+using UnityEngine;
 
 public static partial class SceneTable
 {
+    /// <summary>HudView's text groups (field → object name prefix) and their Text members (member → suffix).</summary>
+    private static readonly string[][] HUD_GROUPS =
+    {
+        new[] { "m_positionFields", "Position" }, new[] { "m_positionInfoFields", "PositionInfo" },
+        new[] { "m_resultPositionFields", "ResultPosition" }, new[] { "m_podiumAnyPositionFields", "PodiumPosition" },
+        new[] { "m_totalTimeFields", "Time" }, new[] { "m_bestLapTimeFields", "BestLap" },
+        new[] { "m_lastLapTimeFields", "LastLap" }, new[] { "m_podiumTimeFields", "PodiumTime" },
+        new[] { "m_podiumAnyTimeFields", "PodiumAnyTime" }, new[] { "m_result1stTimeFields", "Result1stTime" },
+        new[] { "m_result2ndTimeFields", "Result2ndTime" }, new[] { "m_result3rdTimeFields", "Result3rdTime" },
+        new[] { "m_resultAnyTimeFields", "ResultTime" },
+    };
+
     private static IEnumerable<string> RaceScene()
     {
         yield return "Scene: RRScene";
+        yield return "Race: RRApplication GlobalConfiguration LevelManager SplineManager TrackManager";
+        yield return "Race/Resources: ResourceMapper{\"m_carModelList\":\"CarModelDataList_asset\"}";
+        yield return "Player: CurveSampler CurvePosition CurveSamplerToTrack EnemyVisibilityVerifier";
+        yield return "Track: TrackView PropView";
+        yield return "Car: PlayerCarTrackView";
+        yield return "Camera: CameraMovementController";
+        yield return "Music: AudioManager{\"m_classicTune\":\"Music/classic_tune\"}";
+        yield return "Tutorial: TutorialController";
+
+        // The HUD: its readouts, the gauges, and the triggers the HUD code calls.
+        string hud = "UI/HudView";
+        List<string> fields = new List<string>();
+        foreach (string[] group in HUD_GROUPS)
+        {
+            bool position = group[1].Contains("Position");
+            string[] members = position ? new[] { "txtPosition", "", "txtSuffix", "Suffix" } : new[] { "txtMinutes", "Min", "txtSeconds", "Sec", "txtMillis", "Ms" };
+            List<string> pairs = new List<string>();
+            for (int i = 0; i < members.Length; i += 2)
+            {
+                string path = hud + "/" + group[1] + members[i + 1];
+                yield return path + ": Text";
+                pairs.Add("\"" + members[i] + "\":\"" + path + "\"");
+            }
+            fields.Add("\"" + group[0] + "\":{" + string.Join(",", pairs) + "}");
+        }
+        yield return "UI: UIManager";
+        yield return hud + ": HudView{" + string.Join(",", fields) + ",\"m_txtSpeed\":\"UI/HudView/Speed\",\"m_txtUnitySpeed\":\"UI/HudView/SpeedUnit\""
+            + ",\"m_txtLap\":\"UI/HudView/Lap\",\"m_fuelGauge\":\"UI/HudView/Fuel\",\"m_revCounter\":\"UI/HudView/Revs\",\"m_nitroCountList\":[\"UI/HudView/Nitro\"]"
+            + ",\"m_321Animation\":\"UI/HudView/Countdown\"} " + Context("Gameplay", "\"CancelAction\":\"UI/HudView/PauseKey\",\"StartAction\":\"UI/HudView/PauseKey\"", true);
+        yield return KeyAction(hud + "/PauseKey", hud, "OnPauseClick");
+        yield return hud + "/Speed: Text";
+        yield return hud + "/SpeedUnit: Text";
+        yield return hud + "/Lap: Text";
+        yield return hud + "/Nitro: Text";
+        yield return hud + "/Fuel: Image{\"m_Type\":\"Filled\"}";
+        yield return hud + "/Revs: Image{\"m_Type\":\"Filled\"}";
+        yield return hud + "/Countdown: Animation";
+        yield return "!" + hud + "/OutOfFuel: Text{\"text\":\"OUT OF FUEL\"}";
+        yield return Trigger("UI/_call_countdown", hud + "/Countdown", "Play", "3-2-1");
+        yield return Trigger("UI/_call_out_of_fuel", hud + "/OutOfFuel", "SetActive", "true");
+        yield return hud + "/LapInfo: Animation";
+        yield return Trigger("UI/_call_lastlap_positive", hud + "/LapInfo", "Play", "lastlap_positive");
+        yield return Trigger("UI/_call_lastlap_neutral", hud + "/LapInfo", "Play", "lastlap_neutral");
+
+        // The co-driver's bubbles, the pause menu and its confirmation, the results board.
+        yield return "UI/SpeechView: SpeechView{\"m_leftSpeech\":\"UI/SpeechView/Left\",\"m_rightSpeech\":\"UI/SpeechView/Right\",\"m_txtLeft\":\"UI/SpeechView/Left/Text\",\"m_txtRight\":\"UI/SpeechView/Right/Text\"}";
+        yield return "!UI/SpeechView/Left: UIAnimationComponent";
+        yield return "!UI/SpeechView/Right: UIAnimationComponent";
+        yield return "UI/SpeechView/Left/Text: Text";
+        yield return "UI/SpeechView/Right/Text: Text";
+        yield return "!UI/PauseView: PauseView " + Context("PauseMenu", "\"CancelAction\":\"UI/PauseView/ResumeKey\"", false);
+        yield return KeyAction("UI/PauseView/ResumeKey", "UI/PauseView", "OnResumeClick");
+        yield return "UI/PauseView/Title: Text{\"text\":\"PAUSE\"}";
+        yield return "!UI/Controls: InputSelectionView";
+        yield return "!UI/ConfirmationModal: ConfirmationModal{\"m_title\":\"UI/ConfirmationModal/Title\"} "
+            + Context("ConfirmationModal", "\"ConfirmAction\":\"UI/ConfirmationModal/YesKey\",\"CancelAction\":\"UI/ConfirmationModal/NoKey\"", false);
+        yield return KeyAction("UI/ConfirmationModal/YesKey", "UI/ConfirmationModal", "OnYesClick");
+        yield return KeyAction("UI/ConfirmationModal/NoKey", "UI/ConfirmationModal", "OnNoClick");
+        yield return "UI/ConfirmationModal/Title: Text";
+        yield return "!UI/ResultsAndRewards: ResultsRewardsView";
+        yield return "UI/ResultsAndRewards/Results: ResultsComponent";
+        yield return "UI/ResultsAndRewards/Rewards: RewardsComponent{\"m_positionElement\":\"UI/ResultsAndRewards/Rewards/Position\",\"m_coinsElement\":\"UI/ResultsAndRewards/Rewards/Coins\",\"m_totalElement\":\"UI/ResultsAndRewards/Rewards/Total\"}";
+        foreach (string element in new[] { "Position: RewardsElement", "Coins: RewardsElement", "Total: RewardsElement", "Fuel: FuelRewardsElement" })
+        {
+            yield return "UI/ResultsAndRewards/Rewards/" + element;
+        }
+        yield return "UI/ResultsAndRewards/CarRewards: CarRewardsComponent";
+        yield return "UI/ResultsAndRewards/UpgradeRewards: UpgradeRewardsComponent";
+        yield return "UI/ResultsAndRewards/Facebook: FacebookScoreHolder";
+        yield return "!UI/EasterEggHeart: Text{\"text\":\"<3\"}";
+    }
+
+    /// <summary>A view's keyboard navigation context and its default actions (JSON by key).</summary>
+    private static string Context(string p_id, string p_actions, bool p_activateOnStart)
+    {
+        return "Branevia.HorizonChase.UINavigation.Context.UINavContext{\"m_id\":\"" + p_id + "\",\"m_activateOnStart\":"
+            + (p_activateOnStart ? "true" : "false") + ",\"m_defaultActions\":{" + p_actions + "}}";
+    }
+
+    /// <summary>A navigation action that clicks its own trigger, which calls p_method on the object at p_target.</summary>
+    private static string KeyAction(string p_path, string p_target, string p_method)
+    {
+        return Trigger(p_path, p_target, p_method, "") + " Branevia.HorizonChase.UINavigation.UIAction.UINavTriggerAction{\"m_target\":\"" + p_path + "\"}";
+    }
+
+    /// <summary>A `_call_...` trigger whose click calls p_method(p_argument) on the object at p_target.</summary>
+    private static string Trigger(string p_path, string p_target, string p_method, string p_argument)
+    {
+        return p_path + ": UnityEngine.EventSystems.EventTrigger{\"m_Delegates\":[{\"callback\":{\"m_PersistentCalls\":[{\"m_Target\":\"" + p_target
+            + "\",\"m_MethodName\":\"" + p_method + "\",\"m_Argument\":\"" + p_argument + "\"}]}}]}";
+    }
+
+    /// <summary>A scene named after a race id is the race scene (set up with the table's other statics, before Register).</summary>
+    private static readonly bool s_raceScenes = RegisterRaceScenes();
+
+    private static bool RegisterRaceScenes()
+    {
+        Runtime.SceneResolver = p_name => GameItemContainer.Instance.GetGameItem<Race>(p_name) != null ? () => Build(RaceScene()) : null;
+        return true;
     }
 }

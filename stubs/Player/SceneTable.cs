@@ -36,6 +36,7 @@ public static partial class SceneTable
                 "!Menu: PlatformDependentComponent{\"Android\":true}",
                 "Menu/StartButton: Button{\"$onClick\":\"TitleScreenFunctions.LoadMapDelayed 0\"} TitleScreenFunctions ControllerPressToStart",
                 "Menu/StartButton/Label: Text{\"text\":\"touch_to_start\"} TextLocalize",
+                "Menu/Races: LoadingAssist",
             }
         },
         { "loading", new[] { "Label: Text{\"text\":\"loading\"} TextLocalize" } },

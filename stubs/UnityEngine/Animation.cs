@@ -132,7 +132,7 @@ namespace UnityEngine
     /// `AnimationClips/<name>` in the game's data; a name with no data gets a clip of DefaultLength
     /// seconds with no events, so code that waits on IsPlaying goes on.
     /// </summary>
-    public class Animation : Behaviour
+    public class Animation : Behaviour, System.Collections.IEnumerable
     {
         public const float DefaultLength = 0.5f;
 
@@ -184,6 +184,12 @@ namespace UnityEngine
         public void Rewind(string p_name)
         {
             GetState(p_name).time = 0f;
+        }
+
+        /// <summary>The states met so far, as Unity's foreach over an Animation.</summary>
+        public System.Collections.IEnumerator GetEnumerator()
+        {
+            return m_states.ToList().GetEnumerator();
         }
 
         public bool IsPlaying(string p_name)

@@ -164,6 +164,7 @@ namespace UnityEngine
         internal readonly List<Component> m_components = new List<Component>();
         internal bool m_activeSelf = true;
         internal bool m_dontDestroy;
+        internal bool m_isAsset;
         private Transform m_transform;
 
         public GameObject() : this("New Game Object")
@@ -210,7 +211,7 @@ namespace UnityEngine
         {
             get
             {
-                return m_activeSelf && !m_destroyed
+                return m_activeSelf && !m_destroyed && !m_isAsset
                     && (m_transform.parent == null || m_transform.parent.gameObject.activeInHierarchy);
             }
         }

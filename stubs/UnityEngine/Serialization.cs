@@ -3,7 +3,8 @@
  * - serialized fields get the defaults Unity's serializer leaves (lists, arrays and [Serializable]
  *   classes non-null, strings "");
  * - Resources.Load reads the game's data folder: `<path>.json` is an asset whose "$type" names its
- *   class and whose keys fill its serialized fields, `<path>.txt` is a TextAsset;
+ *   class and whose keys fill its serialized fields (a GameObject, i.e. a prefab, lists its
+ *   "components" and "children" instead; it stays out of the scene), `<path>.txt` is a TextAsset;
  * - a built scene's unassigned references are filled by one rule: a game component gets the
  *   scene's component of that type (created if there is none), an engine object gets a blank
  *   placeholder named after the field, a data asset is loaded by the name `<Owner>/<field>` or
@@ -45,10 +46,17 @@ namespace UnityEngine
             {
                 JsonData data = JsonMapper.ToObject(File.ReadAllText(file + ".json"));
                 Type type = Serializer.FindType((string)data["$type"]);
-                asset = type == typeof(GameObject) ? (Object)new GameObject(Path.GetFileName(p_path)) : (Object)Serializer.Create(type);
+                asset = type == typeof(GameObject) ? (Object)new GameObject(Path.GetFileName(p_path)) { m_isAsset = true, m_dontDestroy = true } : (Object)Serializer.Create(type);
                 asset.name = Path.GetFileName(p_path);
                 s_cache[p_path] = asset;
-                Serializer.Populate(asset, data, null);
+                if (asset is GameObject)
+                {
+                    BuildPrefab((GameObject)asset, data);
+                }
+                else
+                {
+                    Serializer.Populate(asset, data, null);
+                }
                 if (asset is ScriptableObject)
                 {
                     Runtime.Send(asset, "OnEnable");
@@ -61,6 +69,26 @@ namespace UnityEngine
                 s_cache[p_path] = asset;
             }
             return asset;
+        }
+
+        /// <summary>A prefab's object: its localPosition, its components ("$type" and fields) and its named children, alike.</summary>
+        private static void BuildPrefab(GameObject p_go, JsonData p_data)
+        {
+            if (p_data.Keys.Contains("localPosition"))
+            {
+                p_go.transform.localPosition = (Vector3)Serializer.Convert(p_data["localPosition"], typeof(Vector3), null);
+            }
+            for (int i = 0; p_data.Keys.Contains("components") && i < p_data["components"].Count; i++)
+            {
+                JsonData component = p_data["components"][i];
+                Serializer.Populate(p_go.AddComponent(Serializer.FindType((string)component["$type"])), component, null);
+            }
+            for (int i = 0; p_data.Keys.Contains("children") && i < p_data["children"].Count; i++)
+            {
+                GameObject child = new GameObject((string)p_data["children"][i]["name"]);
+                child.transform.SetParent(p_go.transform, false);
+                BuildPrefab(child, p_data["children"][i]);
+            }
         }
 
         public static T Load<T>(string p_path) where T : Object

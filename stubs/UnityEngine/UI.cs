@@ -54,8 +54,25 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
+        public enum Type
+        {
+            Simple,
+            Sliced,
+            Tiled,
+            Filled
+        }
+
         [SerializeField]
         private float m_FillAmount = 1f;
+
+        [SerializeField]
+        private Type m_Type;
+
+        public Type type
+        {
+            get { return m_Type; }
+            set { m_Type = value; }
+        }
 
         public float fillAmount
         {
