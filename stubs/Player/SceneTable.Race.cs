@@ -71,15 +71,18 @@ public static partial class SceneTable
         yield return Trigger("UI/_call_lastlap_neutral", hud + "/LapInfo", "Play", "lastlap_neutral");
 
         // The co-driver's bubbles, the pause menu and its confirmation, the results board.
-        yield return "UI/SpeechView: SpeechView{\"m_leftSpeech\":\"UI/SpeechView/Left\",\"m_rightSpeech\":\"UI/SpeechView/Right\",\"m_txtLeft\":\"UI/SpeechView/Left/Text\",\"m_txtRight\":\"UI/SpeechView/Right/Text\"}";
+        yield return "UI/SpeechView: SpeechView{\"m_leftSpeech\":\"UI/SpeechView/Left\",\"m_rightSpeech\":\"UI/SpeechView/Right\",\"m_txtLeft\":\"UI/SpeechView/Left/SpeechLeft\",\"m_txtRight\":\"UI/SpeechView/Right/SpeechRight\"}";
         yield return "!UI/SpeechView/Left: UIAnimationComponent";
         yield return "!UI/SpeechView/Right: UIAnimationComponent";
-        yield return "UI/SpeechView/Left/Text: Text";
-        yield return "UI/SpeechView/Right/Text: Text";
+        yield return "UI/SpeechView/Left/SpeechLeft: Text";
+        yield return "UI/SpeechView/Right/SpeechRight: Text";
         yield return "!UI/PauseView: PauseView " + Context("PauseMenu", "\"CancelAction\":\"UI/PauseView/ResumeKey\"", false);
         yield return KeyAction("UI/PauseView/ResumeKey", "UI/PauseView", "OnResumeClick");
         yield return "UI/PauseView/Title: Text{\"text\":\"PAUSE\"}";
-        yield return "!UI/Controls: InputSelectionView";
+        yield return "!UI/Controls: InputSelectionView{\"m_scrollRect\":\"UI/Controls/Scroll\",\"m_backButtonTrigger\":\"UI/Controls/Back\"}";
+        yield return "UI/Controls/Scroll: ScrollRect{\"m_Content\":\"UI/Controls/Scroll/Content\"}";
+        yield return "UI/Controls/Scroll/Content: RectTransform";
+        yield return Trigger("UI/Controls/Back", "UI/Controls", "SetActive", "false");
         yield return "!UI/ConfirmationModal: ConfirmationModal{\"m_title\":\"UI/ConfirmationModal/Title\"} "
             + Context("ConfirmationModal", "\"ConfirmAction\":\"UI/ConfirmationModal/YesKey\",\"CancelAction\":\"UI/ConfirmationModal/NoKey\"", false);
         yield return KeyAction("UI/ConfirmationModal/YesKey", "UI/ConfirmationModal", "OnYesClick");
