@@ -83,6 +83,7 @@ namespace UnityEngine
             ErrorCount = 0;
             Time.Reset();
             Input.Reset();
+            Resources.Reset();
         }
 
         // ---------------------------------------------------------------- scenes

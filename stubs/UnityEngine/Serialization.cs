@@ -34,6 +34,12 @@ namespace UnityEngine
             set { s_root = value; s_cache.Clear(); }
         }
 
+        /// <summary>Forgets the loaded assets (a fresh engine loads them again).</summary>
+        internal static void Reset()
+        {
+            s_cache.Clear();
+        }
+
         public static Object Load(string p_path)
         {
             Object asset;
@@ -117,9 +123,12 @@ namespace UnityEngine
             Type type;
             if (!s_types.TryGetValue(p_name, out type))
             {
-                type = AppDomain.CurrentDomain.GetAssemblies()
-                    .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
-                    .FirstOrDefault(t => t.FullName == p_name || t.Name == p_name);
+                // A short name is looked up among the engine's and the game's types (assemblies built on the engine).
+                string engine = typeof(Object).Assembly.GetName().Name;
+                List<Type> types = AppDomain.CurrentDomain.GetAssemblies()
+                    .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } }).ToList();
+                type = types.FirstOrDefault(t => t.FullName == p_name) ?? types.FirstOrDefault(t => t.Name == p_name
+                    && (t.Assembly == typeof(Object).Assembly || t.Assembly.GetReferencedAssemblies().Any(r => r.Name == engine)));
                 if (type == null)
                 {
                     throw new ArgumentException("Unknown asset type " + p_name);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using com.branevia.retroracers.model.item.game.race;
 using com.branevia.retroracers.model.item.player.race;
 using UnityEngine;
 using Xunit;
@@ -58,6 +59,46 @@ namespace Game.Tests
         private static List<int> Values(string p_output, string p_label)
         {
             return Regex.Matches(p_output, "^" + p_label + @": (\d+)", RegexOptions.Multiline).Select(m => int.Parse(m.Groups[1].Value)).ToList();
+        }
+
+        /// <summary>The engine in this process, as the player runs it: the title (it loads the profile), then the race through the scene handler.</summary>
+        private static GameManager InProcess(PlayerRun p_player, string p_raceId)
+        {
+            Runtime.Reset();
+            StaticData.Race = null;
+            Application.persistentDataPath = p_player.SaveDir;
+            PlayerPrefs.Reload();
+            SceneTable.Register();
+            Runtime.LoadScene("title");
+            // A later title visit in the process skips the startup: the profile is loaded as the first one did.
+            UserProfilePersistence.Instance.Load();
+            com.branevia.platform.PlayerItemContainer.Instance.UpdateContainer();
+            PlayerItemValidator.Validate(false);
+            Play(Race(p_raceId, "frames 1"));
+            return RRApplication.Instance.Game;
+        }
+
+        /// <summary>Typed commands, run in this process.</summary>
+        private static void Play(string p_commands)
+        {
+            foreach (string command in p_commands.Split(';'))
+            {
+                Program.Execute(command);
+            }
+        }
+
+        private static void EndInProcess()
+        {
+            Input.Release(KeyCode.UpArrow);
+            Runtime.Reset();
+            StaticData.Race = null;
+        }
+
+        /// <summary>Moves the player's car p_laps further along the track within the next frame, as driving would.</summary>
+        private static void Drive(GameManager p_game, float p_laps, int p_frames = 1)
+        {
+            p_game.PlayerCar.Evaluator.ForceOffset(p_laps * RRApplication.Instance.Spline.LastBakedCurve.CalculateLinearLength());
+            Program.RunFrames(p_frames);
         }
 
         // ------------------------------------------------------------------------------------ jobs
@@ -295,6 +336,210 @@ namespace Game.Tests
                 UserProfile profile = Saved(player).UserProfile;
                 Assert.True(profile.HasPlayedTutorial);
                 Assert.Equal(0, profile.TotalRaceCount);
+            }
+        }
+
+        [Fact]
+        public void G21_TheHeartShowsOnlyInTheSanFranciscoRaceScene()
+        {
+            using (PlayerRun player = new PlayerRun())
+            {
+                Prepare(player);
+                try
+                {
+                    InProcess(player, "san_francisco_01");
+                    Assert.DoesNotContain("EasterEggHeart", Program.Screen());
+                    StaticData.Race = null;
+                    Runtime.LoadScene("san_francisco_01");
+                    Program.RunFrames(10);
+                    Assert.Equal("san_francisco_01", StaticData.Race.ItemId);
+                    Assert.Contains("EasterEggHeart: <3", Program.Screen());
+                }
+                finally
+                {
+                    EndInProcess();
+                }
+            }
+        }
+
+        // ------------------------------------------------------------------------------------ rules
+
+        [Fact]
+        public void ALapCountsAtTheLineAndTheRaceEndsAfterTheLastOne()
+        {
+            using (PlayerRun player = new PlayerRun())
+            {
+                Prepare(player);
+                try
+                {
+                    GameManager game = InProcess(player, "san_francisco_01");
+                    CurvePosition car = game.PlayerCar.Evaluator;
+                    Drive(game, 0.5f);
+                    Assert.Equal(1, car.CurrentLap);
+                    Drive(game, 0.6f);
+                    Assert.Equal(2, car.CurrentLap);
+                    Assert.Contains("Lap: 2/2", Program.Screen());
+                    Assert.True(game.PlayerCar.LapTimes.LastLapTime > 0f && !game.HasGameFinished);
+                    Drive(game, 0.5f);
+                    Assert.False(game.HasGameFinished);
+                    Drive(game, 0.5f);
+                    Assert.True(game.HasGameFinished);
+                    Assert.Contains("Lap: 2/2", Program.Screen());
+                }
+                finally
+                {
+                    EndInProcess();
+                }
+            }
+        }
+
+        [Fact]
+        public void PassingACarTakesItsPlaceBeingPassedGivesItBackAndTheFinishFreezesTheOrder()
+        {
+            using (PlayerRun player = new PlayerRun())
+            {
+                Prepare(player);
+                try
+                {
+                    GameManager game = InProcess(player, "san_francisco_01");
+                    List<int> reported = new List<int>();
+                    int overtakes = 0;
+                    game.onPlayerChangePosition += reported.Add;
+                    game.OnOvertake += () => overtakes++;
+                    Drive(game, 0.3f, 10);
+                    Assert.Equal(1, game.PlayerPosition);
+                    Assert.Equal(new[] { 5, 4, 3, 2, 1 }, reported);
+                    Assert.Equal(5, overtakes);
+                    Assert.Contains("Position: 1", Program.Screen());
+                    Drive(game, -0.4f, 10);
+                    Assert.Equal(6, game.PlayerPosition);
+                    Assert.Equal(new[] { 5, 4, 3, 2, 1, 2, 3, 4, 5, 6 }, reported);
+                    Assert.Equal(5, overtakes);
+                    Drive(game, 2.2f);
+                    Drive(game, 0.3f);
+                    int end = game.PlayerPosition;
+                    Program.RunFrames(10);
+                    Assert.True(game.HasGameFinished && end > 1);
+                    Assert.Equal(end, game.PlayerPosition);
+                    Assert.Equal(end, game.EndPlayerPosition);
+                }
+                finally
+                {
+                    EndInProcess();
+                }
+            }
+        }
+
+        [Fact]
+        public void TheTankDrainsWhileAcceleratingFasterWithNitroAndAPickupFillsIt()
+        {
+            using (PlayerRun player = new PlayerRun())
+            {
+                Prepare(player);
+                try
+                {
+                    GameManager game = InProcess(player, "san_francisco_01");
+                    CarFuelTank tank = game.PlayerCar.FuelTank;
+                    Play("seconds 5");
+                    Assert.Equal(1f, tank.FuelLevelNormalized);
+                    Play("hold up");
+                    Play("seconds 5");
+                    float accelerating = 1f - tank.FuelLevelNormalized;
+                    Assert.InRange(accelerating, 0.09f, 0.11f);
+                    Play("press y");
+                    float before = tank.FuelLevelNormalized;
+                    Play("seconds 2.5");
+                    Assert.InRange(before - tank.FuelLevelNormalized, accelerating / 2f * 1.05f, accelerating / 2f * 1.15f);
+                    game.PlayerCar.GetFuelPickup();
+                    Assert.Equal(1f, tank.FuelLevelNormalized);
+                    game.PlayerCar.TutorialSetLowFuel();
+                    Assert.Equal(0.3f, tank.FuelLevelNormalized, 3);
+                }
+                finally
+                {
+                    EndInProcess();
+                }
+            }
+        }
+
+        [Fact]
+        public void ABoostUsesOneNitroForItsDurationAndPickupsAndUpgradesAddUses()
+        {
+            using (PlayerRun player = new PlayerRun())
+            {
+                Prepare(player);
+                try
+                {
+                    PlayerCar car = InProcess(player, "san_francisco_01").PlayerCar;
+                    int failed = 0;
+                    car.OnNitroFail += () => failed++;
+                    Assert.Equal(3, car.PropertyManager.RemainingNitroUses);
+                    Play("press y");
+                    Play("press y");
+                    Assert.True(car.IsNitroOn);
+                    Assert.Equal(2, car.PropertyManager.RemainingNitroUses);
+                    Play("seconds 3");
+                    Assert.False(car.IsNitroOn);
+                    Play("press y;seconds 3.1");
+                    Play("press y;seconds 3.1");
+                    Play("press y");
+                    Assert.Equal(0, car.PropertyManager.RemainingNitroUses);
+                    Assert.Equal(1, failed);
+                    car.GetNitroPickup();
+                    Assert.Contains("Nitro: 1", Program.Screen());
+                }
+                finally
+                {
+                    EndInProcess();
+                }
+                BaseCarPropertyManager upgraded = new BaseCarPropertyManager();
+                List<float> values = Enumerable.Repeat(0f, Enum.GetValues(typeof(UpgradeType)).Length).ToList();
+                values[(int)UpgradeType.NitroUses] = 1f;
+                upgraded.SetUpgradeValues(values);
+                upgraded.NitroData = ScriptableObject.CreateInstance<NitroEngineData>();
+                Assert.Equal(4, upgraded.RemainingNitroUses);
+            }
+        }
+
+        [Fact]
+        public void TheScoreIsThePrizeForThePlaceCoinsAndFuelAndOnlyABetterOneIsKept()
+        {
+            using (PlayerRun player = new PlayerRun())
+            {
+                Prepare(player, p => p.AddPlayerRaceToUserProfile(new PlayerRace(GameItemContainer.Instance.GetGameItem<Race>("death_valley_01"))));
+                try
+                {
+                    GameManager game = InProcess(player, "san_francisco_01");
+                    Drive(game, 0.3f, 10);
+                    Drive(game, 0.9f, 10);
+                    Drive(game, 0.9f);
+                    Assert.Equal(1, game.EndPlayerPosition);
+                    Assert.Equal(10, game.PrizeEarnedByPosition);
+                    Assert.Equal(Mathf.CeilToInt(game.PlayerCar.FuelTank.FuelLevelNormalized * 10), game.RemainingFuel);
+                    Assert.True(game.HasNewScoreRecord && game.HasNewTimeRecord);
+                    PlayerRace best = SavedRace(player, "san_francisco_01");
+                    Assert.Equal(new[] { 1, 10, 0, game.RemainingFuel }, new[] { best.BestPosition, best.TokensCollected, best.CoinsCollected, best.FuelRemaining });
+
+                    game = InProcess(player, "san_francisco_01");
+                    Drive(game, 1.1f);
+                    Drive(game, 1.1f);
+                    Assert.Equal(5, game.EndPlayerPosition);
+                    Assert.Equal(2, game.PrizeEarnedByPosition);
+                    Assert.False(game.HasNewScoreRecord);
+                    Assert.Equal(2 + game.RemainingFuel - 10 - best.FuelRemaining, game.PointsDiff);
+                    PlayerRace kept = SavedRace(player, "san_francisco_01");
+                    Assert.Equal(new[] { 1, 10, best.FuelRemaining, 2 }, new[] { kept.BestPosition, kept.TokensCollected, kept.FuelRemaining, kept.TimesRaced });
+
+                    game = InProcess(player, "death_valley_01");
+                    Drive(game, 0.3f, 10);
+                    Drive(game, 0.9f);
+                    Assert.Equal(20, game.PrizeEarnedByPosition);
+                    Assert.Equal(0, game.RemainingFuel);
+                }
+                finally
+                {
+                    EndInProcess();
+                }
             }
         }
     }
