@@ -5,7 +5,6 @@
  * code resolves the race from the scene name) is the same scene.
  */
 using System.Collections.Generic;
-using System.Linq;
 using com.branevia.retroracers.model.item.game.race;
 using UnityEngine;
 
@@ -26,7 +25,7 @@ public static partial class SceneTable
     private static IEnumerable<string> RaceScene()
     {
         yield return "Scene: RRScene";
-        yield return "Race: RRApplication GlobalConfiguration LevelManager SplineManager TrackManager";
+        yield return "Race: RRApplication GlobalConfiguration{\"PropCollisionFuelLoss\":5,\"CarCollisionFuelLoss\":1} LevelManager SplineManager TrackManager";
         yield return "Race/Resources: ResourceMapper{\"m_carModelList\":\"CarModelDataList_asset\"}";
         yield return "Player: CurveSampler CurvePosition CurveSamplerToTrack EnemyVisibilityVerifier";
         yield return "Track: TrackView PropView";
@@ -114,7 +113,7 @@ public static partial class SceneTable
         return Trigger(p_path, p_target, p_method, "") + " Branevia.HorizonChase.UINavigation.UIAction.UINavTriggerAction{\"m_target\":\"" + p_path + "\"}";
     }
 
-    /// <summary>A `_call_...` trigger whose click calls p_method(p_argument) on the object at p_target.</summary>
+    /// <summary>A trigger (such as the `_call_...` ones) whose click calls p_method(p_argument) on the object at p_target.</summary>
     private static string Trigger(string p_path, string p_target, string p_method, string p_argument)
     {
         return p_path + ": UnityEngine.EventSystems.EventTrigger{\"m_Delegates\":[{\"callback\":{\"m_PersistentCalls\":[{\"m_Target\":\"" + p_target
