@@ -3,7 +3,8 @@
  * - serialized fields get the defaults Unity's serializer leaves (lists, arrays and [Serializable]
  *   classes non-null, strings "");
  * - Resources.Load reads the game's data folder: `<path>.json` is an asset whose "$type" names its
- *   class and whose keys fill its serialized fields, `<path>.txt` is a TextAsset;
+ *   class and whose keys fill its serialized fields (a GameObject, i.e. a prefab, lists its
+ *   "components" and "children" instead; it stays out of the scene), `<path>.txt` is a TextAsset;
  * - a built scene's unassigned references are filled by one rule: a game component gets the
  *   scene's component of that type (created if there is none), an engine object gets a blank
  *   placeholder named after the field, a data asset is loaded by the name `<Owner>/<field>` or
@@ -36,6 +37,12 @@ namespace UnityEngine
             set { s_root = value; s_cache.Clear(); }
         }
 
+        /// <summary>Forgets the loaded assets (a fresh engine loads them again).</summary>
+        internal static void Reset()
+        {
+            s_cache.Clear();
+        }
+
         public static Object Load(string p_path)
         {
             Object asset;
@@ -53,10 +60,17 @@ namespace UnityEngine
             {
                 JsonData data = JsonMapper.ToObject(File.ReadAllText(file + ".json"));
                 Type type = Serializer.FindType((string)data["$type"]);
-                asset = type == typeof(GameObject) ? (Object)new GameObject(Path.GetFileName(p_path)) : (Object)Serializer.Create(type);
+                asset = type == typeof(GameObject) ? (Object)new GameObject(Path.GetFileName(p_path)) { m_isAsset = true, m_dontDestroy = true } : (Object)Serializer.Create(type);
                 asset.name = Path.GetFileName(p_path);
                 s_cache[p_path] = asset;
-                Serializer.Populate(asset, data, null);
+                if (asset is GameObject)
+                {
+                    BuildPrefab((GameObject)asset, data);
+                }
+                else
+                {
+                    Serializer.Populate(asset, data, null);
+                }
                 if (asset is ScriptableObject)
                 {
                     Runtime.Send(asset, "OnEnable");
@@ -69,6 +83,26 @@ namespace UnityEngine
                 s_cache[p_path] = asset;
             }
             return asset;
+        }
+
+        /// <summary>A prefab's object: its localPosition, its components ("$type" and fields) and its named children, alike.</summary>
+        private static void BuildPrefab(GameObject p_go, JsonData p_data)
+        {
+            if (p_data.Keys.Contains("localPosition"))
+            {
+                p_go.transform.localPosition = (Vector3)Serializer.Convert(p_data["localPosition"], typeof(Vector3), null);
+            }
+            for (int i = 0; p_data.Keys.Contains("components") && i < p_data["components"].Count; i++)
+            {
+                JsonData component = p_data["components"][i];
+                Serializer.Populate(p_go.AddComponent(Serializer.FindType((string)component["$type"])), component, null);
+            }
+            for (int i = 0; p_data.Keys.Contains("children") && i < p_data["children"].Count; i++)
+            {
+                GameObject child = new GameObject((string)p_data["children"][i]["name"]);
+                child.transform.SetParent(p_go.transform, false);
+                BuildPrefab(child, p_data["children"][i]);
+            }
         }
 
         public static T Load<T>(string p_path) where T : Object
@@ -97,11 +131,12 @@ namespace UnityEngine
             Type type;
             if (!s_types.TryGetValue(p_name, out type))
             {
-                // A short name prefers an engine or game object type (assets and components are), whatever else is loaded.
+                // A short name is looked up among the engine's and the game's types (assemblies built on the engine).
+                string engine = typeof(Object).Assembly.GetName().Name;
                 List<Type> types = AppDomain.CurrentDomain.GetAssemblies()
-                    .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
-                    .Where(t => t.FullName == p_name || t.Name == p_name).ToList();
-                type = types.FirstOrDefault(t => t.FullName == p_name) ?? types.FirstOrDefault(t => typeof(Object).IsAssignableFrom(t)) ?? types.FirstOrDefault();
+                    .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } }).ToList();
+                type = types.FirstOrDefault(t => t.FullName == p_name) ?? types.FirstOrDefault(t => t.Name == p_name
+                    && (t.Assembly == typeof(Object).Assembly || t.Assembly.GetReferencedAssemblies().Any(r => r.Name == engine)));
                 if (type == null)
                 {
                     throw new ArgumentException("Unknown asset type " + p_name);

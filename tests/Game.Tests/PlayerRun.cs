@@ -9,6 +9,15 @@ namespace Game.Tests
     {
         public readonly string SaveDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
+        /// <summary>
+        /// For a title scene run in this process: its startup (sign-in, then a profile load that may finish
+        /// frames later) counts as done, as on a later visit; the in-process tests load the profile themselves.
+        /// </summary>
+        public static void SkipStartup()
+        {
+            typeof(SplashScreenManager).GetField("m_played", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, true);
+        }
+
         public string Run(string p_commands, string p_language = null)
         {
             ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\"")
