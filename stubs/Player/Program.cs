@@ -3,6 +3,8 @@
  * scene and runs frames, driven by typed commands read from the keyboard or a piped file:
  *   frames N | seconds S          advance N frames, or S seconds of game time
  *   press KEY | hold KEY | release KEY   a key for one frame, or held until released
+ *   wait S                        S seconds of real time with no frame run, as between typed
+ *                                 commands (replies from the network arrive meanwhile)
  *   call Type.Method [args...]    what a button wired to that public handler does, on the
  *                                 active component of that type, during the next frame
  *   screen                        the scene's name and every active Text, by object name
@@ -62,6 +64,9 @@ public static class Program
             case "seconds":
             case "s":
                 RunFrames((int)Math.Ceiling(float.Parse(argument, CultureInfo.InvariantCulture) / Runtime.FrameStep));
+                break;
+            case "wait":
+                System.Threading.Thread.Sleep((int)(float.Parse(argument, CultureInfo.InvariantCulture) * 1000));
                 break;
             case "press":
                 Input.Hold(ParseKey(argument));

@@ -3,8 +3,10 @@
  * it: the carousel's cup pages (one a cup, named by its id, holding a button a city), the race
  * selection panels (one a city size, a card a race), the race UI data cache, the free cities of the
  * full-game offer (those of the cups that cost no tokens). Around them: the popup, car selection,
- * options with their control scheme, speed unit and language screens, and the gamepad prompt, each
- * with its navigation context; the triggers are the buttons that navigation clicks.
+ * options with their control scheme, speed unit, language and Facebook, the full-game offer and
+ * the gamepad prompt, each with its navigation context; each race card's friends' times, shown
+ * while logged in to Facebook for the selected card; the HUD's Google Play buttons. The triggers
+ * are the buttons that navigation clicks.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -27,9 +29,13 @@ public static partial class SceneTable
         yield return Q("Map: RRMap{'RaceUIDataCache':" + List(items.GetItemsOfType<Race>().Select(r => "RaceUIData/" + r.ItemId + "_ui")) + "}");
         yield return "Map/Resources: ResourceMapper";
         yield return Q("Map/F2P: F2PManager{'m_freeCups':" + List(cups.Where(c => c.TokenCost == 0).Select(c => c.ItemId)) + ",'m_freeCities':" + List(free)
-            + ",'m_freeRaces':" + List(items.GetItemsOfType<Race>().Where(r => free.Contains(r.CityId)).Select(r => r.ItemId)) + "}");
+            + ",'m_freeRaces':" + List(items.GetItemsOfType<Race>().Where(r => free.Contains(r.CityId)).Select(r => r.ItemId)) + ",'m_callTrigger':'Map/F2P/ShowUnlock'}");
+        yield return Q("Map/F2P/ShowUnlock: EventTrigger{'$on':{'PointerClick':['UnlockPopup:GameObject.SetActive true','UINavContextManager.ChangeContext UnlockPopup']}}");
         yield return "Environment: EnvironmentManager";
+        // The HUD's Google Play screens and the Facebook button: the bumpers (I, P) and the extra button (K).
         yield return "Hud: MapHudView";
+        yield return Button("Hud/Leaderboards", "'MapHudView.ShowLeaderboards'");
+        yield return Button("Hud/Achievements", "'MapHudView.ShowAchievements'");
 
         // The popup: Return clicks its Ok or Yes button, Escape its No.
         yield return Q("Popup: ModalManager{'m_modalView':{'Root':'Popup/Root','Title':'Popup/Root/Title','Description':'Popup/Root/Description','Animation':'Popup/Root',"
@@ -47,7 +53,7 @@ public static partial class SceneTable
         yield return Q("WorldMap: WorldMapView{'m_raceSelectionView':'RaceSelection','m_mapNavContext':'WorldMap','m_title':'WorldMap/Title/CupTitle','m_completion':'WorldMap/Title/CupCompletion',"
             + "'m_tokenCount':'WorldMap/Tokens','m_txtTokensToUnlockCup':'WorldMap/Blocked/TokenCost','m_snap':'WorldMap/Carousel','m_buttonActivator':'WorldMap/Carousel',"
             + "'m_mapAnimator':'WorldMap/Transition','m_goPopUpBlocked':'WorldMap/Blocked','m_uiPopUpBlocked':'WorldMap/Blocked','m_goTitle':'WorldMap/Title','m_uiTitle':'WorldMap/Title',"
-            + "'m_prevCupAction':'WorldMap/PrevCup','m_nextCupAction':'WorldMap/NextCup'} " + Context("WorldMap", "'OptionAction':'WorldMap/OptionsButton'", null, true));
+            + "'m_prevCupAction':'WorldMap/PrevCup','m_nextCupAction':'WorldMap/NextCup'} " + Context("WorldMap", "'OptionAction':'WorldMap/OptionsButton','ExtraAction':'WorldMap/FacebookButton','LeftBumperAction':'Hud/Leaderboards','RightBumperAction':'Hud/Achievements'", null, true));
         yield return "WorldMap/Title: UIAnimationComponent";
         yield return "WorldMap/Title/CupTitle: Text";
         yield return "WorldMap/Title/CupCompletion: Text";
@@ -57,6 +63,7 @@ public static partial class SceneTable
         yield return Q("WorldMap/Transition: Animator{'m_Controller':'Animators/WorldMap'} MapTransitionAnimatorEventListener");
         yield return Button("WorldMap/PrevCup", "'ScrollRectSnap.SnapLeft'");
         yield return Button("WorldMap/NextCup", "'ScrollRectSnap.SnapRight'");
+        yield return Button("WorldMap/FacebookButton", "'WorldMapView.OnFacebookClick'");
         yield return Button("WorldMap/OptionsButton", "['Options:GameObject.SetActive true','UINavContextManager.ChangeContext Options']");
         yield return "WorldMap/Carousel/Content: RectTransform";
         yield return Q("WorldMap/Carousel: ScrollRect{'m_Content':'WorldMap/Carousel/Content'} ScrollRectSnap{'m_snapTargets':["
@@ -86,10 +93,14 @@ public static partial class SceneTable
                 "'ConfirmAction':'RaceSelection/Go','CancelAction':'RaceSelection/Back'", cards.Select(c => c + "/Race")));
             foreach (string card in cards)
             {
-                string bound = "'Parent':'" + card + "/Race','NavControl':'" + card + "/Race','FacebookInfo':{'ScoreHolder':'" + card + "/Friends'}";
+                string friends = card + "/Race/Friends";
+                string bound = "'Parent':'" + card + "/Race','NavControl':'" + card + "/Race','FacebookInfo':{'Root':'" + friends + "','ScoreHolder':'" + friends + "'}";
                 yield return Q(card + (size == 1 ? ": BonusRaceComponent{'m_info':{" : ": NormalRaceComponent{'m_unlockedButton':{") + bound + "}}");
-                yield return Q(card + "/Race: RectTransform Toggle{'m_Group':'" + panel + "'} UINavControlToggle{'m_toggle':'" + card + "/Race','m_consumeConfirmEvent':false}");
-                yield return card + "/Friends: FacebookScoreHolder";
+                yield return Q(card + "/Race: RectTransform Toggle{'m_Group':'" + panel + "','$on':{'onValueChanged':'RaceToggleHelper.OnToggle'}} UINavControlToggle{'m_toggle':'" + card + "/Race','m_consumeConfirmEvent':false}"
+                    + " RaceToggleHelper{'Target':'" + friends + "'}");
+                yield return Q(friends + ": FacebookDependencyComponent{'m_showWhenLoggedIn':true} FacebookScoreHolder{'FriendReference':'" + friends + "/Row'}");
+                yield return "!" + friends + "/Row: FacebookScoreComponent";
+                yield return friends + "/Loading: FacebookLoadingComponent";
             }
         }
         yield return Button("RaceSelection/Go", "['CarSelection:GameObject.SetActive true','UINavContextManager.ChangeContext CarSelection']");
@@ -111,9 +122,9 @@ public static partial class SceneTable
         // Options: a row a setting (left off, right on; the secret ones once unlocked), then the screens for controls, speed unit and language.
         string[] settings = { "Music", "SFX", "Speech", "Secret/ClassicTune", "Secret/RetroMode" };
         string[] screens = { "Controls", "Units", "Language" };
-        yield return Q("!Options: OptionsView{'m_secretBar':'Options/Secret','m_classicTuneButton':'Options/Secret/ClassicTune','m_retroModeButton':'Options/Secret/RetroMode'"
+        yield return Q("!Options: OptionsView{'m_secretBar':'Options/Secret','m_facebookConnectButton':'Options/Facebook/Connect','m_facebookDisconnectButton':'Options/Facebook/Disconnect','m_classicTuneButton':'Options/Secret/ClassicTune','m_retroModeButton':'Options/Secret/RetroMode'"
             + string.Concat(settings.Select(s => ",'m_" + Setting(s) + "OnTrigger':'Options/" + s + "/On','m_" + Setting(s) + "OffTrigger':'Options/" + s + "/Off'"))
-            + "} " + Context("Options", "'CancelAction':'Options/Back'", settings.Select(s => "Options/" + s).Concat(screens.Select(s => "Options/" + s + "Button"))));
+            + "} " + Context("Options", "'CancelAction':'Options/Back'", settings.Select(s => "Options/" + s).Concat(screens.Select(s => "Options/" + s + "Button")).Append("Options/Facebook")));
         yield return "!Options/Secret: RectTransform";
         foreach (string setting in settings)
         {
@@ -125,6 +136,10 @@ public static partial class SceneTable
             yield return Q((on ? "!" : "") + path + "/Off: EventTrigger{'$on':{'PointerClick':'" + path + ":Toggle.set_isOn true'}} UINavSetToggleAction{'m_toggle':'" + path + "','m_value':false}");
         }
         yield return Button("Options/Back", "['Options:GameObject.SetActive false','WorldMapView.ActivateNavContext']");
+        // The Facebook row: Return presses whichever of connect and disconnect is shown (logged out at first).
+        yield return Q("Options/Facebook: UINavControl{'m_actionGroup':{'ConfirmAction':'Options/Facebook'}} UINavActionComposite{'m_actions':['Options/Facebook/Connect','Options/Facebook/Disconnect']}");
+        yield return Button("Options/Facebook/Connect", "'OptionsView.OnFacebookConnectPressed'");
+        yield return "!" + Button("Options/Facebook/Disconnect", "'OptionsView.OnFacebookDisconnectPressed'");
         foreach (string screen in screens)
         {
             string context = new[] { "ControlSelection", "UnitSelection", "LanguageSelection" }[System.Array.IndexOf(screens, screen)];
@@ -150,6 +165,11 @@ public static partial class SceneTable
         {
             yield return Choice("Options/Language/" + language, "Options/Language", "LanguageView.On" + language + "Change");
         }
+
+        // The full-game offer F2PManager opens for a city outside the free game: Return buys, Escape closes.
+        yield return Q("!UnlockPopup: UnlockPopupView " + Context("UnlockPopup", "'ConfirmAction':'UnlockPopup/Buy','CancelAction':'UnlockPopup/Close'"));
+        yield return Button("UnlockPopup/Buy", "['UnlockPopupView.OnBuyClick','UnlockPopup:GameObject.SetActive false','WorldMapView.ActivateNavContext']");
+        yield return Button("UnlockPopup/Close", "['UnlockPopup:GameObject.SetActive false','WorldMapView.ActivateNavContext']");
 
         // The gamepad prompt and its "connecting" popup, shown and hidden through its call triggers.
         yield return "Gamepad: GamepadModalView";

@@ -13,16 +13,16 @@ namespace Game.Tests
     public class MapSceneTests
     {
         // Title, then the start button; the map is up.
-        private const string MAP = "seconds 2;call TitleScreenFunctions.LoadMapDelayed 0;frames 3";
+        internal const string MAP = "seconds 2;call TitleScreenFunctions.LoadMapDelayed 0;frames 3";
 
         // A fresh profile's map once its cup reveal and tutorial popup are acknowledged with Return.
-        private const string READY = MAP + ";seconds 4;press enter;seconds 1;press enter;seconds 1";
+        internal const string READY = MAP + ";seconds 4;press enter;seconds 1;press enter;seconds 1";
 
         /// <summary>
         /// Commits a profile as the game would leave it: the given races won first with every coin and
         /// half the fuel, validated; the cup reveal and first tutorial popup seen, the others too unless p_newPopups.
         /// </summary>
-        private static void Prepare(PlayerRun p_player, bool p_newPopups, params string[] p_wins)
+        internal static void Prepare(PlayerRun p_player, bool p_newPopups, params string[] p_wins)
         {
             UserProfilePersistence persistence = Load(p_player);
             foreach (string id in p_wins)
@@ -58,7 +58,7 @@ namespace Game.Tests
         }
 
         /// <summary>Runs the player's commands in this process (the profile as stored), then checks the scene; the engine is reset after.</summary>
-        private static void InProcess(PlayerRun p_player, string p_commands, Action p_check)
+        internal static void InProcess(PlayerRun p_player, string p_commands, Action p_check)
         {
             Load(p_player);
             Runtime.Reset();

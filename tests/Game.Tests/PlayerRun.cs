@@ -9,7 +9,7 @@ namespace Game.Tests
     {
         public readonly string SaveDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
-        public string Run(string p_commands, string p_language = null)
+        public string Run(string p_commands, string p_language = null, string p_resources = null)
         {
             ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\"")
             {
@@ -22,6 +22,10 @@ namespace Game.Tests
             if (p_language != null)
             {
                 info.Environment["GAME_LANGUAGE"] = p_language;
+            }
+            if (p_resources != null)
+            {
+                info.Environment["GAME_RESOURCES"] = p_resources;
             }
             using (Process process = Process.Start(info))
             {

@@ -10,7 +10,9 @@ using Branevia.hcapi.model.response.leaderboard;
 using Branevia.hcapi.services;
 using Branevia.hcapi.services.util;
 using Branevia.HorizonChase.Telemetry.Helper;
+using com.branevia.platform;
 using com.branevia.retroracers.model.item.game.race;
+using com.branevia.retroracers.model.item.player.race;
 using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.Analytics;
@@ -21,8 +23,9 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The online services, in-process through the game's own classes on scenes built from scene-table
-    /// lines, with a fresh engine and nobody signed in at the start of each test.
+    /// The online services: the map's service jobs through the player, then the rules in-process through
+    /// the game's own classes on scenes built from scene-table lines, with a fresh engine and nobody signed
+    /// in at the start of each test.
     /// </summary>
     public class ServicesTests : IDisposable
     {
@@ -105,12 +108,105 @@ namespace Game.Tests
             }
         }
 
+        // The races of the free cup: won, their tokens open Greece's first city.
+        private static readonly string[] CALIFORNIA = { "tutorial_01", "san_francisco_01", "san_francisco_02", "death_valley_01" };
+
+        // The map with its cup page of Greece shown.
+        private const string GREECE = MapSceneTests.MAP + ";seconds 1;call ScrollRectSnap.SnapTo 1;seconds 1.5";
+
+        [Fact]
+        public void TheHudsButtonsShowTheLeaderboardsAndTheAchievementReportedOnTheWayToTheMap()
+        {
+            // Every race won but the last, whose win the next validation notes: the game is finished.
+            MapSceneTests.Prepare(m_player, false, CALIFORNIA.Concat(new[] { "athens_01", "athens_02" }).ToArray());
+            PlayerItemContainer.Instance.GetPlayerItemByTypeId<PlayerRace>("athens_03").BestPosition = 1;
+            UserProfilePersistence.Instance.CommitProfile();
+
+            // I and P: the bumpers, the HUD's leaderboards and achievements buttons.
+            string output = m_player.Run(MapSceneTests.MAP + ";seconds 1;press i;frames 4;press p;frames 4");
+            Assert.Contains("] Leaderboards of ", output);
+            Assert.Matches("Achievements of [^\\n]*: " + HCAndroidConstants.achievement_barrys_legacy + " = 100%;", output);
+        }
+
         [Fact]
         public void TheMapsFacebookButtonLogsInAndFetchesTheFriends()
         {
-            string output = m_player.Run("seconds 2;call TitleScreenFunctions.LoadMapDelayed 0;seconds 3;call WorldMapView.OnFacebookClick;seconds 1");
+            // K: the map's Facebook button.
+            string output = m_player.Run(MapSceneTests.READY + ";press k;seconds 1");
             Assert.Contains("[Facebook] Logging in local user 100000000000001 with permissions public_profile,email,user_friends", output);
             Assert.Contains("\"first_name\":\"Bruna\"", output.Substring(output.IndexOf("[Facebook] GET /me?fields=id,first_name,friends")));
+        }
+
+        [Fact]
+        public void TheOptionsFacebookRowConnectsAndOnceReopenedDisconnects()
+        {
+            string output = m_player.Run(MapSceneTests.READY + ";press o;frames 4" + string.Concat(Enumerable.Repeat(";press down;frames 4", 7))
+                + ";press enter;seconds 1;press esc;frames 4;press o;frames 4;press enter;seconds 1");
+            string connected = "[Facebook] Logging in local user 100000000000001";
+            Assert.True(output.IndexOf(connected) >= 0 && output.IndexOf("[Facebook] Logged out user 100000000000001") > output.IndexOf(connected), output);
+        }
+
+        [Fact]
+        public void ACityOutsideTheFreeGameOpensTheOfferWhosePurchaseTheStoreRefuses()
+        {
+            MapSceneTests.Prepare(m_player, false, CALIFORNIA);
+            // Athens, then the offer's buy button, then Athens again.
+            string output = m_player.Run(GREECE + ";press enter;frames 4;press enter;seconds 1;press enter;frames 4;screen");
+            Assert.Contains("[F2PManager] Buying product...", output);
+            Assert.Contains("[F2PManager]     FAILED", output);
+            Assert.DoesNotContain("RaceName", output);
+            Assert.DoesNotContain("PURCHASED", output);
+        }
+
+        [Fact]
+        public void WhenTheStoreAnswersPaidTheOfferOpensTheCityAndTheNextStartRestoresIt()
+        {
+            MapSceneTests.Prepare(m_player, false, CALIFORNIA);
+            try
+            {
+                Billing.TestOnlyAnswerPaid = true;
+                // Athens, buy, the "unlocked" popup acknowledged, Athens again.
+                MapSceneTests.InProcess(m_player, GREECE + ";press enter;frames 4;press enter;seconds 1;press enter;seconds 1;press enter;frames 4", () =>
+                {
+                    Assert.Contains("RaceName: Athens 1", Program.Screen());
+                    Assert.Contains("[F2PManager]     PURCHASED!", Log);
+                    Assert.True(UserProfilePersistence.Instance.UserProfile.UnlockedFullGame);
+
+                    UserProfilePersistence.Instance.SetUnlockedFullGame(false);
+                    Runtime.LoadScene("map");
+                    RunUntil(() => Log.Contains("[F2PManager]     RESTORED"));
+                    Assert.True(UserProfilePersistence.Instance.UserProfile.UnlockedFullGame);
+                });
+            }
+            finally
+            {
+                Billing.TestOnlyAnswerPaid = false;
+            }
+        }
+
+        [Fact]
+        public void FriendsTimesKeptByTheServerComeBackAsRowsOnTheRaceCardAfterAFacebookLogin()
+        {
+            using (LeaderboardServerRun server = new LeaderboardServerRun())
+            {
+                MapSceneTests.Prepare(m_player, false, "san_francisco_01");
+                // A friend's time sent from his device, and the player's own as the results screen sends it.
+                GoogleCloudSettingsProvider.Settings.AppAddress = server.Address;
+                LogInToFacebook();
+                ReturnWS friend = null;
+                Send(GoogleCloudSettingsProvider.Settings, new SetScoreRequest(FRIEND, "token-" + FRIEND, "san_francisco_02", 80500, "fury", "Android"), r => friend = r);
+                bool scoreSet = false;
+                FacebookManager.Instance.OnScoreSet = () => scoreSet = true;
+                StaticData.Race = GameItemContainer.Instance.GetGameItem<Race>("san_francisco_02");
+                FacebookManager.Instance.SetScore(new GameObject("Results"), 83.45);
+                RunUntil(() => scoreSet && friend != null);
+
+                // The map, K (Facebook), then San Francisco: its card of the race not played yet asks the server.
+                string output = m_player.Run(MapSceneTests.MAP + ";seconds 1;press k;seconds 1;press enter;frames 4;wait 1;frames 4;wait 1;frames 4;screen", null, server.GameResources);
+                string card = output.Substring(output.LastIndexOf("[scene map]")).Replace("\r", "");
+                Assert.Contains("m_txtName: Bruna\nm_txtMinutes: 01'\nm_txtSeconds: 20''\nm_txtMilliseconds: 50\nm_txtPosition: 1\n", card);
+                Assert.Contains("m_txtName: Alex\nm_txtMinutes: 01'\nm_txtSeconds: 23''\nm_txtMilliseconds: 45\nm_txtPosition: 2\n", card);
+            }
         }
 
         [Fact]
@@ -227,40 +323,6 @@ namespace Game.Tests
             Program.Execute("call OptionsView.OnFacebookDisconnectPressed");
             Assert.False(FacebookManager.Instance.IsLoggedIn);
             Assert.False(UserProfilePersistence.Instance.UserProfile.IsLoggedToFacebook);
-            Assert.NotNull(Runtime.GameObjects.FirstOrDefault(g => g.name == "m_facebookConnectButton" && g.activeSelf));
-        }
-
-        [Fact]
-        public void ARaceTimeReachesTheServerAndComesBackAsARowBesideTheFriends()
-        {
-            using (LeaderboardServerRun server = new LeaderboardServerRun())
-            {
-                GoogleCloudSettingsProvider.Settings.AppAddress = server.Address;
-                LoadProfile();
-                LogInToFacebook("Card: FacebookScoreHolder{\"FriendReference\":\"Card/Row\"}", "!Card/Row: FacebookScoreComponent", "Card/Loading: FacebookLoadingComponent");
-                // A friend's time, sent from his device.
-                ReturnWS friend = null;
-                Send(GoogleCloudSettingsProvider.Settings, new SetScoreRequest(FRIEND, "token-" + FRIEND, "athens_02", 80500, "fury", "Android"), r => friend = r);
-                RunUntil(() => friend != null);
-
-                GameObject card = GameObject.Find("Card");
-                bool scoreSet = false;
-                FacebookManager.Instance.OnScoreSet = () => scoreSet = true;
-                StaticData.Race = GameItemContainer.Instance.GetGameItem<Race>("athens_02");
-                FacebookManager.Instance.SetScore(card, 83.45);
-                RunUntil(() => scoreSet);
-
-                FacebookScoreHolder holder = card.GetComponent<FacebookScoreHolder>();
-                bool listed = false;
-                holder.OnLeaderboardSet += () => listed = true;
-                holder.SetupFacebookLeaderboard("athens_02");
-                RunUntil(() => listed);
-                Program.Execute("frames 1");
-                string screen = Program.Screen();
-                Assert.Contains("m_txtName: Bruna\nm_txtMinutes: 01'\nm_txtSeconds: 20''\nm_txtMilliseconds: 50\nm_txtPosition: 1\n", screen.Replace("\r", ""));
-                Assert.Contains("m_txtName: Alex\nm_txtMinutes: 01'\nm_txtSeconds: 23''\nm_txtMilliseconds: 45\nm_txtPosition: 2\n", screen.Replace("\r", ""));
-                Assert.Null(GameObject.Find("Card/Loading"));
-            }
         }
 
         [Fact]
@@ -297,36 +359,6 @@ namespace Game.Tests
         {
             GameObject host = new GameObject("host");
             return new HorizonChaseServices(p_settings, host.AddComponent<WebRequestHelper>()).setScore(p_request, p_onReply);
-        }
-
-        [Fact]
-        public void TheFullGameIsNeverBoughtUnlessTheStoreAnswersPaidAndThenRestores()
-        {
-            LoadProfile();
-            UserProfilePersistence.Instance.SetUnlockedFullGame(false);
-            string[] map = { "Map: RRMap", "Map/Store: F2PManager", "Popup: UnlockPopupView" };
-            LoadScene(map);
-            RunUntil(() => Log.Contains("Restore found 0 completed transactions"));
-            Program.Execute("call UnlockPopupView.OnBuyClick");
-            RunUntil(() => Log.Contains("[F2PManager]     FAILED"));
-            Assert.False(UserProfilePersistence.Instance.UserProfile.UnlockedFullGame);
-
-            try
-            {
-                Billing.TestOnlyAnswerPaid = true;
-                Program.Execute("call UnlockPopupView.OnBuyClick");
-                RunUntil(() => Log.Contains("[F2PManager]     PURCHASED!"));
-                Assert.True(UserProfilePersistence.Instance.UserProfile.UnlockedFullGame);
-
-                UserProfilePersistence.Instance.SetUnlockedFullGame(false);
-                LoadScene(map);
-                RunUntil(() => Log.Contains("[F2PManager]     RESTORED"));
-                Assert.True(UserProfilePersistence.Instance.UserProfile.UnlockedFullGame);
-            }
-            finally
-            {
-                Billing.TestOnlyAnswerPaid = false;
-            }
         }
     }
 }
