@@ -18,7 +18,7 @@ namespace Game.Tests
             typeof(SplashScreenManager).GetField("m_played", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, true);
         }
 
-        public string Run(string p_commands, string p_language = null)
+        public string Run(string p_commands, string p_language = null, string p_resources = null)
         {
             ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\"")
             {
@@ -31,6 +31,10 @@ namespace Game.Tests
             if (p_language != null)
             {
                 info.Environment["GAME_LANGUAGE"] = p_language;
+            }
+            if (p_resources != null)
+            {
+                info.Environment["GAME_RESOURCES"] = p_resources;
             }
             using (Process process = Process.Start(info))
             {
