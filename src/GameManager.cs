@@ -83,8 +83,6 @@ public class GameManager : MonoBehaviour
 
     private void OnDestroy()
     {
-        if (m_playerCar == null || m_playerCar.CarEngine == null)
-            return;
         m_playerCar.OnLapChange -= HandlePlayerLapChange;
         m_playerCar.CarEngine.OnOutOfFuel -= OutOfFuelEndGame;
     }

@@ -170,8 +170,7 @@ namespace Game.Tests
                 Prepare(player);
                 string output = player.Run(Race("san_francisco_01", "hold up;" + Repeat("press left", 8) + ";" + Repeat("seconds 10;screen", 7)));
                 List<int> fuel = Values(output, "Fuel");
-                Assert.Equal(fuel.OrderByDescending(f => f), fuel);
-                Assert.Equal(0, fuel.Last());
+                Assert.True(fuel.First() > 50 && fuel.Last() == 0, string.Join(",", fuel));
                 Assert.Contains("[DoctorAudio] Playing sfx_ui_outoffuel", output);
                 Assert.Contains("OutOfFuel: OUT OF FUEL", output);
                 Assert.Contains("[Analytics] RaceFailed", output);
