@@ -4,6 +4,7 @@
  * the board shows the buttons that leave the race instead. The race's rewards mark shows only
  * when the race gave rewards.
  */
+using Branevia.HorizonChase.UINavigation.Context;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -24,10 +25,11 @@ public class CarRewardsComponent : MonoBehaviour
     [SerializeField]
     private UpgradeRewardsComponent m_upgradeRewardsBoard;
 
+    private bool m_hasUpgrade;
+
     public void SetNextButton(bool p_hasUpgrade, bool p_hasRewards)
     {
-        m_goNextButton.SetActive(p_hasUpgrade);
-        m_goLeaveButtons.SetActive(!p_hasUpgrade);
+        m_hasUpgrade = p_hasUpgrade;
         m_goRewardsInfo.SetActive(p_hasRewards);
     }
 
@@ -41,6 +43,13 @@ public class CarRewardsComponent : MonoBehaviour
         CarModel v_car = GameItemContainer.Instance.GetGameItem<CarModel>(p_carId);
         m_txtCarName.text = v_car != null ? v_car.Name : p_carId;
         m_imgCar.texture = Resources.Load(string.Format("car_previews/{0}", p_carId)) as Texture;
+    }
+
+    private void OnEnable()
+    {
+        m_goNextButton.SetActive(m_hasUpgrade);
+        m_goLeaveButtons.SetActive(!m_hasUpgrade);
+        HudController.ChangeNavContext(UINavContextId.CarUnlockedScreen);
     }
 
     public void OnNextClick()

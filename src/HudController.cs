@@ -174,7 +174,6 @@ public class HudController : BaseController
         if (v_profile.ShouldLoadCongratsScene())
         {
             StaticData.CongratulationsCupId = v_profile.GetPendingCongrats();
-            v_profile.SetCongratsGiven(StaticData.CongratulationsCupId);
             LoadingManager.LoadScene(EProjectScene.Congratulations, 0f, false);
         }
         else if (v_profile.ShouldLoadGameOverScene() && !v_profile.HasShownCreditsBeforeGameOver())

@@ -2,12 +2,13 @@
  * Rewards board of the results screen: the race title, the points gained over the previous best,
  * the pro score and new record marks, and one counter each for position tokens, coins, fuel and
  * the total. When the board opens the counters count up one after another; then the player's
- * token total is refreshed through OnUpdatePlayerScore. A click skips the counting. Its next
- * button leads to the unlocked car or the pending upgrade; with neither, the board shows the
- * buttons that leave the race instead.
+ * token total is refreshed through OnUpdatePlayerScore. A click skips the counting, and so does
+ * leaving the board before it ends. Its next button leads to the unlocked car or the pending
+ * upgrade; with neither, the board shows the buttons that leave the race instead.
  */
 using System;
 using System.Collections;
+using Branevia.HorizonChase.UINavigation.Context;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -45,6 +46,7 @@ public class RewardsComponent : MonoBehaviour
     private UpgradeRewardsComponent m_upgradeRewardsBoard;
 
     private bool m_hasProScore;
+    private bool m_counted;
     private MonoBehaviour m_nextBoard;
 
     public void SetTitle(string p_raceName)
@@ -92,12 +94,14 @@ public class RewardsComponent : MonoBehaviour
     public void SetBackButton(bool p_hasUpgrade, bool p_hasCarUnlock)
     {
         m_nextBoard = p_hasCarUnlock ? m_carRewardsBoard : p_hasUpgrade ? (MonoBehaviour)m_upgradeRewardsBoard : null;
-        m_goNextButton.SetActive(m_nextBoard != null);
-        m_goLeaveButtons.SetActive(m_nextBoard == null);
     }
 
     public void OnNextClick()
     {
+        if (!m_counted)
+        {
+            OnSkipClick();
+        }
         gameObject.SetActive(false);
         m_nextBoard.gameObject.SetActive(true);
     }
@@ -115,6 +119,9 @@ public class RewardsComponent : MonoBehaviour
 
     private void OnEnable()
     {
+        m_goNextButton.SetActive(m_nextBoard != null);
+        m_goLeaveButtons.SetActive(m_nextBoard == null);
+        HudController.ChangeNavContext(UINavContextId.RewardsScreen);
         StartCoroutine(CountCR());
     }
 
@@ -139,6 +146,7 @@ public class RewardsComponent : MonoBehaviour
 
     private void FinishCounting()
     {
+        m_counted = true;
         m_totalElement.CheckProScoreTotalColor();
         OnUpdatePlayerScore.SafeCall();
     }

@@ -1,10 +1,12 @@
 /*
  * Upgrade board of the results screen: the race title and the upgrades the player does not own
  * yet, one label each. Installing one hands it to the results controller (which adds it to the
- * profile and clears the pending flag), shows the installed mark and plays its clip on the
- * results view's Animation. The race's rewards mark shows only when the race gave rewards.
+ * profile and clears the pending flag), keeps the profile, shows the installed mark and plays its
+ * clip on the results view's Animation. The race's rewards mark shows only when the race gave
+ * rewards. It is the last board: the buttons that leave the race show with it.
  */
 using System.Collections.Generic;
+using Branevia.HorizonChase.UINavigation.Context;
 using com.branevia.platform;
 using com.branevia.retroracers.model.item.game.upgrade;
 using UnityEngine;
@@ -22,6 +24,8 @@ public class UpgradeRewardsComponent : MonoBehaviour
     private GameObject m_goInstalled;
     [SerializeField]
     private GameObject m_goRewardsInfo;
+    [SerializeField]
+    private GameObject m_goLeaveButtons;
 
     private Animation m_animation;
     private List<Upgrade> m_offeredUpgrades = new List<Upgrade>();
@@ -60,6 +64,12 @@ public class UpgradeRewardsComponent : MonoBehaviour
         m_goRewardsInfo.SetActive(p_showRewards);
     }
 
+    private void OnEnable()
+    {
+        m_goLeaveButtons.SetActive(true);
+        HudController.ChangeNavContext(UINavContextId.UpgradeUnlockedScreen);
+    }
+
     /// <summary>
     /// Installs the offered upgrade at p_index (the order of the labels); one per board.
     /// </summary>
@@ -71,6 +81,7 @@ public class UpgradeRewardsComponent : MonoBehaviour
         }
 
         RRApplication.Instance.UI.ResultsRewards.OnInstallClick(m_offeredUpgrades[p_index]);
+        UserProfilePersistence.Instance.CommitProfile();
         m_goInstalled.SetActive(true);
         m_animation.Play(s_installedClip);
     }

@@ -5,6 +5,7 @@
  * code resolves the race from the scene name) is the same scene.
  */
 using System.Collections.Generic;
+using System.Linq;
 using com.branevia.retroracers.model.item.game.race;
 using UnityEngine;
 
@@ -69,7 +70,7 @@ public static partial class SceneTable
         yield return Trigger("UI/_call_lastlap_positive", hud + "/LapInfo", "Play", "lastlap_positive");
         yield return Trigger("UI/_call_lastlap_neutral", hud + "/LapInfo", "Play", "lastlap_neutral");
 
-        // The co-driver's bubbles, the pause menu and its confirmation, the results board.
+        // The co-driver's bubbles, the pause menu and its confirmation.
         yield return "UI/SpeechView: SpeechView{\"m_leftSpeech\":\"UI/SpeechView/Left\",\"m_rightSpeech\":\"UI/SpeechView/Right\",\"m_txtLeft\":\"UI/SpeechView/Left/SpeechLeft\",\"m_txtRight\":\"UI/SpeechView/Right/SpeechRight\"}";
         yield return "!UI/SpeechView/Left: UIAnimationComponent";
         yield return "!UI/SpeechView/Right: UIAnimationComponent";
@@ -87,17 +88,80 @@ public static partial class SceneTable
         yield return KeyAction("UI/ConfirmationModal/YesKey", "UI/ConfirmationModal", "OnYesClick");
         yield return KeyAction("UI/ConfirmationModal/NoKey", "UI/ConfirmationModal", "OnNoClick");
         yield return "UI/ConfirmationModal/Title: Text";
-        yield return "!UI/ResultsAndRewards: ResultsRewardsView";
-        yield return "UI/ResultsAndRewards/Results: ResultsComponent";
-        yield return "UI/ResultsAndRewards/Rewards: RewardsComponent{\"m_positionElement\":\"UI/ResultsAndRewards/Rewards/Position\",\"m_coinsElement\":\"UI/ResultsAndRewards/Rewards/Coins\",\"m_totalElement\":\"UI/ResultsAndRewards/Rewards/Total\"}";
-        foreach (string element in new[] { "Position: RewardsElement", "Coins: RewardsElement", "Total: RewardsElement", "Fuel: FuelRewardsElement" })
+        foreach (string line in ResultsLines())
         {
-            yield return "UI/ResultsAndRewards/Rewards/" + element;
+            yield return line;
         }
-        yield return "UI/ResultsAndRewards/CarRewards: CarRewardsComponent";
-        yield return "UI/ResultsAndRewards/UpgradeRewards: UpgradeRewardsComponent";
-        yield return "UI/ResultsAndRewards/Facebook: FacebookScoreHolder";
         yield return "!UI/EasterEggHeart: Text{\"text\":\"<3\"}";
+    }
+
+    /// <summary>
+    /// The results and rewards: a board at a time, each with its navigation context (Return clicks its
+    /// Next, the arrows pick a leave button, k shares, o logs in to Facebook); the leave buttons show
+    /// with the last board. Offline the score list holds the player's row; logged in, the friends' times.
+    /// </summary>
+    private static IEnumerable<string> ResultsLines()
+    {
+        const string rr = "UI/ResultsAndRewards";
+        // The friends' list holder comes first: awake before the view asks it for the race's list.
+        yield return Q("!" + rr + ": FacebookScoreHolder{'FriendReference':'" + rr + "/Results/Friends/Row'} ResultsRewardsView{'m_totalNumberOfTokens':'" + rr + "/Tokens'} Animation");
+        yield return rr + "/Tokens: Text";
+        string[] leave = { rr + "/Leave/NextRace", rr + "/Leave/Map", rr + "/Leave/Retry" };
+        string[][] boards =
+        {
+            new[] { "Results", "ResultsComponent", "ResultsScreen", "'m_txtPosition':'~Place','m_txtPositionSuffix':'~PlaceSuffix','m_txtTime':'~RaceTime','m_txtLeaderboardHeader':'~Track','m_scoreTemplate':'~Scores/Row',",
+                "Place", "PlaceSuffix", "RaceTime", "Track" },
+            new[] { "Rewards", "RewardsComponent", "RewardsScreen", "'m_txtCoinPlusValue':'~Gain','m_txtPosition':'~Place','m_goProScore':'~ProScore','m_goNewRecord':'~NewRecord','m_positionElement':'~PositionTokens','m_coinsElement':'~Coins','m_fuelElement':'~FuelLeft','m_totalElement':'~Total',",
+                "Gain", "Place", "ProScore{'text':'PRO SCORE'}", "NewRecord{'text':'NEW RECORD'}" },
+            new[] { "CarRewards", "CarRewardsComponent", "CarUnlockedScreen", "'m_txtCarName':'~NewCar',", "NewCar" },
+            new[] { "UpgradeRewards", "UpgradeRewardsComponent", "UpgradeUnlockedScreen", "'m_txtUpgrades':['~Upgrade0','~Upgrade1','~Upgrade2'],'m_goInstalled':'~Installed',", "Installed{'text':'INSTALLED'}" },
+        };
+        foreach (string[] board in boards)
+        {
+            string path = rr + "/" + board[0];
+            bool last = board[0] == "UpgradeRewards";
+            yield return Q(path + ": " + board[1] + "{" + board[3].Replace("~", path + "/") + (last ? "" : "'m_goNextButton':'" + path + "/Next',")
+                + "'m_goLeaveButtons':'" + rr + "/Leave'} " + Context(board[2], (last ? "" : "'ConfirmAction':'" + path + "/Next',") + "'ExtraAction':'" + rr + "/Share'"
+                + (board[0] == "Results" ? ",'OptionAction':'" + path + "/Scores/Login'" : ""), last ? new[] { path + "/Upgrade0", path + "/Upgrade1", path + "/Upgrade2" }.Concat(leave) : leave));
+            if (!last)
+            {
+                yield return Button(path + "/Next", "'" + board[1] + ".OnNextClick'") + Q(" Text{'text':'NEXT'}");
+            }
+            foreach (string text in board.Skip(4))
+            {
+                yield return Q(path + "/" + (text.Contains("{") ? text.Insert(text.IndexOf('{'), ": Text") : text + ": Text"));
+            }
+        }
+
+        // The rewards' counters, the upgrades to pick, the score lists, the share and leave buttons.
+        foreach (string[] element in new[] { new[] { "PositionTokens", "sfx_ui_positionpoints_shine" }, new[] { "Coins", "sfx_ui_trackcoinscaught_shine" }, new[] { "FuelLeft", "" }, new[] { "Total", "sfx_ui_positionpoints_shine" } })
+        {
+            string path = rr + "/Rewards/" + element[0];
+            yield return Q(path + ": Text " + (element[0] == "FuelLeft" ? "FuelRewardsElement" : "RewardsElement") + "{'m_txtEarnedAmount':'" + path + "','m_txtTotalAmount':'" + path + "Of','m_incrementSound':'sfx_ui_positionpoints','m_totalEarnedSound':'" + element[1] + "'}");
+            yield return path + "Of: Text";
+        }
+        for (int i = 0; i < 3; i++)
+        {
+            yield return Pick(rr + "/UpgradeRewards/Upgrade" + i, "UpgradeRewardsComponent.OnInstallClick " + i, "");
+        }
+        yield return rr + "/Results/Scores: FacebookDependencyComponent";
+        yield return "!" + rr + "/Results/Scores/Row: FacebookScoreComponent";
+        yield return Button(rr + "/Results/Scores/Login", "'ResultsRewardsView.OnFacebookClick'") + Q(" Text{'text':'FACEBOOK'}");
+        yield return Q(rr + "/Results/Friends: FacebookDependencyComponent{'m_showWhenLoggedIn':true,'m_activateOnLogin':true}");
+        yield return "!" + rr + "/Results/Friends/Row: FacebookScoreComponent";
+        yield return rr + "/Results/Friends/Loading: Text{\"text\":\"loading\"} TextLocalize FacebookLoadingComponent";
+        yield return Button(rr + "/Share", "'ResultsRewardsView.OnShareClick'") + Q(" Text{'text':'SHARE'}");
+        yield return Trigger("UI/_call_results_after_share", rr, "Play", "share_out");
+        yield return rr + "/Leave: RectTransform";
+        yield return Pick(leave[0], "HudView.OnNextResultsClick", "NEXT RACE");
+        yield return Pick(leave[1], "HudView.OnMapResultsClick", "MAP");
+        yield return Pick(leave[2], "HudView.OnRetryClick", "RETRY");
+    }
+
+    /// <summary>A labelled button of a context's controls: Return on it (or a click) runs p_handler.</summary>
+    private static string Pick(string p_path, string p_handler, string p_label)
+    {
+        return Q(p_path + ": Text{'text':'" + p_label + "'} EventTrigger{'$on':{'PointerClick':'" + p_handler + "'}} UINavControlTrigger{'m_targetEventTrigger':'" + p_path + "','m_eventsToTriggerOnCofirm':['PointerClick']}");
     }
 
     /// <summary>A view's keyboard navigation context and its default actions (JSON by key).</summary>
