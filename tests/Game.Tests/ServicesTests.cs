@@ -1,3 +1,4 @@
+using LitJson;
 using System;
 using Stopwatch = System.Diagnostics.Stopwatch;
 using System.Linq;
@@ -214,15 +215,21 @@ namespace Game.Tests
         {
             SignIn();
             LoadProfile();
+            PlayerItemValidator.Validate(false);
             UserProfilePersistence.Instance.SetHasPlayedTutorial(true);
             UserProfilePersistence.Instance.CommitProfile();
             RunUntil(() => Log.Contains("[GooglePlayPersistenceProvider] Game successfully saved."));
-            // This device's own copy: another language, the tutorial not played.
-            new PlayerPrefsPersistenceProvider().Save(new UserProfile { SelectedLanguage = "fr" }, null);
+            // This device's own copy: the same items, another language, the tutorial not played.
+            UserProfile local = JsonMapper.ToObject<UserProfile>(JsonMapper.ToJson(UserProfilePersistence.Instance.UserProfile));
+            local.SelectedLanguage = "fr";
+            local.HasPlayedTutorial = false;
+            new PlayerPrefsPersistenceProvider().Save(local, null);
 
-            string output = m_player.Run("seconds 2;screen");
+            string output = m_player.Run("seconds 2;screen;call TitleScreenFunctions.LoadMapDelayed 0;seconds 2;screen");
             Assert.Contains("[GooglePlayPersistenceProvider] User profile successfully loaded, dispatching.", output);
             Assert.Contains("Label: Touchez pour commencer", output);
+            Assert.Contains("[scene map]", output);
+            Assert.DoesNotContain("Exception", output);
             PlayerPrefs.Reload();
             Assert.True(new PlayerPrefsPersistenceProvider().LoadSynchronous().HasPlayedTutorial);
         }

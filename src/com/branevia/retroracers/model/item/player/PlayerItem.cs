@@ -29,5 +29,18 @@ namespace com.branevia.retroracers.model.item.player
         {
             if (other == null) { return; }
         }
+
+        // Two copies of one item (a profile and its cloud copy) are the same item: UserProfile.Merge
+        // relies on this to keep each item once.
+        public override bool Equals(object p_obj)
+        {
+            PlayerItem other = p_obj as PlayerItem;
+            return other != null && ItemId == other.ItemId;
+        }
+
+        public override int GetHashCode()
+        {
+            return ItemId == null ? 0 : ItemId.GetHashCode();
+        }
     }
 }
