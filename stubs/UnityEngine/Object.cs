@@ -81,18 +81,6 @@ namespace UnityEngine
             return clone;
         }
 
-        public static T Instantiate<T>(T p_original, Vector3 p_position, Quaternion p_rotation) where T : Object
-        {
-            T clone = Instantiate(p_original);
-            Transform t = clone is GameObject ? ((GameObject)(Object)clone).transform : (clone as Component)?.transform;
-            if (t != null)
-            {
-                t.position = p_position;
-                t.rotation = p_rotation;
-            }
-            return clone;
-        }
-
         public static Object Instantiate(Object p_original)
         {
             if (p_original == null)
@@ -215,10 +203,6 @@ namespace UnityEngine
                     && (m_transform.parent == null || m_transform.parent.gameObject.activeInHierarchy);
             }
         }
-
-        public string tag { get; set; } = "Untagged";
-
-        public int layer { get; set; }
 
         public void SetActive(bool p_value)
         {
@@ -357,14 +341,6 @@ namespace UnityEngine
             }
         }
 
-        public void BroadcastMessage(string p_methodName)
-        {
-            foreach (Component component in GetComponentsInChildren<Component>(false))
-            {
-                Runtime.Send(component, p_methodName);
-            }
-        }
-
         public static GameObject Find(string p_name)
         {
             return Runtime.FindGameObject(p_name);
@@ -389,11 +365,6 @@ namespace UnityEngine
         {
             get { return m_gameObject.name; }
             set { m_gameObject.name = value; }
-        }
-
-        public string tag
-        {
-            get { return m_gameObject.tag; }
         }
 
         public T GetComponent<T>()
@@ -485,17 +456,7 @@ namespace UnityEngine
             return Runtime.StartCoroutine(this, p_routine);
         }
 
-        public Coroutine StartCoroutine(string p_methodName)
-        {
-            return StartCoroutine((IEnumerator)Runtime.Send(this, p_methodName));
-        }
-
         public void StopCoroutine(Coroutine p_routine)
-        {
-            Runtime.StopCoroutines(this, p_routine);
-        }
-
-        public void StopCoroutine(IEnumerator p_routine)
         {
             Runtime.StopCoroutines(this, p_routine);
         }
@@ -510,25 +471,6 @@ namespace UnityEngine
             Runtime.AddInvoke(this, p_methodName, p_time);
         }
 
-        public void CancelInvoke()
-        {
-            Runtime.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string p_methodName)
-        {
-            Runtime.CancelInvoke(this, p_methodName);
-        }
-
-        public bool IsInvoking(string p_methodName)
-        {
-            return Runtime.IsInvoking(this, p_methodName);
-        }
-
-        public static void print(object p_message)
-        {
-            Debug.Log(p_message);
-        }
     }
 
     public class ScriptableObject : Object

@@ -506,10 +506,6 @@ namespace UnityEngine
             {
                 return Time.time >= p_coroutine.m_resumeTime;
             }
-            if (wait is WaitForSecondsRealtime)
-            {
-                return Time.realtimeSinceStartup >= p_coroutine.m_resumeTime;
-            }
             if (wait is Coroutine)
             {
                 return ((Coroutine)wait).m_done;
@@ -554,10 +550,6 @@ namespace UnityEngine
             {
                 p_coroutine.m_resumeTime = Time.time + ((WaitForSeconds)wait).m_seconds;
             }
-            else if (wait is WaitForSecondsRealtime)
-            {
-                p_coroutine.m_resumeTime = Time.realtimeSinceStartup + ((WaitForSecondsRealtime)wait).m_seconds;
-            }
             else if (wait is WaitForEndOfFrame && !s_endOfFrame)
             {
                 p_coroutine.m_readyFrame = Time.frameCount;
@@ -581,11 +573,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour p_owner, string p_method)
         {
             s_invokes.RemoveAll(i => i.Owner == p_owner && (p_method == null || i.Method == p_method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour p_owner, string p_method)
-        {
-            return s_invokes.Any(i => i.Owner == p_owner && i.Method == p_method);
         }
 
         private static void RunInvokes()
@@ -629,16 +616,6 @@ namespace UnityEngine
         internal readonly float m_seconds;
 
         public WaitForSeconds(float p_seconds)
-        {
-            m_seconds = p_seconds;
-        }
-    }
-
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float m_seconds;
-
-        public WaitForSecondsRealtime(float p_seconds)
         {
             m_seconds = p_seconds;
         }

@@ -418,8 +418,6 @@ namespace UnityEngine
         {
             GameObject copy = new GameObject(p_original.name, p_original.transform is RectTransform);
             copy.m_activeSelf = p_original.m_activeSelf;
-            copy.tag = p_original.tag;
-            copy.layer = p_original.layer;
             p_map[p_original] = copy;
             p_map[p_original.transform] = copy.transform;
             copy.transform.localPosition = p_original.transform.localPosition;

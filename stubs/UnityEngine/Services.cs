@@ -32,8 +32,6 @@ namespace UnityEngine
             get { return (float)s_clock.Elapsed.TotalSeconds; }
         }
 
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-
         internal static void Advance(float p_step)
         {
             frameCount++;
@@ -127,16 +125,6 @@ namespace UnityEngine
         {
             return s_up.Contains(p_key);
         }
-
-        public static bool anyKeyDown
-        {
-            get { return s_down.Count > 0; }
-        }
-
-        public static int touchCount
-        {
-            get { return 0; }
-        }
     }
 
     public enum KeyCode
@@ -176,11 +164,6 @@ namespace UnityEngine
             get { return false; }
         }
 
-        public static bool isMobilePlatform
-        {
-            get { return false; }
-        }
-
         public static RuntimePlatform platform
         {
             get { return RuntimePlatform.LinuxPlayer; }
@@ -190,8 +173,6 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get; set; } = ReadLanguage();
 
         public static int targetFrameRate { get; set; } = -1;
-
-        public static bool runInBackground { get; set; }
 
         public static string loadedLevelName
         {
@@ -233,11 +214,6 @@ namespace UnityEngine
             Runtime.Quit();
         }
 
-        public static void OpenURL(string p_url)
-        {
-            Debug.Log("[Engine] OpenURL " + p_url);
-        }
-
         private static SystemLanguage ReadLanguage()
         {
             SystemLanguage language;
@@ -254,11 +230,6 @@ namespace UnityEngine
     {
         /// <summary>Every line logged, for hosts and tests that read the log.</summary>
         public static event Action<LogType, string> OnLog;
-
-        public static bool isDebugBuild
-        {
-            get { return true; }
-        }
 
         private static void Write(LogType p_type, object p_message)
         {
@@ -299,11 +270,6 @@ namespace UnityEngine
             Write(LogType.Warning, p_message);
         }
 
-        public static void LogWarningFormat(string p_format, params object[] p_args)
-        {
-            Write(LogType.Warning, string.Format(p_format, p_args));
-        }
-
         public static void LogError(object p_message)
         {
             Write(LogType.Error, p_message);
@@ -312,11 +278,6 @@ namespace UnityEngine
         public static void LogError(object p_message, Object p_context)
         {
             Write(LogType.Error, p_message);
-        }
-
-        public static void LogErrorFormat(string p_format, params object[] p_args)
-        {
-            Write(LogType.Error, string.Format(p_format, p_args));
         }
 
         public static void LogException(Exception p_exception)
@@ -330,10 +291,6 @@ namespace UnityEngine
             {
                 Write(LogType.Assert, "Assertion failed");
             }
-        }
-
-        public static void DrawLine(Vector3 p_start, Vector3 p_end, Color p_color)
-        {
         }
     }
 
@@ -410,11 +367,6 @@ namespace UnityEngine
             Values.Remove(p_key);
         }
 
-        public static void DeleteAll()
-        {
-            Values.Clear();
-        }
-
         public static void Save()
         {
             File.WriteAllText(FilePath, JsonMapper.ToJson(Values));
@@ -469,60 +421,9 @@ namespace UnityEngine
         }
     }
 
-    public sealed class MultilineAttribute : PropertyAttribute
-    {
-        public MultilineAttribute()
-        {
-        }
-
-        public MultilineAttribute(int p_lines)
-        {
-        }
-    }
-
-    public sealed class TextAreaAttribute : PropertyAttribute
-    {
-        public TextAreaAttribute()
-        {
-        }
-
-        public TextAreaAttribute(int p_min, int p_max)
-        {
-        }
-    }
-
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ExecuteInEditMode : Attribute
     {
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class AddComponentMenu : Attribute
-    {
-        public AddComponentMenu(string p_menu)
-        {
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class CreateAssetMenuAttribute : Attribute
-    {
-        public string fileName { get; set; }
-        public string menuName { get; set; }
-        public int order { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Method)]
-    public sealed class ContextMenu : Attribute
-    {
-        public ContextMenu(string p_name)
-        {
-        }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -578,12 +479,6 @@ namespace UnityEngine.Serialization
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name;
-        public int buildIndex;
-    }
-
     public static class SceneManager
     {
         public static void LoadScene(string p_name)
@@ -594,11 +489,6 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(int p_index)
         {
             Runtime.RequestScene(p_index);
-        }
-
-        public static Scene GetActiveScene()
-        {
-            return new Scene { name = Runtime.LoadedScene, buildIndex = Runtime.LoadedSceneIndex };
         }
     }
 }

@@ -38,20 +38,6 @@ namespace UnityEngine
             return m_children[p_index];
         }
 
-        public int GetSiblingIndex()
-        {
-            return m_parent == null ? 0 : m_parent.m_children.IndexOf(this);
-        }
-
-        public void SetAsLastSibling()
-        {
-            if (m_parent != null)
-            {
-                m_parent.m_children.Remove(this);
-                m_parent.m_children.Add(this);
-            }
-        }
-
         public void SetParent(Transform p_parent)
         {
             SetParent(p_parent, true);
@@ -142,26 +128,10 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 forward
         {
             get { return rotation * Vector3.forward; }
             set { rotation = Quaternion.LookRotation(value); }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
         }
 
         public Vector3 TransformPoint(Vector3 p_point)
@@ -174,31 +144,6 @@ namespace UnityEngine
             Vector3 local = Quaternion.Inverse(rotation) * (p_point - position);
             Vector3 s = lossyScale;
             return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
-        }
-
-        public Vector3 TransformDirection(Vector3 p_direction)
-        {
-            return rotation * p_direction;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 p_direction)
-        {
-            return Quaternion.Inverse(rotation) * p_direction;
-        }
-
-        public void Translate(Vector3 p_translation)
-        {
-            position = position + rotation * p_translation;
-        }
-
-        public void Rotate(Vector3 p_eulerAngles)
-        {
-            localRotation = localRotation * Quaternion.Euler(p_eulerAngles);
-        }
-
-        public void LookAt(Vector3 p_worldPosition)
-        {
-            rotation = Quaternion.LookRotation(p_worldPosition - position);
         }
 
         /// <summary>A child by name, or a '/' separated path of names; inactive children are found too.</summary>
@@ -221,18 +166,6 @@ namespace UnityEngine
             return Find(p_path);
         }
 
-        public bool IsChildOf(Transform p_parent)
-        {
-            for (Transform t = this; t != null; t = t.m_parent)
-            {
-                if (t == p_parent)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         public IEnumerator GetEnumerator()
         {
             return m_children.ToList().GetEnumerator();
@@ -243,15 +176,7 @@ namespace UnityEngine
     {
         public Vector2 anchoredPosition { get; set; }
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 offsetMin { get; set; }
         public Vector2 offsetMax { get; set; }
-
-        public Rect rect
-        {
-            get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); }
-        }
     }
 }
