@@ -5,8 +5,8 @@
  *   press KEY | hold KEY | release KEY   a key for one frame, or held until released
  *   wait S                        S seconds of real time with no frame run, as between typed
  *                                 commands (replies from the network arrive meanwhile)
- *   call Type.Method [args...]    what a button wired to that public handler does, on the
- *                                 active component of that type, during the next frame
+ *   call Type.Method [args...]    what a button of the scene wired to that public handler does
+ *                                 (an active object must wire it), during the next frame
  *   screen                        the scene's name and every active Text, filled Image (gauge) and
  *                                 playing animation, by object name
  *   quit
@@ -16,7 +16,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -118,31 +117,14 @@ public static class Program
         return (KeyCode)Enum.Parse(typeof(KeyCode), p_name, true);
     }
 
-    /// <summary>Calls a public handler on the active component of the named type, converting the arguments to its parameters.</summary>
-    public static object Call(string p_target, string[] p_args)
+    /// <summary>Presses the scene's button wired to the named public handler (the typed arguments go to it), or says that none is.</summary>
+    public static void Call(string p_target, string[] p_args)
     {
         int dot = p_target.LastIndexOf('.');
-        Type type = Serializer.FindType(p_target.Substring(0, dot));
-        string name = p_target.Substring(dot + 1);
-        UnityEngine.Object target = UnityEngine.Object.FindObjectOfType(type);
-        if (target == null)
+        if (!SceneTable.Press(Serializer.FindType(p_target.Substring(0, dot)), p_target.Substring(dot + 1), p_args))
         {
-            throw new InvalidOperationException("no active " + type.Name + " in scene " + Runtime.LoadedScene);
+            Console.WriteLine("! no button in scene " + Runtime.LoadedScene + " is wired to " + p_target);
         }
-        MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
-            .First(m => m.Name == name && m.GetParameters().Length == p_args.Length);
-        object[] values = method.GetParameters()
-            .Select((p, i) => Convert(p_args[i], p.ParameterType)).ToArray();
-        return method.Invoke(method.IsStatic ? null : target, values);
-    }
-
-    private static object Convert(string p_value, Type p_type)
-    {
-        if (p_type.IsEnum)
-        {
-            return Enum.Parse(p_type, p_value, true);
-        }
-        return System.Convert.ChangeType(p_value, p_type, CultureInfo.InvariantCulture);
     }
 
     /// <summary>The scene's name, then each active Text as `object name: text`, each filled Image (a gauge) as `name: NN%` and each playing animation as `name: [clip]`.</summary>

@@ -55,7 +55,7 @@ public static partial class SceneTable
         yield return hud + ": HudView{" + string.Join(",", fields) + ",\"m_txtSpeed\":\"UI/HudView/Speed\",\"m_txtUnitySpeed\":\"UI/HudView/SpeedUnit\""
             + ",\"m_txtLap\":\"UI/HudView/Lap\",\"m_fuelGauge\":\"UI/HudView/Fuel\",\"m_revCounter\":\"UI/HudView/Revs\",\"m_nitroCountList\":[\"UI/HudView/Nitro\"]"
             + ",\"m_321Animation\":\"UI/HudView/Countdown\"} " + Context("Gameplay", "\"CancelAction\":\"UI/HudView/PauseKey\",\"StartAction\":\"UI/HudView/PauseKey\"", true);
-        yield return KeyAction(hud + "/PauseKey", hud, "OnPauseClick");
+        yield return Button(hud + "/PauseKey", "'HudView.OnPauseClick'");
         yield return hud + "/Speed: Text";
         yield return hud + "/SpeedUnit: Text";
         yield return hud + "/Lap: Text";
@@ -77,7 +77,7 @@ public static partial class SceneTable
         yield return "UI/SpeechView/Left/SpeechLeft: Text";
         yield return "UI/SpeechView/Right/SpeechRight: Text";
         yield return "!UI/PauseView: PauseView " + Context("PauseMenu", "\"CancelAction\":\"UI/PauseView/ResumeKey\"", false);
-        yield return KeyAction("UI/PauseView/ResumeKey", "UI/PauseView", "OnResumeClick");
+        yield return Button("UI/PauseView/ResumeKey", "'PauseView.OnResumeClick'");
         yield return "UI/PauseView/Title: Text{\"text\":\"PAUSE\"}";
         yield return "!UI/Controls: InputSelectionView{\"m_scrollRect\":\"UI/Controls/Scroll\",\"m_backButtonTrigger\":\"UI/Controls/Back\"}";
         yield return "UI/Controls/Scroll: ScrollRect{\"m_Content\":\"UI/Controls/Scroll/Content\"}";
@@ -85,8 +85,8 @@ public static partial class SceneTable
         yield return Trigger("UI/Controls/Back", "UI/Controls", "SetActive", "false");
         yield return "!UI/ConfirmationModal: ConfirmationModal{\"m_title\":\"UI/ConfirmationModal/Title\"} "
             + Context("ConfirmationModal", "\"ConfirmAction\":\"UI/ConfirmationModal/YesKey\",\"CancelAction\":\"UI/ConfirmationModal/NoKey\"", false);
-        yield return KeyAction("UI/ConfirmationModal/YesKey", "UI/ConfirmationModal", "OnYesClick");
-        yield return KeyAction("UI/ConfirmationModal/NoKey", "UI/ConfirmationModal", "OnNoClick");
+        yield return Button("UI/ConfirmationModal/YesKey", "'ConfirmationModal.OnYesClick'");
+        yield return Button("UI/ConfirmationModal/NoKey", "'ConfirmationModal.OnNoClick'");
         yield return "UI/ConfirmationModal/Title: Text";
         foreach (string line in ResultsLines())
         {
@@ -169,12 +169,6 @@ public static partial class SceneTable
     {
         return "Branevia.HorizonChase.UINavigation.Context.UINavContext{\"m_id\":\"" + p_id + "\",\"m_activateOnStart\":"
             + (p_activateOnStart ? "true" : "false") + ",\"m_defaultActions\":{" + p_actions + "}}";
-    }
-
-    /// <summary>A navigation action that clicks its own trigger, which calls p_method on the object at p_target.</summary>
-    private static string KeyAction(string p_path, string p_target, string p_method)
-    {
-        return Trigger(p_path, p_target, p_method, "") + " Branevia.HorizonChase.UINavigation.UIAction.UINavTriggerAction{\"m_target\":\"" + p_path + "\"}";
     }
 
     /// <summary>A trigger (such as the `_call_...` ones) whose click calls p_method(p_argument) on the object at p_target.</summary>

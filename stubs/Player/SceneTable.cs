@@ -30,6 +30,12 @@ public static partial class SceneTable
 
     private const string AUDIO = "DoctorAudio: Branevia.DoctorAudio.DoctorAudio";
 
+    /// <summary>The scene's wired events: the component whose event runs them, and its handlers in order.</summary>
+    private static readonly List<KeyValuePair<Component, string[]>> s_wires = new List<KeyValuePair<Component, string[]>>();
+
+    /// <summary>While a scene is built, the objects kept from earlier scenes: a scene's objects are always new.</summary>
+    private static HashSet<GameObject> s_kept;
+
     /// <summary>The scenes whose objects are fixed lines; other parts of the table (SceneTable.*.cs) add scenes built from the game's data.</summary>
     public static readonly Dictionary<string, string[]> SCENES = new Dictionary<string, string[]>
     {
@@ -43,7 +49,6 @@ public static partial class SceneTable
                 "!Menu: PlatformDependentComponent{\"Android\":true}",
                 "Menu/StartButton: Button{\"$onClick\":\"TitleScreenFunctions.LoadMapDelayed 0\"} TitleScreenFunctions ControllerPressToStart",
                 "Menu/StartButton/Label: Text{\"text\":\"touch_to_start\"} TextLocalize",
-                "Menu/Races: LoadingAssist",
             }
         },
         { "loading", new[] { "Label: Text{\"text\":\"loading\"} TextLocalize" } },
@@ -76,6 +81,8 @@ public static partial class SceneTable
             lines.AddRange(SOUNDS.Concat(carSounds).Select(s => "DoctorAudio/" + s + ": Branevia.DoctorAudio.View.SoundGroup"));
         }
         List<KeyValuePair<Component, JsonData>> values = new List<KeyValuePair<Component, JsonData>>();
+        s_wires.RemoveAll(w => w.Key == null);
+        s_kept = new HashSet<GameObject>(Runtime.GameObjects);
         foreach (string line in lines)
         {
             int colon = line.IndexOf(": ");
@@ -125,13 +132,14 @@ public static partial class SceneTable
                 }
             }
         }
+        s_kept = null;
     }
 
     /// <summary>The object at a path of names from a root, made (with its parents) when p_create is set.</summary>
     private static GameObject Find(string p_path, bool p_create)
     {
         string[] names = p_path.Split('/');
-        GameObject current = Runtime.GameObjects.LastOrDefault(g => g.transform.parent == null && g.name == names[0]);
+        GameObject current = Runtime.GameObjects.LastOrDefault(g => g.transform.parent == null && g.name == names[0] && (s_kept == null || !s_kept.Contains(g)));
         if (current == null && p_create)
         {
             current = new GameObject(names[0]);
@@ -149,11 +157,34 @@ public static partial class SceneTable
         return current;
     }
 
+    /// <summary>
+    /// Does what a button of the scene does when its event is wired to p_type.p_method: runs that event's
+    /// handlers, the named one with p_args if any are given. False when no active object wires it.
+    /// </summary>
+    public static bool Press(Type p_type, string p_method, string[] p_args)
+    {
+        foreach (KeyValuePair<Component, string[]> wire in s_wires.Where(w => w.Key != null && w.Key.gameObject.activeInHierarchy).ToList())
+        {
+            string pressed = wire.Value.FirstOrDefault(h => HandlerType(h) == p_type && h.Split(' ')[0].EndsWith("." + p_method));
+            if (pressed != null)
+            {
+                foreach (string handler in wire.Value)
+                {
+                    Handler(wire.Key, handler == pressed && p_args.Length > 0 ? string.Join(" ", new[] { handler.Split(' ')[0] }.Concat(p_args)) : handler)(p_args);
+                }
+                return true;
+            }
+        }
+        return false;
+    }
+
     private static void Listen(Component p_owner, string p_member, JsonData p_handlers)
     {
-        for (int i = 0; i < (p_handlers.IsArray ? p_handlers.Count : 1); i++)
+        string[] handlers = Enumerable.Range(0, p_handlers.IsArray ? p_handlers.Count : 1).Select(i => (string)(p_handlers.IsArray ? p_handlers[i] : p_handlers)).ToArray();
+        s_wires.Add(new KeyValuePair<Component, string[]>(p_owner, handlers));
+        foreach (string handler in handlers)
         {
-            Action<object[]> call = Handler(p_owner, (string)(p_handlers.IsArray ? p_handlers[i] : p_handlers));
+            Action<object[]> call = Handler(p_owner, handler);
             EventTrigger trigger = p_owner as EventTrigger;
             if (trigger != null)
             {
@@ -172,12 +203,20 @@ public static partial class SceneTable
         }
     }
 
+    /// <summary>The type a handler `[path:]Type.Method args` runs on.</summary>
+    private static Type HandlerType(string p_handler)
+    {
+        string method = p_handler.Split(' ')[0];
+        int colon = method.IndexOf(':');
+        return Serializer.FindType(method.Substring(colon + 1, method.LastIndexOf('.') - colon - 1));
+    }
+
     private static Action<object[]> Handler(Component p_owner, string p_handler)
     {
         string[] words = p_handler.Split(' ');
         int colon = words[0].IndexOf(':');
         int dot = words[0].LastIndexOf('.');
-        Type type = Serializer.FindType(words[0].Substring(colon + 1, dot - colon - 1));
+        Type type = HandlerType(p_handler);
         string name = words[0].Substring(dot + 1);
         return p_args =>
         {

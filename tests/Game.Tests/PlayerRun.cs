@@ -18,6 +18,18 @@ namespace Game.Tests
             typeof(SplashScreenManager).GetField("m_played", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, true);
         }
 
+        /// <summary>
+        /// From the title to a race of the free cup as a player goes, the map's popups already seen: Return
+        /// on the title, the arrows to the race's city (the map opens on San Francisco), Return, the arrows
+        /// to its card, Return, Return on the car; then the loading and the countdown.
+        /// </summary>
+        public static string ToRace(string p_raceId)
+        {
+            string city = p_raceId.StartsWith("tutorial") ? "press down;seconds 0.2;" : p_raceId.StartsWith("death_valley") ? "press down;seconds 0.2;press right;seconds 0.2;" : "";
+            string card = p_raceId == "san_francisco_02" ? "press right;seconds 0.2;" : "";
+            return "seconds 2;press enter;seconds 3;" + city + "press enter;seconds 1;" + card + "press enter;seconds 1;press enter;seconds 4.5";
+        }
+
         public string Run(string p_commands, string p_language = null, string p_resources = null)
         {
             ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\"")
