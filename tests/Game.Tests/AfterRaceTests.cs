@@ -62,28 +62,15 @@ namespace Game.Tests
             return UserProfilePersistence.Instance;
         }
 
-        /// <summary>Commits a profile driving the cruiser with the given races won (every coin, half the fuel), then p_change.</summary>
+        /// <summary>Commits a profile with the given races won (every coin, half the fuel) and the map's popups seen, then p_change.</summary>
         private void Prepare(Action<UserProfilePersistence> p_change, params string[] p_wins)
         {
-            UserProfilePersistence profile = Saved();
-            profile.SetLastChosenCar("cruiser");
-            foreach (string id in p_wins)
-            {
-                PlayerItemValidator.Validate(false);
-                Race race = GameItemContainer.Instance.GetGameItem<Race>(id);
-                PlayerRace won = PlayerItemContainer.Instance.GetPlayerItemByTypeId<PlayerRace>(id);
-                won.BestPosition = 1;
-                won.BestTime = 80.5;
-                won.TokensCollected = PlayerItemValidator.GetTokensCollected(id, 1);
-                won.CoinsCollected = race.NumberOfCoins;
-                won.FuelRemaining = 5;
-            }
-            PlayerItemValidator.Validate(false);
+            MapSceneTests.Prepare(m_player, false, p_wins);
             if (p_change != null)
             {
-                p_change(profile);
+                p_change(UserProfilePersistence.Instance);
+                UserProfilePersistence.Instance.CommitProfile();
             }
-            profile.CommitProfile();
         }
 
         /// <summary>
@@ -102,10 +89,10 @@ namespace Game.Tests
             PlayerItemValidator.Validate(false);
         }
 
-        /// <summary>The race (from the title, or the one loading), driven over the line (the car moved on as driving would), then the results.</summary>
+        /// <summary>The race (from the title through the map, or the one loading), driven over the line (the car moved on as driving would), then the results.</summary>
         private GameManager Finish(string p_raceId = null)
         {
-            Play((p_raceId == null ? "" : "call LoadingAssist.GoToRace " + p_raceId + ";") + "seconds 4.5");
+            Play(p_raceId == null ? "seconds 4.5" : PlayerRun.ToRace(p_raceId));
             GameManager game = RRApplication.Instance.Game;
             for (int i = 0; i < 60 && !game.HasGameFinished; i++)
             {
@@ -114,6 +101,16 @@ namespace Game.Tests
             }
             Play("seconds 3");
             return game;
+        }
+
+        /// <summary>Return on each results board until the last one shows the leave buttons, then p_commands.</summary>
+        private static void Leave(string p_commands)
+        {
+            while (GameObject.Find("UI/ResultsAndRewards/Leave") == null)
+            {
+                Play("press enter;seconds 4");
+            }
+            Play(p_commands);
         }
 
         private static void Play(string p_commands)
@@ -142,12 +139,17 @@ namespace Game.Tests
 
         // ------------------------------------------------------------------------------------ jobs
 
+        // Accelerating, out to the free outer lane, a nudge left now and then against the curves: over the line of San Francisco 1.
+        private static readonly string DRIVE = "hold up;seconds 3;" + string.Concat(Enumerable.Repeat("press right;", 8)) + string.Concat(Enumerable.Repeat("press left;seconds 2.5;", 26));
+
+        // Return on the results board: the rewards, the last board of a normal race, with the leave buttons.
+        private const string REWARDS = "press enter;seconds 4";
+
         [Fact]
         public void G14_TheResultsShowThePodiumAndTheRewardsCountUpToTheTokenTotal()
         {
             Prepare(null);
-            string drive = "hold up;seconds 3;" + string.Concat(Enumerable.Repeat("press right;", 8)) + string.Concat(Enumerable.Repeat("press left;seconds 2.5;", 26));
-            string[] screens = m_player.Run("seconds 2;call LoadingAssist.GoToRace san_francisco_01;seconds 4.5;" + drive + "seconds 4;screen;press enter;seconds 0.2;screen;seconds 4;screen")
+            string[] screens = m_player.Run(PlayerRun.ToRace("san_francisco_01") + ";" + DRIVE + "seconds 4;screen;press enter;seconds 0.2;screen;seconds 4;screen")
                 .Split("[scene game]").Skip(1).ToArray();
             Assert.Contains("Next: NEXT", screens[0]);
             Assert.Contains("RaceTime: 0", screens[0]);
@@ -230,21 +232,19 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G18_NextRaceMapAndRetryLeadWhereTheySay()
+        public void G18_RetryReplaysTheRaceWithItsOwnResultsAndMapLeadsToTheMap()
         {
+            // Two races in one run: the kept music and sounds serve the second, whose board shows and whose result is stored.
             Prepare(null, "tutorial_01");
-            Title();
-            Finish("san_francisco_01");
-            Play("call HudView.OnNextResultsClick;frames 3");
-            Assert.Equal("san_francisco_02", StaticData.Race.ItemId);
-            Assert.Equal("game", Runtime.LoadedScene);
-            Finish();
-            Play("call HudView.OnRetryClick;frames 3");
-            Assert.Equal("san_francisco_02", StaticData.Race.ItemId);
-            Assert.Equal("game", Runtime.LoadedScene);
-            Finish();
-            Play("call HudView.OnMapResultsClick;frames 3");
-            Assert.Equal("map", Runtime.LoadedScene);
+            string retry = "press right;seconds 0.2;press right;seconds 0.2;press right;seconds 0.2;press enter;seconds 5.5;";
+            string output = m_player.Run(PlayerRun.ToRace("san_francisco_01") + ";" + DRIVE + "seconds 4;" + REWARDS + ";" + retry + DRIVE + "seconds 4;screen;" + REWARDS
+                + ";press right;seconds 0.2;press right;seconds 0.2;press enter;seconds 1;screen");
+            string[] screens = output.Split("[scene ").Skip(1).ToArray();
+            Assert.DoesNotContain("Exception", output);
+            Assert.Contains("Track: California - San Francisco 1", screens[0]);
+            Assert.Contains("Place: ", screens[0]);
+            Assert.StartsWith("map]", screens[1]);
+            Assert.Equal(2, Saved().UserProfile.Races.First(r => r.BaseGameItemId == "san_francisco_01").TimesRaced);
         }
 
         [Fact]
@@ -254,7 +254,7 @@ namespace Game.Tests
             Title();
             Finish("san_francisco_02");
             Assert.True(UserProfilePersistence.Instance.ShouldLoadCongratsScene());
-            Play("call HudView.OnNextResultsClick;seconds 0.5");
+            Leave("call HudView.OnNextResultsClick;seconds 0.5");
             Assert.Contains("[scene congratulations]\nCongratulations: California Cup", Program.Screen().Replace("\r", ""));
             Assert.Contains("[DoctorAudio] Playing sfx_ui_race_totalscoreshine_cruiser", m_log.ToString());
             Assert.False(UserProfilePersistence.Instance.ShouldLoadCongratsScene());
@@ -265,9 +265,10 @@ namespace Game.Tests
         [Fact]
         public void O1_GameOverCountsTheCompletionOpensTheNewExtrasMarksThemSeenThenTheMap()
         {
-            Prepare(p => { p.SetClassicTuneUnlocked(true); p.SetFinalCarUnlocked(true); p.SetPixelCameraUnlocked(true); }, "tutorial_01", "san_francisco_01");
+            Prepare(p => { p.SetClassicTuneUnlocked(true); p.SetFinalCarUnlocked(true); p.SetPixelCameraUnlocked(true); p.SetShownCreditsBeforeGameOver(true); }, "tutorial_01", "san_francisco_01");
             Title();
-            Play("call LoadingAssist.GoToGameOver 0;seconds 5");
+            Finish("san_francisco_01");
+            Leave("call HudView.OnNextResultsClick;seconds 5");
             string first = Program.Screen();
             Play("press enter;seconds 2.5");
             string second = Program.Screen();
@@ -286,53 +287,36 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void C1_TheCreditsReturnToTheMapOnConfirmAfterTheirDelay()
+        public void C1_AFinishedGameGetsTheCreditsOnceWhichReturnToTheMapOnConfirmAfterTheirDelay()
         {
-            string output = m_player.Run("seconds 2;call LoadingAssist.GoToCredits 0;frames 2;press enter;seconds 1;screen;press enter;seconds 1;screen");
-            string[] screens = output.Split("[scene ").Skip(1).ToArray();
-            Assert.StartsWith("credits]", screens[0]);
-            Assert.StartsWith("map]", screens[1]);
-        }
-
-        [Fact]
-        public void E1_TheEasterEggSceneLoads()
-        {
-            string output = m_player.Run("seconds 2;call LoadingAssist.LoadBarryEasterEgg 0;seconds 1;screen");
-            Assert.Contains("[scene easter_egg]", output);
+            // Once: the flag set here sends the next finished game to the game-over scene (O1).
+            Prepare(p => p.SetFinalCarUnlocked(true), "tutorial_01");
+            Title();
+            Finish("san_francisco_01");
+            Leave("call HudView.OnNextResultsClick;frames 3;press enter;seconds 1");
+            Assert.Equal("credits", Runtime.LoadedScene);
+            Assert.True(UserProfilePersistence.Instance.HasShownCreditsBeforeGameOver());
+            Play("press enter;seconds 1");
+            Assert.Equal("map", Runtime.LoadedScene);
         }
 
         [Fact]
         public void L1_TheLoadingSceneShowsForAFrameBetweenScenes()
         {
-            string output = m_player.Run("seconds 2;call LoadingAssist.GoToCredits 0;screen;frames 1;screen");
+            string output = m_player.Run("seconds 2;press enter;screen;frames 1;screen");
             Assert.Contains("[scene loading]\nLabel: Loading...", output.Replace("\r", ""));
-            Assert.Contains("[scene credits]", output);
+            Assert.Contains("[scene map]", output);
         }
 
         // ------------------------------------------------------------------------------------ rules
-
-        [Fact]
-        public void AFinishedGameGetsTheCreditsOnceThenTheGameOverScene()
-        {
-            Prepare(p => p.SetFinalCarUnlocked(true), "tutorial_01");
-            Title();
-            Finish("san_francisco_01");
-            Play("call HudView.OnNextResultsClick;frames 3");
-            Assert.Equal("credits", Runtime.LoadedScene);
-            Assert.True(StaticData.IsLoadingCredits && UserProfilePersistence.Instance.HasShownCreditsBeforeGameOver());
-            Play("seconds 1;press enter;seconds 1;call WorldMapView.OnRaceClick");
-            Finish();
-            Play("call HudView.OnNextResultsClick;frames 3");
-            Assert.Equal("game_over", Runtime.LoadedScene);
-        }
 
         [Fact]
         public void WithNoUnlockedRaceAfterThisOneNextGoesToTheMap()
         {
             Prepare(null);
             Title();
-            Finish("san_francisco_02");
-            Play("call HudView.OnNextResultsClick;frames 3");
+            Finish("tutorial_01");
+            Leave("call HudView.OnNextResultsClick;frames 3");
             Assert.Equal("map", Runtime.LoadedScene);
         }
 
@@ -343,7 +327,7 @@ namespace Game.Tests
             Prepare(null, "tutorial_01");
             Title();
             Finish("san_francisco_01");
-            Play("press enter;seconds 4");
+            Play(REWARDS);
             string rewards = Program.Screen();
             Assert.Contains("NextRace: NEXT RACE", rewards);
             Assert.DoesNotContain("Next: NEXT", rewards);

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 
 namespace Game.Tests
 {
@@ -21,12 +22,12 @@ namespace Game.Tests
         /// <summary>
         /// From the title to a race of the free cup as a player goes, the map's popups already seen: Return
         /// on the title, the arrows to the race's city (the map opens on San Francisco), Return, the arrows
-        /// to its card, Return, Return on the car; then the loading and the countdown.
+        /// to its card (the first arrow picks the first card, the open race the card row starts on may be another), Return, Return on the car; then the loading and the countdown.
         /// </summary>
         public static string ToRace(string p_raceId)
         {
             string city = p_raceId.StartsWith("tutorial") ? "press down;seconds 0.2;" : p_raceId.StartsWith("death_valley") ? "press down;seconds 0.2;press right;seconds 0.2;" : "";
-            string card = p_raceId == "san_francisco_02" ? "press right;seconds 0.2;" : "";
+            string card = string.Concat(Enumerable.Repeat("press right;seconds 0.2;", p_raceId.StartsWith("san_francisco") ? p_raceId[p_raceId.Length - 1] - '0' : 0));
             return "seconds 2;press enter;seconds 3;" + city + "press enter;seconds 1;" + card + "press enter;seconds 1;press enter;seconds 4.5";
         }
 

@@ -88,5 +88,28 @@ namespace Game.Tests
                 Assert.Contains("[Engine] Application.Quit", output);
             }
         }
+
+        [Fact]
+        public void AfterTheTitleReloadsInANewLanguageReturnStillLoadsTheMap()
+        {
+            using (PlayerRun player = new PlayerRun())
+            {
+                string output = player.Run(MapSceneTests.READY + ";press o;frames 4;call LanguageView.OnFrenchChange true;frames 2;call LanguageView.OnButtonBack;seconds 2;press enter;seconds 3;screen");
+                Assert.DoesNotContain("Exception", output);
+                Assert.Contains("[scene map]", output.Substring(output.LastIndexOf("Scene loaded: title")));
+            }
+        }
+
+        [Fact]
+        public void ATypedCallPressesOnlyAButtonTheSceneWiresSoTheTitleStartsNoRace()
+        {
+            using (PlayerRun player = new PlayerRun())
+            {
+                string output = player.Run("seconds 2;call LoadingAssist.GoToRace athens_01;frames 3;screen");
+                Assert.Contains("! no button in scene title is wired to LoadingAssist.GoToRace", output);
+                Assert.DoesNotContain("Scene loaded: game", output);
+                Assert.Contains("[scene title]", output);
+            }
+        }
     }
 }
