@@ -54,6 +54,12 @@ public class GamepadModalView : MonoBehaviour
 	void Awake()
 	{
 		m_callManager = new CallManager(gameObject);
+		InputManager.OnDeviceAttached += OnDeviceAttached;
+	}
+
+	void OnDestroy()
+	{
+		InputManager.OnDeviceAttached -= OnDeviceAttached;
 	}
 
 	#endregion // Initialization
@@ -70,6 +76,11 @@ public class GamepadModalView : MonoBehaviour
 	#endregion // Public methods
 
 	#region Private methods
+
+	private void OnDeviceAttached(InputDevice p_device)
+	{
+		ShowGamepadModal();
+	}
 
 	private void OnConfirm()
 	{

@@ -7,8 +7,9 @@
  *                                 commands (replies from the network arrive meanwhile)
  *   call Type.Method [args...]    what a button of the scene wired to that public handler does
  *                                 (an active object must wire it), during the next frame
- *   screen                        the scene's name and every active Text, filled Image (gauge) and
- *                                 playing animation, by object name
+ *   gamepad                       connects a gamepad (InControl lists it and raises its attach event)
+ *   screen                        the scene's name and every active Text, filled Image (gauge),
+ *                                 playing animation and playing sound, by object name
  *   quit
  * Lines starting with # are comments. Debug.Log lines go to standard output.
  */
@@ -82,6 +83,9 @@ public static class Program
             case "call":
                 Runtime.Frame(() => Call(argument, words.Skip(2).ToArray()));
                 break;
+            case "gamepad":
+                Runtime.Frame(() => InControl.InputManager.AttachDevice(new InControl.InputDevice()));
+                break;
             case "screen":
             case "print":
                 Console.WriteLine(Screen());
@@ -127,7 +131,7 @@ public static class Program
         }
     }
 
-    /// <summary>The scene's name, then each active Text as `object name: text`, each filled Image (a gauge) as `name: NN%` and each playing animation as `name: [clip]`.</summary>
+    /// <summary>The scene's name, then each active Text as `object name: text`, each filled Image (a gauge) as `name: NN%`, each playing animation as `name: [clip]` and each playing sound as `name: (clip)`.</summary>
     public static string Screen()
     {
         string screen = "[scene " + Runtime.LoadedScene + "]";
@@ -153,6 +157,13 @@ public static class Program
                 {
                     screen += Environment.NewLine + animation.name + ": [" + state.name + "]";
                 }
+            }
+        }
+        foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+        {
+            if (source.isPlaying)
+            {
+                screen += Environment.NewLine + source.name + ": (" + source.clip.name + ")";
             }
         }
         return screen;

@@ -3,8 +3,8 @@
  * it: the carousel's cup pages (one a cup, named by its id, holding a button a city), the race
  * selection panels (one a city size, a card a race), the race UI data cache, the free cities of the
  * full-game offer (those of the cups that cost no tokens). Around them: the popup, car selection,
- * options with their control scheme, speed unit, language and Facebook, the full-game offer and
- * the gamepad prompt, each with its navigation context; each race card's friends' times, shown
+ * options with their control scheme, speed unit, language, Facebook and reset, the full-game offer
+ * and the gamepad prompt, each with its navigation context; each race card's friends' times, shown
  * while logged in to Facebook for the selected card; the HUD's Google Play buttons. The triggers
  * are the buttons that navigation clicks.
  */
@@ -28,6 +28,7 @@ public static partial class SceneTable
         yield return "Scene: RRScene";
         yield return Q("Map: RRMap{'RaceUIDataCache':" + List(items.GetItemsOfType<Race>().Select(r => "RaceUIData/" + r.ItemId + "_ui")) + "}");
         yield return "Map/Resources: ResourceMapper";
+        yield return Q("Map/UIInit: UIInitializationHelper{'m_panels':['Options']}");
         yield return Q("Map/F2P: F2PManager{'m_freeCups':" + List(cups.Where(c => c.TokenCost == 0).Select(c => c.ItemId)) + ",'m_freeCities':" + List(free)
             + ",'m_freeRaces':" + List(items.GetItemsOfType<Race>().Where(r => free.Contains(r.CityId)).Select(r => r.ItemId)) + ",'m_callTrigger':'Map/F2P/ShowUnlock'}");
         yield return Q("Map/F2P/ShowUnlock: EventTrigger{'$on':{'PointerClick':['UnlockPopup:GameObject.SetActive true','UINavContextManager.ChangeContext UnlockPopup']}}");
@@ -120,11 +121,12 @@ public static partial class SceneTable
         yield return Button("CarSelection/Back", "['CarSelection:GameObject.SetActive false','UINavContextManager.RevertContext']");
 
         // Options: a row a setting (left off, right on; the secret ones once unlocked), then the screens for controls, speed unit and language.
+        // The panel is shown as the map loads, so that it takes its first enable then; the map's UI helper hides it.
         string[] settings = { "Music", "SFX", "Speech", "Secret/ClassicTune", "Secret/RetroMode" };
         string[] screens = { "Controls", "Units", "Language" };
-        yield return Q("!Options: OptionsView{'m_secretBar':'Options/Secret','m_facebookConnectButton':'Options/Facebook/Connect','m_facebookDisconnectButton':'Options/Facebook/Disconnect','m_classicTuneButton':'Options/Secret/ClassicTune','m_retroModeButton':'Options/Secret/RetroMode'"
+        yield return Q("Options: OptionsView{'m_secretBar':'Options/Secret','m_facebookConnectButton':'Options/Facebook/Connect','m_facebookDisconnectButton':'Options/Facebook/Disconnect','m_classicTuneButton':'Options/Secret/ClassicTune','m_retroModeButton':'Options/Secret/RetroMode'"
             + string.Concat(settings.Select(s => ",'m_" + Setting(s) + "OnTrigger':'Options/" + s + "/On','m_" + Setting(s) + "OffTrigger':'Options/" + s + "/Off'"))
-            + "} " + Context("Options", "'CancelAction':'Options/Back'", settings.Select(s => "Options/" + s).Concat(screens.Select(s => "Options/" + s + "Button")).Append("Options/Facebook")));
+            + "} " + Context("Options", "'CancelAction':'Options/Back'", settings.Select(s => "Options/" + s).Concat(screens.Select(s => "Options/" + s + "Button")).Append("Options/Facebook").Append("Options/Reset")));
         yield return "!Options/Secret: RectTransform";
         foreach (string setting in settings)
         {
@@ -140,6 +142,8 @@ public static partial class SceneTable
         yield return Q("Options/Facebook: UINavControl{'m_actionGroup':{'ConfirmAction':'Options/Facebook'}} UINavActionComposite{'m_actions':['Options/Facebook/Connect','Options/Facebook/Disconnect']}");
         yield return Button("Options/Facebook/Connect", "'OptionsView.OnFacebookConnectPressed'");
         yield return "!" + Button("Options/Facebook/Disconnect", "'OptionsView.OnFacebookDisconnectPressed'");
+        // The last row resets the progress.
+        yield return Q("Options/Reset: EventTrigger{'$on':{'PointerClick':'WorldMapView.OnResetDataClick'}} UINavControlTrigger{'m_targetEventTrigger':'Options/Reset','m_eventsToTriggerOnCofirm':['PointerClick']}");
         foreach (string screen in screens)
         {
             string context = new[] { "ControlSelection", "UnitSelection", "LanguageSelection" }[System.Array.IndexOf(screens, screen)];

@@ -43,7 +43,8 @@ public static partial class SceneTable
             {
                 AUDIO,
                 "Localization: LocalizationInitializer",
-                "Fonts: LanguageFontManager",
+                "Fonts: LanguageFontManager{\"DefaultFont\":\"Fonts/LibelSans_1\",\"OverrideInfos\":[{\"Language\":\"jp\",\"FontOverride\":\"Fonts/LibelSansJapanese_1\"},"
+                    + "{\"Language\":\"cs\",\"FontOverride\":\"Fonts/LibelSansChineseSimplified_1\"},{\"Language\":\"tw\",\"FontOverride\":\"Fonts/LibelSansChineseTraditional_1\"}]}",
                 "Splash: SplashScreenManager{\"SplashFilename\":\"splash.mp4\",\"EnableList\":[\"Menu\"],\"DisableList\":[\"Loading\"]}",
                 "Loading/Label: Text{\"text\":\"loading\"} TextLocalize",
                 "!Menu: PlatformDependentComponent{\"Android\":true}",
@@ -71,14 +72,18 @@ public static partial class SceneTable
         Runtime.RegisterScene("easter_egg", () => Build(EasterEggScene()));
     }
 
-    /// <summary>Creates the scene's objects; the title scene also holds DoctorAudio and its sound groups (one a car for its sting), kept across scenes.</summary>
+    /// <summary>
+    /// Creates the scene's objects; the title scene also holds DoctorAudio and its sound groups (one a car for its sting), each with
+    /// a variation playing a blank clip, kept across scenes. Texts are laid out in the game's font, which LanguageFontManager swaps.
+    /// </summary>
     public static void Build(IEnumerable<string> p_lines)
     {
         List<string> lines = new List<string>(p_lines);
         if (lines.Contains(AUDIO))
         {
             IEnumerable<string> carSounds = GameItemContainer.Instance.GetItemsOfType<CarModel>().Select(c => "sfx_ui_race_totalscoreshine_" + c.ItemId);
-            lines.AddRange(SOUNDS.Concat(carSounds).Select(s => "DoctorAudio/" + s + ": Branevia.DoctorAudio.View.SoundGroup"));
+            lines.AddRange(SOUNDS.Concat(carSounds).SelectMany(s => new[] { "DoctorAudio/" + s + ": Branevia.DoctorAudio.View.SoundGroup",
+                "DoctorAudio/" + s + "/Variation: AudioSource{\"m_audioClip\":\"Sounds/blank\"} Branevia.DoctorAudio.View.SoundVariation" }));
         }
         List<KeyValuePair<Component, JsonData>> values = new List<KeyValuePair<Component, JsonData>>();
         s_wires.RemoveAll(w => w.Key == null);
@@ -102,6 +107,10 @@ public static partial class SceneTable
                     end++;
                 }
                 Component component = go.AddComponent(Serializer.FindType(rest.Substring(i, end - i)));
+                if (component is UnityEngine.UI.Text)
+                {
+                    ((UnityEngine.UI.Text)component).font = Resources.Load<Font>("Fonts/LibelSans_SDF");
+                }
                 if (end < rest.Length && rest[end] == '{')
                 {
                     int depth = 0;

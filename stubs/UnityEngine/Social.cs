@@ -2,12 +2,15 @@
  * Stand-in for Unity's Social API (UnityEngine.Social, UnityEngine.SocialPlatforms). Social forwards
  * to the active ISocialPlatform, which a service plug-in may replace (PlayGamesPlatform.Activate);
  * until then it is Local: a player of this machine, signed in without any network. A platform
- * keeps the scores and achievement progress it is sent, writes them to the log, and answers its
- * callbacks on the next frame, as the real services answer asynchronously.
+ * keeps the scores and achievement progress it is sent (in memory, or in the folder a service
+ * stand-in names, read again at each use), writes them to the log, and answers its callbacks on
+ * the next frame, as the real services answer asynchronously.
  */
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Text;
 using UnityEngine.SocialPlatforms;
 
@@ -89,14 +92,17 @@ namespace UnityEngine.SocialPlatforms
 		private readonly LocalUser m_localUser;
 		private readonly Dictionary<string, List<long>> m_scores = new Dictionary<string, List<long>>();
 		private readonly Dictionary<string, double> m_achievements = new Dictionary<string, double>();
+		private readonly Func<string> m_folder;
 
-		public Local() : this("Local")
+		public Local() : this("Local", null)
 		{
 		}
 
-		public Local(string p_service)
+		/// <summary>A platform of the named service; p_folder, when given, names the folder it keeps what it is sent in.</summary>
+		public Local(string p_service, Func<string> p_folder)
 		{
 			m_service = p_service;
+			m_folder = p_folder;
 			m_localUser = new LocalUser(this, Environment.UserName);
 		}
 
@@ -110,13 +116,9 @@ namespace UnityEngine.SocialPlatforms
 			bool _kept = m_localUser.authenticated;
 			if (_kept)
 			{
-				List<long> _list;
-				if (!m_scores.TryGetValue(p_board, out _list))
-				{
-					_list = new List<long>();
-					m_scores[p_board] = _list;
-				}
-				_list.Add(p_score);
+				Load();
+				AddScore(p_board, p_score);
+				Store();
 				Debug.Log("[" + m_service + "] Score " + p_score + " kept on board " + p_board + " for " + m_localUser.userName);
 			}
 			else
@@ -131,9 +133,11 @@ namespace UnityEngine.SocialPlatforms
 			bool _kept = m_localUser.authenticated;
 			if (_kept)
 			{
+				Load();
 				double _old;
 				m_achievements.TryGetValue(p_achievementId, out _old);
 				m_achievements[p_achievementId] = Math.Max(_old, Math.Min(100.0, p_progress));
+				Store();
 				Debug.Log("[" + m_service + "] Achievement " + p_achievementId + " progress " + m_achievements[p_achievementId] + "% for " + m_localUser.userName);
 			}
 			else
@@ -145,6 +149,7 @@ namespace UnityEngine.SocialPlatforms
 
 		public void ShowLeaderboardUI()
 		{
+			Load();
 			StringBuilder _text = new StringBuilder("[" + m_service + "] Leaderboards of " + m_localUser.userName + ":");
 			foreach (KeyValuePair<string, List<long>> _board in m_scores)
 			{
@@ -161,6 +166,7 @@ namespace UnityEngine.SocialPlatforms
 
 		public void ShowAchievementsUI()
 		{
+			Load();
 			StringBuilder _text = new StringBuilder("[" + m_service + "] Achievements of " + m_localUser.userName + ":");
 			foreach (KeyValuePair<string, double> _achievement in m_achievements)
 			{
@@ -171,6 +177,64 @@ namespace UnityEngine.SocialPlatforms
 				_text.Append(" none");
 			}
 			Debug.Log(_text.ToString());
+		}
+
+		private void AddScore(string p_board, long p_score)
+		{
+			List<long> _list;
+			if (!m_scores.TryGetValue(p_board, out _list))
+			{
+				_list = new List<long>();
+				m_scores[p_board] = _list;
+			}
+			_list.Add(p_score);
+		}
+
+		// The kept file: a line a score ("score", board, value) or achievement ("achievement", id, progress), tab-separated.
+		private string KeptFile
+		{
+			get { return m_folder == null ? null : Path.Combine(m_folder(), "scores_and_achievements.txt"); }
+		}
+
+		private void Load()
+		{
+			if (KeptFile == null)
+			{
+				return;
+			}
+			m_scores.Clear();
+			m_achievements.Clear();
+			foreach (string _line in File.Exists(KeptFile) ? File.ReadAllLines(KeptFile) : new string[0])
+			{
+				string[] _parts = _line.Split('\t');
+				if (_parts[0] == "score")
+				{
+					AddScore(_parts[1], long.Parse(_parts[2], CultureInfo.InvariantCulture));
+				}
+				else
+				{
+					m_achievements[_parts[1]] = double.Parse(_parts[2], CultureInfo.InvariantCulture);
+				}
+			}
+		}
+
+		private void Store()
+		{
+			if (KeptFile == null)
+			{
+				return;
+			}
+			List<string> _lines = new List<string>();
+			foreach (KeyValuePair<string, List<long>> _board in m_scores)
+			{
+				_board.Value.ForEach(v => _lines.Add("score\t" + _board.Key + "\t" + v.ToString(CultureInfo.InvariantCulture)));
+			}
+			foreach (KeyValuePair<string, double> _achievement in m_achievements)
+			{
+				_lines.Add("achievement\t" + _achievement.Key + "\t" + _achievement.Value.ToString(CultureInfo.InvariantCulture));
+			}
+			Directory.CreateDirectory(Path.GetDirectoryName(KeptFile));
+			File.WriteAllLines(KeptFile, _lines);
 		}
 
 		private void SignIn(LocalUser p_user, Action<bool> p_callback)

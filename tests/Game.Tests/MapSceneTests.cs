@@ -125,8 +125,8 @@ namespace Game.Tests
                 string[] screens = Screens(player.Run(MAP + ";seconds 3;screen;press enter;seconds 1;screen;press enter;seconds 1;screen;press enter;seconds 1;screen;press o;frames 3;press esc;frames 3;press o"));
                 Assert.Contains("Description: Death Valley bonus race unlocked!", screens[0]);
                 Assert.Contains("Description: You unlocked a bonus city!", screens[1]);
-                Assert.Contains("Description: Finish a bonus race in the top 3 to win a new car.", screens[2]);
-                Assert.DoesNotContain("Description", screens[3]);
+                Assert.Contains("Description: Finish a bonus race first to win a new car.", screens[2]);
+                Assert.DoesNotContain("Description:", screens[3]);
 
                 Assert.DoesNotContain("Description", Screens(player.Run(MAP + ";seconds 3;screen"))[0]);
             }
@@ -137,7 +137,7 @@ namespace Game.Tests
         {
             using (PlayerRun player = new PlayerRun())
             {
-                string[] screens = Screens(player.Run(READY + ";press right;seconds 1.5;screen;press left;seconds 1.5;screen;call ScrollRectSnap.SnapTo 1;seconds 1.5;screen"));
+                string[] screens = Screens(player.Run(READY + ";press right;seconds 1.5;screen;press left;seconds 1.5;screen;press right;seconds 1.5;screen"));
                 Assert.Contains("TokenCost: 40", screens[0]);
                 Assert.DoesNotContain("CupTitle", screens[0]);
                 Assert.Contains("CupTitle: California Cup", screens[1]);
@@ -171,7 +171,7 @@ namespace Game.Tests
                 Assert.Contains("Score: 25/20\nPosition: 1\nPositionSuffix: ST\nTime: 01'20''50", screens[0].Replace("\r", ""));
                 Assert.Contains("Distance: 6.2\nScore: 0/20", screens[0].Replace("\r", ""));
                 Assert.DoesNotContain("UnlockCondition", screens[0]);
-                Assert.Contains("Title: Contract Race\nDescription: Finish in the top 3 to win a new car.\nLaps: 1\nDistance: 4.8", screens[1].Replace("\r", ""));
+                Assert.Contains("Title: Contract Race\nDescription: Finish first to win a new car.\nLaps: 1\nDistance: 4.8", screens[1].Replace("\r", ""));
             }
         }
 
@@ -186,6 +186,7 @@ namespace Game.Tests
                 Assert.Contains("CarName: cruiser\nTopSpeed: 164 mph\nAcceleration: 4.1\nHandling: 12.0\nTank: 100.0", screens[0].Replace("\r", ""));
                 Assert.Contains("CarName: fury\nTopSpeed: 171 mph", screens[1].Replace("\r", ""));
                 Assert.Contains("Playing sfx_ui_race_totalscoreshine_fury", screens[0]);
+                Assert.Matches("AudioSource_\\d+: \\(blank\\)", screens[1]);
                 Assert.Contains("CarName: fury", screens[2]);
             }
         }
@@ -207,30 +208,36 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ResettingCommitsAFreshProfileAndReturnsToTheTitle()
+        public void TheOptionsResetRowCommitsAFreshProfileAndReturnsToTheTitleThenTheMap()
         {
             using (PlayerRun player = new PlayerRun())
             {
                 Prepare(player, false, "san_francisco_01");
-                string output = player.Run(MAP + ";seconds 1;screen;call WorldMapView.OnResetDataClick;seconds 1;screen");
-                Assert.Contains("Tokens: 25", Screens(output)[0]);
-                Assert.StartsWith("title]", Screens(output)[1]);
-                Assert.Contains("Tokens: 0", Screens(player.Run(MAP + ";seconds 1;screen"))[0]);
+                // The reset row is the options' last: the first down selects the first row, then the shown rows below it.
+                string[] screens = Screens(player.Run(MAP + ";seconds 1;screen;press o;frames 4" + string.Concat(Enumerable.Repeat(";press down;frames 4", 8))
+                    + ";press enter;seconds 2;screen;press enter;seconds 3;screen"));
+                Assert.Contains("Tokens: 25", screens[0]);
+                Assert.StartsWith("title]", screens[1]);
+                Assert.Contains("Tokens: 0", screens[2]);
                 Assert.Equal(0, Load(player).UserProfile.Races.Count(r => r.BestPosition > 0));
             }
         }
 
         [Fact]
-        public void OptionsChangesLandInTheProfileWhenTheOptionsOpenAgain()
+        public void OptionsChangesLandInTheProfileWhenTheOptionsOpenAgainAndTheNextStartShowsThem()
         {
             using (PlayerRun player = new PlayerRun())
             {
-                player.Run(READY + ";press o;frames 4;press down;frames 4;press left;frames 4;call OptionsView.OnSpeechChange false;call OptionsView.OnRetroModeChange true;press esc;frames 4;press o;frames 4");
+                const string REOPEN = ";press esc;frames 4;press o;frames 4";
+                player.Run(READY + ";press o;frames 4;press down;frames 4;press left;frames 4;press down;frames 4;press down;frames 4;press left;frames 4" + REOPEN);
                 UserProfile profile = Load(player).UserProfile;
                 Assert.False(profile.MusicOn);
                 Assert.True(profile.SFXOn);
                 Assert.False(profile.SpeechOn);
-                Assert.True(profile.PixelCameraOn);
+
+                // After a restart the first visit shows music off, so right turns it on.
+                player.Run(MAP + ";seconds 1;press o;frames 4;press down;frames 4;press right;frames 4" + REOPEN);
+                Assert.True(Load(player).UserProfile.MusicOn);
             }
         }
 
@@ -268,14 +275,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheGamepadPromptAsksThenShowsItsConnectedPopup()
+        public void AConnectedGamepadsPromptAsksThenShowsItsConnectedPopupAndYesPicksTheController()
         {
             using (PlayerRun player = new PlayerRun())
             {
-                string[] screens = Screens(player.Run(READY + ";call GamepadModalView.ShowGamepadModal;seconds 1;screen;press enter;seconds 3;screen;press enter;seconds 1;screen"));
+                string[] screens = Screens(player.Run(READY + ";gamepad;seconds 1;screen;press enter;seconds 3;screen;press enter;seconds 1;screen;press o;frames 4"));
                 Assert.Contains("Title: Gamepad detected\nDescription: Use the gamepad to play?", screens[0].Replace("\r", ""));
                 Assert.Contains("Description: Gamepad connected.", screens[1]);
-                Assert.DoesNotContain("Description", screens[2]);
+                Assert.DoesNotContain("Description:", screens[2]);
+                Assert.Equal(EInputType.Controller, Load(player).UserProfile.InputType);
             }
         }
 
@@ -319,7 +327,7 @@ namespace Game.Tests
         {
             using (PlayerRun player = new PlayerRun())
             {
-                string[] screens = Screens(player.Run(MAP + ";call GamepadModalView.ShowGamepadModal;seconds 3;screen;press enter;seconds 1;screen;press esc;seconds 1;screen;press enter;seconds 3;screen"));
+                string[] screens = Screens(player.Run(MAP + ";gamepad;seconds 3;screen;press enter;seconds 1;screen;press esc;seconds 1;screen;press enter;seconds 3;screen"));
                 Assert.Contains("Title: New cup unlocked!", screens[0]);
                 Assert.Contains("Description: Use the gamepad to play?", screens[1]);
                 Assert.Contains("Title: Tutorial complete", screens[2]);

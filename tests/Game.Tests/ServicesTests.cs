@@ -99,7 +99,8 @@ namespace Game.Tests
         /// <summary>The options screen's connect button (on a scene with p_lines too), pressed until the player is logged in with his friend list.</summary>
         private static void LogInToFacebook(params string[] p_lines)
         {
-            LoadScene(p_lines.Append("Options: OptionsView").ToArray());
+            LoadScene(p_lines.Concat(new[] { "Options: OptionsView", "Options/Connect: " + Button("OptionsView.OnFacebookConnectPressed"),
+                "Options/Disconnect: " + Button("OptionsView.OnFacebookDisconnectPressed") }).ToArray());
             Stopwatch clock = Stopwatch.StartNew();
             while (!FacebookManager.Instance.ValidFriendListReceived || !FB.IsLoggedIn)
             {
@@ -109,11 +110,17 @@ namespace Game.Tests
             }
         }
 
+        // A scene line's button wired to a handler.
+        private static string Button(string p_handler)
+        {
+            return "EventTrigger{\"$on\":{\"PointerClick\":\"" + p_handler + "\"}}";
+        }
+
         // The races of the free cup: won, their tokens open Greece's first city.
         private static readonly string[] CALIFORNIA = { "tutorial_01", "san_francisco_01", "san_francisco_02", "death_valley_01" };
 
-        // The map with its cup page of Greece shown.
-        private const string GREECE = MapSceneTests.MAP + ";seconds 1;call ScrollRectSnap.SnapTo 1;seconds 1.5";
+        // The map with its cup page of Greece shown: right from San Francisco goes to the next cup.
+        private const string GREECE = MapSceneTests.MAP + ";seconds 1;press right;seconds 1.5";
 
         [Fact]
         public void TheHudsButtonsShowTheLeaderboardsAndTheAchievementReportedOnTheWayToTheMap()
@@ -124,9 +131,26 @@ namespace Game.Tests
             UserProfilePersistence.Instance.CommitProfile();
 
             // I and P: the bumpers, the HUD's leaderboards and achievements buttons.
-            string output = m_player.Run(MapSceneTests.MAP + ";seconds 1;press i;frames 4;press p;frames 4");
+            // The options, opened last, store the profile that noted it.
+            string output = m_player.Run(MapSceneTests.MAP + ";seconds 1;press i;frames 4;press p;frames 4;press o;frames 4");
             Assert.Contains("] Leaderboards of ", output);
-            Assert.Matches("Achievements of [^\\n]*: " + HCAndroidConstants.achievement_barrys_legacy + " = 100%;", output);
+            string shown = "Achievements of [^\\n]*: " + HCAndroidConstants.achievement_barrys_legacy + " = 100%;";
+            Assert.Matches(shown, output);
+
+            // Google Play kept it: the next start reports nothing and its screen still shows it.
+            output = m_player.Run(MapSceneTests.MAP + ";seconds 1;press p;frames 4");
+            Assert.DoesNotContain("Reporting achievement", output);
+            Assert.Matches(shown, output);
+        }
+
+        [Fact]
+        public void JapaneseTextsGetTheirLanguagesFont()
+        {
+            MapSceneTests.Prepare(m_player, false);
+            UserProfilePersistence.Instance.SetSelectedLanguage("jp");
+            UserProfilePersistence.Instance.CommitProfile();
+            MapSceneTests.InProcess(m_player, "frames 2", () =>
+                Assert.Equal(new[] { "LibelSansJapanese_1", "LibelSansJapanese_1" }, Resources.FindObjectsOfTypeAll<Text>().Select(t => t.font.name)));
         }
 
         [Fact]
@@ -255,7 +279,7 @@ namespace Game.Tests
         public void ReportsWhileSignedOutAreQueuedAndReplayedAfterSignInAndTheScreensShowThem()
         {
             LoadProfile();
-            LoadScene("Hud: MapHudView");
+            LoadScene("Hud: MapHudView", "Hud/Leaderboards: " + Button("MapHudView.ShowLeaderboards"), "Hud/Achievements: " + Button("MapHudView.ShowAchievements"));
             UserProfilePersistence.Instance.UserProfile.ShouldDoSocialLogin = false;
             SocialManager.Instance.ReportCupCompletedAchievement("01_california");
             SocialManager.Instance.ReportScore(41);

@@ -2,8 +2,8 @@
  * Stand-in for the Google Play Games plug-in's platform (GooglePlayGames, GooglePlayGames.BasicApi):
  * a Google Play Games account of this machine, signed in without any network. It is a social
  * platform of its own (Activate makes UnityEngine.Social use it); scores and achievements are kept
- * and logged by the engine's local platform under the service's name, and saved games are files in
- * a local folder (see LocalSavedGameClient).
+ * and logged by the engine's local platform under the service's name, in the player's folder of
+ * saved games, which are files in a local folder (see LocalSavedGameClient).
  */
 using System;
 using UnityEngine;
@@ -18,12 +18,13 @@ namespace GooglePlayGames
 		private static PlayGamesPlatform m_instance;
 
 		private readonly PlayGamesClientConfiguration m_configuration;
-		private readonly Local m_local = new Local("Google Play Games");
+		private readonly Local m_local;
 		private ISavedGameClient m_savedGame;
 
 		private PlayGamesPlatform(PlayGamesClientConfiguration p_configuration)
 		{
 			m_configuration = p_configuration;
+			m_local = new Local("Google Play Games", () => ((LocalSavedGameClient)SavedGame).PlayerFolder);
 		}
 
 		public static PlayGamesPlatform Instance

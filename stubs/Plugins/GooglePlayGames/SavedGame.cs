@@ -138,7 +138,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
 			m_player = p_player;
 		}
 
-		private string PlayerFolder
+		internal string PlayerFolder
 		{
 			get
 			{

@@ -1,9 +1,11 @@
 /*
- * Stand-in for InControl's control types and device manager. No gamepad is ever connected here, so
- * InputManager.Devices is empty; the players' actions read the keyboard instead (see
+ * Stand-in for InControl's control types and device manager. A gamepad is connected only by the
+ * player's `gamepad` command (AttachDevice): InputManager.Devices lists it and OnDeviceAttached is
+ * raised. A device has no controls of its own; the players' actions read the keyboard (see
  * PlayerActions.cs). The profile classes are what src/InControl/UnknownUnityDeviceProfile builds
  * its mapping table from.
  */
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
@@ -21,7 +23,7 @@ namespace InControl
 		Button10, Button11, Button12, Button13, Button14, Button15, Button16, Button17, Button18, Button19
 	}
 
-	/// <summary>A connected controller. None is ever connected in this stand-in.</summary>
+	/// <summary>A connected controller.</summary>
 	public class InputDevice
 	{
 	}
@@ -30,9 +32,21 @@ namespace InControl
 	{
 		private static readonly List<InputDevice> m_devices = new List<InputDevice>();
 
+		public static event Action<InputDevice> OnDeviceAttached;
+
 		public static ReadOnlyCollection<InputDevice> Devices
 		{
 			get { return m_devices.AsReadOnly(); }
+		}
+
+		/// <summary>Lists the device as connected and raises OnDeviceAttached.</summary>
+		public static void AttachDevice(InputDevice p_device)
+		{
+			m_devices.Add(p_device);
+			if (OnDeviceAttached != null)
+			{
+				OnDeviceAttached(p_device);
+			}
 		}
 	}
 

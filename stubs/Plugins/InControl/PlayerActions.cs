@@ -1,7 +1,8 @@
 /*
  * Stand-in for InControl's player actions (PlayerActionSet, PlayerAction). An action is bound to
- * controls (InputControlType); with no gamepad connected (see InputManager), a control is read from
- * the engine's keyboard through the key below, and WasPressed is true in the frame that key goes down.
+ * controls (InputControlType); a connected gamepad has no controls here (see InputManager), so a
+ * control is read from the engine's keyboard through the key below, and WasPressed is true in the
+ * frame that key goes down.
  *   DPadUp, LeftStickUp       -> UpArrow        DPadDown, LeftStickDown   -> DownArrow
  *   DPadLeft, LeftStickLeft   -> LeftArrow      DPadRight, LeftStickRight -> RightArrow
  *   Action1 (confirm)         -> Return         Action2 (cancel)          -> Escape

@@ -1,8 +1,8 @@
 /*
  * A named sound for DoctorAudio: registers itself under its GameObject's name while it exists.
- * Play picks one of its child SoundVariations at random, by SelectionWeight, logs the group it
- * plays, and returns the pooled AudioSource that plays it (null when the group has no variation
- * or the variation's per-frame limit is reached). Stop ends the group's sounds still playing.
+ * Play picks one of its child SoundVariations at random, by SelectionWeight, and returns the pooled
+ * AudioSource that plays it (null when the group has no variation or the variation's per-frame
+ * limit is reached), logging the group when one plays. Stop ends the group's sounds still playing.
  */
 using System.Collections.Generic;
 using Branevia.DoctorAudio.Pool;
@@ -31,19 +31,19 @@ namespace Branevia.DoctorAudio.View
         public AudioSource Play()
         {
             SoundVariation variation = PickVariation();
-            return variation != null ? variation.Play() : null;
+            return Played(variation != null ? variation.Play() : null);
         }
 
         public AudioSource Play(Vector3 p_position, bool p_looped)
         {
             SoundVariation variation = PickVariation();
-            return variation != null ? variation.Play(p_position, p_looped) : null;
+            return Played(variation != null ? variation.Play(p_position, p_looped) : null);
         }
 
         public AudioSource Play(Transform p_parent, bool p_looped)
         {
             SoundVariation variation = PickVariation();
-            return variation != null ? variation.Play(p_parent, p_looped) : null;
+            return Played(variation != null ? variation.Play(p_parent, p_looped) : null);
         }
 
         public void Stop()
@@ -66,10 +66,17 @@ namespace Branevia.DoctorAudio.View
             }
         }
 
+        private AudioSource Played(AudioSource p_source)
+        {
+            if (p_source != null && p_source.isPlaying)
+            {
+                Debug.Log("[DoctorAudio] Playing " + name);
+            }
+            return p_source;
+        }
+
         private SoundVariation PickVariation()
         {
-            Debug.Log("[DoctorAudio] Playing " + name);
-
             GetComponentsInChildren<SoundVariation>(false, m_variations);
 
             float total = 0f;
