@@ -1,6 +1,7 @@
 /*
  * Scene changes. LoadScene waits p_delay seconds of game time, shows the loading scene for a frame,
- * then loads the requested scene by its name (ProjectSceneExtensionMethods.GetSceneName). Passing
+ * then loads the requested scene by its name (ProjectSceneExtensionMethods.GetSceneName); a race
+ * loads as the scene named by its race id (StaticData.Race), the name the race code reads. Passing
  * true for p_skipLoadingScene goes straight to the requested scene. A request made while another
  * is on its way is ignored. The waiting runs on a small runner object kept across scene loads,
  * created on first use.
@@ -48,7 +49,7 @@ public static class LoadingManager
 		}
 
 		m_runner.IsLoading = false;
-		SceneManager.LoadScene(p_scene.GetSceneName());
+		SceneManager.LoadScene(p_scene == EProjectScene.Game && StaticData.Race != null ? StaticData.Race.ItemId : p_scene.GetSceneName());
 	}
 
 	private class LoadingRunner : MonoBehaviour

@@ -1,6 +1,6 @@
 /*
  * A pickup on the road: a coin counts towards the race's coins, fuel fills the tank, nitro adds a
- * boost. Taking it hides it.
+ * boost. Taking it hides it; after the finish line nothing is taken.
  */
 using UnityEngine;
 
@@ -20,6 +20,10 @@ public class RaceCollectible : MonoBehaviour
 	{
 		GameManager game = RRApplication.Instance.Game;
 		PlayerCar player = game.PlayerCar;
+		if (game.HasGameFinished)
+		{
+			return;
+		}
 
 		switch (m_type)
 		{

@@ -1,8 +1,8 @@
 /*
  * The scene table's race scene (see SceneTable.cs): the managers that need inspector data, the
- * player's spline follower and car view, the visible track, and the in-race UI with the views and
- * `_call_...` triggers the code finds by name under it. A race scene named after a race id (the
- * code resolves the race from the scene name) is the same scene.
+ * player's spline follower and car view, the visible track, and the in-race UI with its controllers,
+ * the views and `_call_...` triggers the code finds by name under it. A race loads as the scene
+ * named by its race id (the code resolves the race from the scene name); `game` is the same scene.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -51,7 +51,7 @@ public static partial class SceneTable
             }
             fields.Add("\"" + group[0] + "\":{" + string.Join(",", pairs) + "}");
         }
-        yield return "UI: UIManager";
+        yield return "UI: UIManager HudController SpeechController PauseController ConfirmationModalController ResultsRewardsController MinimapController";
         yield return hud + ": HudView{" + string.Join(",", fields) + ",\"m_txtSpeed\":\"UI/HudView/Speed\",\"m_txtUnitySpeed\":\"UI/HudView/SpeedUnit\""
             + ",\"m_txtLap\":\"UI/HudView/Lap\",\"m_fuelGauge\":\"UI/HudView/Fuel\",\"m_revCounter\":\"UI/HudView/Revs\",\"m_nitroCountList\":[\"UI/HudView/Nitro\"]"
             + ",\"m_321Animation\":\"UI/HudView/Countdown\"} " + Context("Gameplay", "\"CancelAction\":\"UI/HudView/PauseKey\",\"StartAction\":\"UI/HudView/PauseKey\"", true);
@@ -63,26 +63,50 @@ public static partial class SceneTable
         yield return hud + "/Fuel: Image{\"m_Type\":\"Filled\"}";
         yield return hud + "/Revs: Image{\"m_Type\":\"Filled\"}";
         yield return hud + "/Countdown: Animation";
-        yield return "!" + hud + "/OutOfFuel: Text{\"text\":\"OUT OF FUEL\"}";
+        // Out of fuel: the arrows pick Retry or Map, Return presses it.
+        yield return Q("!" + hud + "/OutOfFuel: Text{'text':'OUT OF FUEL'} " + Context("ResultsScreen", "", new[] { hud + "/OutOfFuel/Retry", hud + "/OutOfFuel/Map" }));
+        yield return Pick(hud + "/OutOfFuel/Retry", "HudView.OnRetryClick", "RETRY");
+        yield return Pick(hud + "/OutOfFuel/Map", "HudView.OnMapResultsClick", "MAP");
         yield return Trigger("UI/_call_countdown", hud + "/Countdown", "Play", "3-2-1");
         yield return Trigger("UI/_call_out_of_fuel", hud + "/OutOfFuel", "SetActive", "true");
         yield return hud + "/LapInfo: Animation";
         yield return Trigger("UI/_call_lastlap_positive", hud + "/LapInfo", "Play", "lastlap_positive");
         yield return Trigger("UI/_call_lastlap_neutral", hud + "/LapInfo", "Play", "lastlap_neutral");
 
-        // The co-driver's bubbles, the pause menu and its confirmation.
+        // The co-driver's bubbles, the pause menu (the arrows pick a row: left and right switch sound and effects off and on,
+        // Return presses the others) with its controls screen (as the map's), and its confirmation.
         yield return "UI/SpeechView: SpeechView{\"m_leftSpeech\":\"UI/SpeechView/Left\",\"m_rightSpeech\":\"UI/SpeechView/Right\",\"m_txtLeft\":\"UI/SpeechView/Left/SpeechLeft\",\"m_txtRight\":\"UI/SpeechView/Right/SpeechRight\"}";
         yield return "!UI/SpeechView/Left: UIAnimationComponent";
         yield return "!UI/SpeechView/Right: UIAnimationComponent";
         yield return "UI/SpeechView/Left/SpeechLeft: Text";
         yield return "UI/SpeechView/Right/SpeechRight: Text";
-        yield return "!UI/PauseView: PauseView " + Context("PauseMenu", "\"CancelAction\":\"UI/PauseView/ResumeKey\"", false);
+        string[] rows = { "Sound", "Effects", "Controls", "Retry", "Quit" };
+        yield return Q("!UI/PauseView: PauseView " + Context("PauseMenu", "'CancelAction':'UI/PauseView/ResumeKey'", rows.Select(r => "UI/PauseView/" + r)));
+        foreach (string row in rows)
+        {
+            string path = "UI/PauseView/" + row;
+            if (row == "Sound" || row == "Effects")
+            {
+                yield return Q(path + ": Text{'text':'" + row.ToUpper() + "'} UINavControl{'m_actionGroup':{'LeftAction':'" + path + "/Off','RightAction':'" + path + "/On'}}");
+                yield return Button(path + "/Off", "'PauseView.OnToggle" + row + "Off'");
+                yield return Button(path + "/On", "'PauseView.OnToggle" + row + "On'");
+                continue;
+            }
+            yield return Pick(path, "PauseView.On" + row + "Click", row.ToUpper());
+        }
         yield return Button("UI/PauseView/ResumeKey", "'PauseView.OnResumeClick'");
         yield return "UI/PauseView/Title: Text{\"text\":\"PAUSE\"}";
-        yield return "!UI/Controls: InputSelectionView{\"m_scrollRect\":\"UI/Controls/Scroll\",\"m_backButtonTrigger\":\"UI/Controls/Back\"}";
+        string content = "UI/Controls/Scroll/Content/";
+        yield return Q("!UI/Controls: InputSelectionView{'m_scrollRect':'UI/Controls/Scroll','m_toggleGroup':'UI/Controls','m_backButtonTrigger':'UI/Controls/Back'"
+            + string.Concat(INPUTS.Select(i => ",'m_" + Field(i) + "InputToggle':'" + content + i + "'")) + "} ToggleGroup "
+            + Context("ControlSelection", "'CancelAction':'UI/Controls/Back'", INPUTS.Select(i => content + i)));
         yield return "UI/Controls/Scroll: ScrollRect{\"m_Content\":\"UI/Controls/Scroll/Content\"}";
         yield return "UI/Controls/Scroll/Content: RectTransform";
-        yield return Trigger("UI/Controls/Back", "UI/Controls", "SetActive", "false");
+        foreach (string input in INPUTS)
+        {
+            yield return Choice(content + input, "UI/Controls", null);
+        }
+        yield return Button("UI/Controls/Back", "['UI/Controls:GameObject.SetActive false','UINavContextManager.ChangeContext PauseMenu']");
         yield return "!UI/ConfirmationModal: ConfirmationModal{\"m_title\":\"UI/ConfirmationModal/Title\"} "
             + Context("ConfirmationModal", "\"ConfirmAction\":\"UI/ConfirmationModal/YesKey\",\"CancelAction\":\"UI/ConfirmationModal/NoKey\"", false);
         yield return Button("UI/ConfirmationModal/YesKey", "'ConfirmationModal.OnYesClick'");
@@ -92,7 +116,7 @@ public static partial class SceneTable
         {
             yield return line;
         }
-        yield return "!UI/EasterEggHeart: Text{\"text\":\"<3\"}";
+        yield return Q("!UI/EasterEggHeart: Text{'text':'<3'} LoadingAssist EventTrigger{'$on':{'PointerClick':'LoadingAssist.LoadBarryEasterEgg 0'}}");
     }
 
     /// <summary>

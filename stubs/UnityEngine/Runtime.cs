@@ -32,7 +32,7 @@ namespace UnityEngine
         private static string s_pendingScene;
         private static bool s_endOfFrame;
 
-        /// <summary>Builds a scene whose name was not registered (e.g. a race scene named after its race), or returns null.</summary>
+        /// <summary>Builds a scene whose name was not registered (e.g. a race scene named after its race), or returns null; a scene it builds is registered on its first load.</summary>
         public static Func<string, Action> SceneResolver;
 
         /// <summary>Seconds of game time per frame.</summary>
@@ -107,6 +107,10 @@ namespace UnityEngine
             if (!s_scenes.TryGetValue(p_name, out builder))
             {
                 builder = SceneResolver == null ? null : SceneResolver(p_name);
+                if (builder != null)
+                {
+                    RegisterScene(p_name, builder);
+                }
             }
             if (builder == null)
             {

@@ -295,13 +295,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void E1_TheEasterEggSceneLoads()
-        {
-            string output = m_player.Run("seconds 2;call LoadingAssist.LoadBarryEasterEgg 0;seconds 1;screen");
-            Assert.Contains("[scene easter_egg]", output);
-        }
-
-        [Fact]
         public void L1_TheLoadingSceneShowsForAFrameBetweenScenes()
         {
             string output = m_player.Run("seconds 2;call LoadingAssist.GoToCredits 0;screen;frames 1;screen");

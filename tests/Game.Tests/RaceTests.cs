@@ -9,13 +9,13 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The race scene from the player's start (title, then a race, then the keys), and the rules it rests on.</summary>
+    /// <summary>The race scene from the player's start (title, map, then a race, then the keys), and the rules it rests on.</summary>
     public class RaceTests
     {
-        /// <summary>Title, then the race through the scene handler, then the countdown (its 3.1 s and the loading).</summary>
+        /// <summary>Title, then through the map to the race, then the countdown (its 3.1 s and the loading).</summary>
         private static string Race(string p_raceId, string p_commands)
         {
-            return "seconds 2;call LoadingAssist.GoToRace " + p_raceId + ";seconds 4.5;" + p_commands;
+            return PlayerRun.ToRace(p_raceId) + ";" + p_commands;
         }
 
         private static string Repeat(string p_commands, int p_times)
@@ -23,16 +23,20 @@ namespace Game.Tests
             return string.Join(";", Enumerable.Repeat(p_commands, p_times));
         }
 
+        /// <summary>After the finish: Return through the boards, the arrows to the last one's last button, Retry, Return; then the countdown.</summary>
+        private static readonly string RETRY = "seconds 3;" + Repeat("press enter;seconds 1", 3) + ";" + Repeat("press right;seconds 0.2", 6) + ";press enter;seconds 4.5";
+
         /// <summary>Accelerating, out to the free outer lane right of the rivals, a nudge left now and then against the curves.</summary>
         private static string PassingLane(int p_seconds)
         {
             return "hold up;seconds 3;" + Repeat("press right", 8) + ";" + Repeat("press left;seconds 2.5;screen", p_seconds * 2 / 5);
         }
 
-        /// <summary>The profile the player will load, changed through the game's own calls (the player's car is the cruiser).</summary>
+        /// <summary>The profile the player will load, the map's popups seen, changed through the game's own calls (the player's car is the cruiser).</summary>
         private static void Prepare(PlayerRun p_player, Action<UserProfilePersistence> p_change = null)
         {
-            UserProfilePersistence profile = Saved(p_player);
+            MapSceneTests.Prepare(p_player, false);
+            UserProfilePersistence profile = UserProfilePersistence.Instance;
             profile.SetLastChosenCar("cruiser");
             if (p_change != null)
             {
@@ -41,7 +45,7 @@ namespace Game.Tests
             profile.CommitProfile();
         }
 
-        /// <summary>The profile as the player's save folder holds it.</summary>
+        /// <summary>The profile as the player's save folder holds it (the game's items from it).</summary>
         private static UserProfilePersistence Saved(PlayerRun p_player)
         {
             // Nobody signed in to Google Play here: the local store is read at once.
@@ -50,6 +54,7 @@ namespace Game.Tests
             Application.persistentDataPath = p_player.SaveDir;
             PlayerPrefs.Reload();
             UserProfilePersistence.Instance.Load();
+            com.branevia.platform.PlayerItemContainer.Instance.UpdateContainer();
             return UserProfilePersistence.Instance;
         }
 
@@ -64,7 +69,7 @@ namespace Game.Tests
             return Regex.Matches(p_output, "^" + p_label + @": (\d+)", RegexOptions.Multiline).Select(m => int.Parse(m.Groups[1].Value)).ToList();
         }
 
-        /// <summary>The engine in this process, as the player runs it: the title (it loads the profile), then the race through the scene handler.</summary>
+        /// <summary>The engine in this process, as the player runs it: the title (it loads the profile), then the race through the map.</summary>
         private static GameManager InProcess(PlayerRun p_player, string p_raceId)
         {
             Runtime.Reset();
@@ -76,7 +81,6 @@ namespace Game.Tests
             Runtime.LoadScene("title");
             // A later title visit in the process skips the startup: the profile is loaded as the first one did.
             Saved(p_player);
-            com.branevia.platform.PlayerItemContainer.Instance.UpdateContainer();
             PlayerItemValidator.Validate(false);
             Play(Race(p_raceId, "frames 1"));
             return RRApplication.Instance.Game;
@@ -114,7 +118,7 @@ namespace Game.Tests
             {
                 Prepare(player);
                 string output = player.Run(Race("san_francisco_01", "screen"));
-                Assert.Contains("[scene game]", output);
+                Assert.Contains("[scene san_francisco_01]", output);
                 Assert.Contains("[AudioManager] Music: race_theme", output);
                 Assert.Contains("Lap: 1/2", output);
                 Assert.Contains("Position: 6", output);
@@ -128,8 +132,8 @@ namespace Game.Tests
             using (PlayerRun player = new PlayerRun())
             {
                 Prepare(player);
-                string output = player.Run("seconds 2;call LoadingAssist.GoToRace san_francisco_01;hold up;seconds 1;screen;seconds 3.5;screen;seconds 2;screen");
-                string[] screens = output.Split("[scene game]");
+                string output = player.Run(PlayerRun.ToRace("san_francisco_01").Replace("seconds 4.5", "hold up;seconds 1;screen;seconds 3.5;screen;seconds 2;screen"));
+                string[] screens = output.Split("[scene san_francisco_01]");
                 Assert.Contains("Countdown: [3-2-1]", screens[1]);
                 Assert.DoesNotContain("Speed:", screens[1]);
                 List<int> speeds = Values(output, "Speed");
@@ -163,16 +167,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G5_RunningDryEndsTheRaceOutOfFuelAndCommitsTheProfile()
+        public void G5_RunningDryEndsTheRaceOutOfFuelCommitsTheProfileAndLeadsOnToTheMap()
         {
             using (PlayerRun player = new PlayerRun())
             {
                 Prepare(player);
-                string output = player.Run(Race("san_francisco_01", "hold up;" + Repeat("press left", 8) + ";" + Repeat("seconds 10;screen", 7)));
+                // Out of fuel, the arrows pick Retry, then Map; Return presses it.
+                string output = player.Run(Race("san_francisco_01", "hold up;" + Repeat("press left", 8) + ";" + Repeat("seconds 10;screen", 7)
+                    + ";press right;seconds 0.2;press right;seconds 0.2;press enter;seconds 2;screen"));
                 List<int> fuel = Values(output, "Fuel");
                 Assert.True(fuel.First() > 50 && fuel.Last() == 0, string.Join(",", fuel));
                 Assert.Contains("[DoctorAudio] Playing sfx_ui_outoffuel", output);
                 Assert.Contains("OutOfFuel: OUT OF FUEL", output);
+                Assert.Contains("Retry: RETRY", output);
+                Assert.Contains("[scene map]", output);
                 Assert.Contains("[Analytics] RaceFailed", output);
                 Assert.True(Saved(player).UserProfile.TotalRaceTime > 40f);
             }
@@ -226,7 +234,7 @@ namespace Game.Tests
                 Prepare(player, p => p.ChangeFavoriteSpeedUnity(SpeedConverterUtils.SpeedUnity.KilometersPerHour));
                 string output = player.Run(Race("san_francisco_01", PassingLane(45)));
                 Assert.Contains("SpeedUnit: km/h", output);
-                List<string> screens = output.Split("[scene game]").ToList();
+                List<string> screens = output.Split("[scene san_francisco_01]").ToList();
                 int second = screens.FindIndex(screen => screen.Contains("Lap: 2/2"));
                 Assert.True(second > 1 && screens[second].Contains("LastLapSec") && screens[second].Contains("BestLapSec"), output);
                 Assert.DoesNotContain("LastLapSec", screens[second - 1]);
@@ -271,7 +279,7 @@ namespace Game.Tests
             {
                 Prepare(player);
                 string output = player.Run(Race("san_francisco_01", "hold up;seconds 6;press esc;seconds 3;screen;press esc;seconds 1;screen;seconds 3;screen"));
-                string[] screens = output.Split("[scene game]");
+                string[] screens = output.Split("[scene san_francisco_01]");
                 List<int> speeds = Values(output, "Speed");
                 Assert.Contains("Title: PAUSE", screens[1]);
                 Assert.Contains("Countdown: [3-2-1_fast]", screens[2]);
@@ -281,19 +289,31 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G12_ThePauseMenuSwitchesSoundAndControls()
+        public void G12_ThePauseMenuSwitchesSoundAndEffectsAndItsControlsScreenPicksTheScheme()
         {
             using (PlayerRun player = new PlayerRun())
             {
                 Prepare(player);
-                string output = player.Run(Race("san_francisco_01", "press esc;call PauseView.OnToggleSoundOff;call PauseView.OnToggleEffectsOff;call PauseView.OnControlsClick;"
-                    + "call InputSelectionView.SaveInputType AutoAccelerate1;call PauseView.OnResumeClick;seconds 5;screen;seconds 3;screen;seconds 70"));
-                List<int> speeds = Values(output, "Speed");
-                Assert.True(speeds[1] > speeds[0] && speeds[0] > 0, output);
-                UserProfile profile = Saved(player).UserProfile;
-                Assert.False(profile.MusicOn);
-                Assert.False(profile.SFXOn);
-                Assert.Equal(EInputType.AutoAccelerate1, profile.InputType);
+                try
+                {
+                    GameManager game = InProcess(player, "san_francisco_01");
+                    // Paused: down to Sound, left (off), down to Effects, left, down to Controls, Return; right twice picks the
+                    // first auto-accelerating scheme; Escape goes back to the menu, Escape again resumes after the countdown.
+                    Play("press esc;seconds 0.2;" + Repeat("press down;seconds 0.2;press left;seconds 0.2", 2) + ";press down;seconds 0.2;press enter;seconds 0.2;"
+                        + "press right;seconds 0.2;press right;seconds 0.2;press esc;seconds 0.2");
+                    Assert.Contains("Title: PAUSE", Program.Screen());
+                    Play("press esc;seconds 4");
+                    float speed = game.GetCarSpeed();
+                    Play("seconds 2");
+                    Assert.True(speed > 0f && game.GetCarSpeed() > speed);
+                    UserProfile profile = UserProfilePersistence.Instance.UserProfile;
+                    Assert.False(profile.MusicOn || profile.SFXOn);
+                    Assert.Equal(EInputType.AutoAccelerate1, profile.InputType);
+                }
+                finally
+                {
+                    EndInProcess();
+                }
             }
         }
 
@@ -303,12 +323,13 @@ namespace Game.Tests
             using (PlayerRun player = new PlayerRun())
             {
                 Prepare(player);
-                string output = player.Run(Race("san_francisco_01", "seconds 1;press esc;call PauseView.OnRetryClick;frames 2;screen;press enter;seconds 5;"
-                    + "press esc;call PauseView.OnQuitClick;frames 2;press esc;frames 2;screen;call PauseView.OnQuitClick;frames 2;press enter;seconds 1;screen"));
+                // Paused, the fourth row is Retry and the fifth Quit; Return asks, Return says yes and Escape no.
+                string output = player.Run(Race("san_francisco_01", "seconds 1;press esc;seconds 0.2;" + Repeat("press down;seconds 0.2", 4) + ";press enter;seconds 0.2;screen;press enter;seconds 5;"
+                    + "press esc;seconds 0.2;" + Repeat("press down;seconds 0.2", 5) + ";press enter;seconds 0.2;press esc;seconds 0.2;screen;press enter;seconds 0.2;press enter;seconds 1;screen"));
                 Assert.Contains("Title: RETRY", output);
-                Assert.Equal(2, Regex.Matches(output, @"Scene loaded: game").Count);
+                Assert.Equal(2, Regex.Matches(output, @"Scene loaded: san_francisco_01").Count);
                 Assert.Contains("[Analytics] RaceFailed", output);
-                Assert.Contains("Title: PAUSE", output.Substring(output.LastIndexOf("[scene game]")));
+                Assert.Contains("Title: PAUSE", output.Substring(output.LastIndexOf("[scene san_francisco_01]")));
                 Assert.Contains("[scene map]", output);
             }
         }
@@ -336,6 +357,7 @@ namespace Game.Tests
                 int low = fuel.IndexOf(30);
                 Assert.True(low > 0 && fuel.Skip(low).Contains(100), output);
                 Assert.Contains("FirstRaceCompleted", output);
+                Assert.DoesNotContain("EasterEggHeart", output);
                 UserProfile profile = Saved(player).UserProfile;
                 Assert.True(profile.HasPlayedTutorial);
                 Assert.Equal(0, profile.TotalRaceCount);
@@ -343,25 +365,39 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G21_TheHeartShowsOnlyInTheSanFranciscoRaceScene()
+        public void E1_SanFrancisco1ShowsTheHeartAndPressingItLoadsTheHiddenScene()
         {
             using (PlayerRun player = new PlayerRun())
             {
                 Prepare(player);
-                try
-                {
-                    InProcess(player, "san_francisco_01");
-                    Assert.DoesNotContain("EasterEggHeart", Program.Screen());
-                    StaticData.Race = null;
-                    Runtime.LoadScene("san_francisco_01");
-                    Program.RunFrames(10);
-                    Assert.Equal("san_francisco_01", StaticData.Race.ItemId);
-                    Assert.Contains("EasterEggHeart: <3", Program.Screen());
-                }
-                finally
-                {
-                    EndInProcess();
-                }
+                string output = player.Run(Race("san_francisco_01", "screen;call LoadingAssist.LoadBarryEasterEgg;seconds 1;screen"));
+                Assert.Contains("EasterEggHeart: <3", output);
+                Assert.Contains("[scene easter_egg]", output);
+            }
+        }
+
+        [Fact]
+        public void G14_RetryOnTheBoardReplaysTheRaceAndItsBoardShowsAgain()
+        {
+            using (PlayerRun player = new PlayerRun())
+            {
+                Prepare(player);
+                string output = player.Run(Race("tutorial_01", "hold up;seconds 35;" + RETRY + ";seconds 35;screen"));
+                Assert.Equal(2, Regex.Matches(output, "Scene loaded: tutorial_01").Count);
+                Assert.Contains("[Analytics] RaceCompleted {RaceId=tutorial_01", output);
+                Assert.Contains("Place: 2", output.Substring(output.LastIndexOf("RaceCompleted")));
+            }
+        }
+
+        [Fact]
+        public void G14_TheBoardShowsTheCoinsThatWereCredited()
+        {
+            using (PlayerRun player = new PlayerRun())
+            {
+                Prepare(player);
+                // Two lanes left before the line: the car rolls on over a coin after it.
+                string output = player.Run(Race("tutorial_01", "hold up;seconds 28;press left;press left;seconds 8;press enter;seconds 4;screen"));
+                Assert.Equal(SavedRace(player, "tutorial_01").CoinsCollected, Values(output, "Coins").Single());
             }
         }
 
@@ -509,7 +545,9 @@ namespace Game.Tests
         {
             using (PlayerRun player = new PlayerRun())
             {
-                Prepare(player, p => p.AddPlayerRaceToUserProfile(new PlayerRace(GameItemContainer.Instance.GetGameItem<Race>("death_valley_01"))));
+                // The bonus city open, its popup seen.
+                Prepare(player, p => p.AddPlayerCityToUserProfile(new com.branevia.retroracers.model.item.player.city.PlayerCity(
+                    GameItemContainer.Instance.GetGameItem<com.branevia.retroracers.model.item.game.city.City>("california_death_valley")) { IsBonusAndSeenPopup = true }));
                 try
                 {
                     GameManager game = InProcess(player, "san_francisco_01");
@@ -523,7 +561,8 @@ namespace Game.Tests
                     PlayerRace best = SavedRace(player, "san_francisco_01");
                     Assert.Equal(new[] { 1, 10, 0, game.RemainingFuel }, new[] { best.BestPosition, best.TokensCollected, best.CoinsCollected, best.FuelRemaining });
 
-                    game = InProcess(player, "san_francisco_01");
+                    Play(RETRY);
+                    game = RRApplication.Instance.Game;
                     Drive(game, 1.1f);
                     Drive(game, 1.1f);
                     Assert.Equal(5, game.EndPlayerPosition);
