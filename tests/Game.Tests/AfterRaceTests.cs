@@ -150,7 +150,7 @@ namespace Game.Tests
         {
             Prepare(null);
             string[] screens = m_player.Run(PlayerRun.ToRace("san_francisco_01") + ";" + DRIVE + "seconds 4;screen;press enter;seconds 0.2;screen;seconds 4;screen")
-                .Split("[scene game]").Skip(1).ToArray();
+                .Split("[scene san_francisco_01]").Skip(1).ToArray();
             Assert.Contains("Next: NEXT", screens[0]);
             Assert.Contains("RaceTime: 0", screens[0]);
             Assert.Contains("m_txtName: Player", screens[0]);

@@ -199,7 +199,7 @@ namespace Game.Tests
                 Prepare(player, false);
                 InProcess(player, MAP + ";seconds 1;press enter;frames 4;press enter;frames 4;press enter;frames 4", () =>
                 {
-                    Assert.Equal("game", Runtime.LoadedScene);
+                    Assert.Equal("san_francisco_01", Runtime.LoadedScene);
                     Assert.Equal("san_francisco_01", StaticData.Race.ItemId);
                     Assert.Equal("cruiser", StaticData.CarId);
                     Assert.Equal("cruiser", UserProfilePersistence.Instance.GetLastChosenCar());
