@@ -241,6 +241,7 @@ namespace Game.Tests
                 + ";press right;seconds 0.2;press right;seconds 0.2;press enter;seconds 1;screen");
             string[] screens = output.Split("[scene ").Skip(1).ToArray();
             Assert.DoesNotContain("Exception", output);
+            Assert.Equal(2, Regex.Matches(output, "Scene loaded: san_francisco_01").Count);
             Assert.Contains("Track: California - San Francisco 1", screens[0]);
             Assert.Contains("Place: ", screens[0]);
             Assert.StartsWith("map]", screens[1]);

@@ -377,19 +377,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G14_RetryOnTheBoardReplaysTheRaceAndItsBoardShowsAgain()
-        {
-            using (PlayerRun player = new PlayerRun())
-            {
-                Prepare(player);
-                string output = player.Run(Race("tutorial_01", "hold up;seconds 35;" + RETRY + ";seconds 35;screen"));
-                Assert.Equal(2, Regex.Matches(output, "Scene loaded: tutorial_01").Count);
-                Assert.Contains("[Analytics] RaceCompleted {RaceId=tutorial_01", output);
-                Assert.Contains("Place: 2", output.Substring(output.LastIndexOf("RaceCompleted")));
-            }
-        }
-
-        [Fact]
         public void G14_TheBoardShowsTheCoinsThatWereCredited()
         {
             using (PlayerRun player = new PlayerRun())

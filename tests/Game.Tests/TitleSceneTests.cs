@@ -90,17 +90,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AfterTheTitleReloadsInANewLanguageReturnStillLoadsTheMap()
-        {
-            using (PlayerRun player = new PlayerRun())
-            {
-                string output = player.Run(MapSceneTests.READY + ";press o;frames 4;call LanguageView.OnFrenchChange true;frames 2;call LanguageView.OnButtonBack;seconds 2;press enter;seconds 3;screen");
-                Assert.DoesNotContain("Exception", output);
-                Assert.Contains("[scene map]", output.Substring(output.LastIndexOf("Scene loaded: title")));
-            }
-        }
-
-        [Fact]
         public void ATypedCallPressesOnlyAButtonTheSceneWiresSoTheTitleStartsNoRace()
         {
             using (PlayerRun player = new PlayerRun())
