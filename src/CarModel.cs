@@ -27,6 +27,6 @@ public class CarModel : GameItem {
     }
 
     public override int GetHashCode() {
-        return base.GetHashCode();
+        return Name.GetHashCode() ^ MotorType.GetHashCode();
     }
 }

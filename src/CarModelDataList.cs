@@ -14,8 +14,6 @@ public class CarModelDataList : ScriptableObject {
     public float CarWidthOffsetForLateralCollision = 0.5f;
 
     public CarModel GetRandomModel() {
-        // Reseeds Unity's global generator from the clock's ticks, cast to int, before every pick.
-        UnityEngine.Random.seed = (int) DateTime.Now.Ticks;
         // Integer Range excludes its upper bound, so every index is valid; an empty list throws.
         return CarModels[UnityEngine.Random.Range(0, CarModels.Count)];
     }
@@ -34,7 +32,7 @@ public class CarModelDataList : ScriptableObject {
     public CarModel GetModelForPrefab(GameObject p_prefab) {
         if (p_prefab == null) return null;
         for (int i = 0; i < CarModels.Count; i++)
-            if (CarModels[i].ModelPrefab.Equals(p_prefab))
+            if (p_prefab.Equals(CarModels[i].ModelPrefab))
                 return CarModels[i];
 
         return null;

@@ -21,7 +21,7 @@ public static class CarModelUtils
             if (v_currentSpeed >= 100)
             {
                 // retornar o tempo estimado em segundos
-                v_timeInSeconds = v_currentKM * (p_model.ZeroToMaxSpeedInSeconds + p_upgradeValue);
+                v_timeInSeconds = i * (p_model.ZeroToMaxSpeedInSeconds + p_upgradeValue);
                 break;
             }
         }

@@ -118,6 +118,7 @@ public class CurvePosition : MonoBehaviour , ICurveEvaluator{
 
 	public void ForcePercent(float p_percent) {
 		m_percent = PercentageUtils.NormalizeRatio(p_percent);
+		m_distance = m_aproxLen * m_percent;
 	}
 
 	private void CheckLap() {

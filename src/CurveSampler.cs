@@ -121,7 +121,7 @@ public class CurveSampler : MonoBehaviour
             m_currentEvaluation[i] = curPoint;
 
             Vector3 inverse             = _evaluatorTransform.InverseTransformPoint(curPoint);
-            Vector3 diff                = inverse - new Vector3(_evaluatorTransform.position.x, _evaluatorTransform.position.y, inverse.z);
+            Vector3 diff                = inverse - new Vector3(0, 0, inverse.z);
             m_currentRelativeEvaluation[i] = new Vector3(diff.x * m_offsetMultiplier.x, diff.y * m_offsetMultiplier.y, diff.z);
         }
     }

@@ -80,11 +80,11 @@ public class ECarAnimation : IEquatable<ECarAnimation>
 
 	public static bool operator==(ECarAnimation p_one, ECarAnimation p_other)
 	{
-		return p_one.Equals(p_other);
+		return System.Object.Equals(p_one, p_other);
 	}
 
 	public static bool operator!=(ECarAnimation p_one, ECarAnimation p_other)
 	{
-		return !p_one.Equals(p_other);
+		return !System.Object.Equals(p_one, p_other);
 	}
 }

@@ -35,7 +35,7 @@ public class Engine
         m_ZeroToMaxSpeedInSeconds = p_zeroToMax;
         m_gearCurve = p_gearCurve;
         m_brakingForce = p_brakeForce * KPH_TO_UNITS_PER_SECOND;
-        m_defaultAccel = p_brakeForce * 0.7f;
+        m_defaultAccel = p_brakeForce * 0.7f * KPH_TO_UNITS_PER_SECOND;
         SteeringAccelFactor = 1;
         DriftingAccelFactor = 1;
 
@@ -94,7 +94,7 @@ public class Engine
         m_ZeroToMaxSpeedInSeconds = p_zeroToMax;
         m_gearCurve = p_gearCurve;
         m_brakingForce = p_brakeForce * KPH_TO_UNITS_PER_SECOND;
-        m_defaultAccel = p_brakeForce * 0.7f;
+        m_defaultAccel = p_brakeForce * 0.7f * KPH_TO_UNITS_PER_SECOND;
         m_maxSpeed = m_maxSpeedInKPH * KPH_TO_UNITS_PER_SECOND;
     }
 

@@ -370,7 +370,7 @@ public class PlayerCar : BaseCar
 			}
 		}
 
-		return Sum(m_inputCache)/m_inputCache.Count;
+		return m_inputCache.Count > 0 ? Sum(m_inputCache)/m_inputCache.Count : p_frameInput;
 	}
 
 	private float Sum(IList<float> p_list) {

@@ -108,6 +108,7 @@ public class RaceConditionsMapping : ScriptableObject
             }
         }
 
+        indexesToRemove.Sort();
         for (int i = indexesToRemove.Count - 1; i >= 0; i--)
         {
             m_pairList.RemoveAt(indexesToRemove[i]);

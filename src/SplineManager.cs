@@ -90,8 +90,8 @@ public class SplineManager : MonoBehaviour
 		if (dist < 0.01f)
 		{
 			allList[allList.Count - 1].gameObject.SetActive(false);
-			allList.Remove(allList[allList.Count-1]);
 			DestroyImmediate(allList[allList.Count - 1].gameObject);
+			allList.Remove(allList[allList.Count-1]);
 		}
 	}
 

@@ -183,7 +183,7 @@ namespace Game.Tests
                 Prepare(player, false, "san_francisco_01", "san_francisco_02");
                 string output = player.Run(MAP + ";seconds 1;press enter;frames 4;press enter;frames 3;screen;press right;frames 4;screen;press esc;frames 4;press enter;frames 3;screen");
                 string[] screens = Screens(output);
-                Assert.Contains("CarName: cruiser\nTopSpeed: 164 mph\nAcceleration: 4.1\nHandling: 12.0\nTank: 100.0", screens[0].Replace("\r", ""));
+                Assert.Contains("CarName: cruiser\nTopSpeed: 164 mph\nAcceleration: 2.2\nHandling: 12.0\nTank: 100.0", screens[0].Replace("\r", ""));
                 Assert.Contains("CarName: fury\nTopSpeed: 171 mph", screens[1].Replace("\r", ""));
                 Assert.Contains("Playing sfx_ui_race_totalscoreshine_fury", screens[0]);
                 Assert.Matches("AudioSource_\\d+: \\(blank\\)", screens[1]);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using com.branevia.retroracers.model.item.game.race;
@@ -454,6 +455,74 @@ namespace Game.Tests
                     EndInProcess();
                 }
             }
+        }
+
+        [Fact]
+        public void TheTrackDropsAClosingPointTheTrackAheadIsCentredOnTheCarAForcedPlaceHoldsAndALongFrameKeepsTheSteering()
+        {
+            using (PlayerRun player = new PlayerRun())
+            {
+                Prepare(player);
+                // The circuit with a last point back on the first, in a folder searched before the game's.
+                string root = Resources.Root;
+                string changed = Path.Combine(player.SaveDir, "data");
+                Directory.CreateDirectory(Path.Combine(changed, "LevelData"));
+                string spline = File.ReadAllText(Path.Combine(root, "LevelData", "circuit_spline.json"));
+                File.WriteAllText(Path.Combine(changed, "LevelData", "circuit_spline.json"), spline.Insert(spline.LastIndexOf(']'), ", {\"name\": \"p10\", \"localPosition\": {\"x\": 32, \"y\": 0, \"z\": -20}}"));
+                Resources.Root = changed + Path.PathSeparator + root;
+                try
+                {
+                    GameManager game = InProcess(player, "san_francisco_01");
+                    Transform points = RRApplication.Instance.Spline.SplineObject;
+                    Assert.True(points.Find("p09") != null && points.Find("p10") == null);
+                    // The sampled points are relative to the sampler's object: put where the car is, the nearest is at it.
+                    CurveSampler sampler = game.PlayerCar.Evaluator.GetComponent<CurveSampler>();
+                    sampler.transform.position = game.PlayerCar.Evaluator.GetPointAtCurvePercentOffset(0f);
+                    sampler.Sample();
+                    Assert.True(sampler.CurrentRelativeEvaluation.Min(p => p.magnitude) < 0.1f);
+                    game.PlayerCar.Evaluator.ForcePercent(0.5f);
+                    Program.RunFrames(2);
+                    Assert.Equal(0.5f, game.PlayerCar.Evaluator.CurrentPercent, 3);
+                    // Steering right, then a frame longer than the steering filter's window.
+                    Play("hold up;hold right;seconds 1");
+                    float right = game.PlayerCar.LateralOffset;
+                    Time.timeScale = 15f;
+                    Play("frames 1");
+                    Time.timeScale = 1f;
+                    Assert.True(right > 1f && game.PlayerCar.LateralOffset >= right);
+                }
+                finally
+                {
+                    Time.timeScale = 1f;
+                    Resources.Root = root;
+                    Input.Release(KeyCode.RightArrow);
+                    EndInProcess();
+                }
+            }
+        }
+
+        [Fact]
+        public void NullCarAnimationsCompareDuplicateWeatherClipsGoAndTheCarListPicksWithoutReseedingOrThrowing()
+        {
+            ECarAnimation none = null;
+            Assert.True(none == null && none != ECarAnimation.SpinLeft && ECarAnimation.SpinLeft != none);
+
+            RaceConditionsMapping mapping = UnityEngine.Object.Instantiate(Resources.Load<RaceConditionsMapping>("RaceConditionsMapping_asset"));
+            System.Collections.IList pairs = (System.Collections.IList)typeof(RaceConditionsMapping).GetField("m_pairList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(mapping);
+            // The second clip again, then the first: the first's copy lies after the second's.
+            pairs.Add(pairs[1]);
+            pairs.Add(pairs[0]);
+            mapping.RemoveDuplicates();
+            Assert.Equal(4, pairs.Count);
+
+            CarModelDataList cars = Resources.Load<CarModelDataList>("CarModelDataList_asset");
+            UnityEngine.Random.seed = 7;
+            cars.GetRandomModel();
+            float first = UnityEngine.Random.value;
+            UnityEngine.Random.seed = 7;
+            cars.GetRandomModel();
+            Assert.Equal(first, UnityEngine.Random.value);
+            Assert.Null(cars.GetModelForPrefab(new GameObject("other")));
         }
 
         [Fact]
