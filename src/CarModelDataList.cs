@@ -14,6 +14,8 @@ public class CarModelDataList : ScriptableObject {
     public float CarWidthOffsetForLateralCollision = 0.5f;
 
     public CarModel GetRandomModel() {
+        // Reseeds Unity's global generator from the clock's ticks, cast to int, before every pick.
+        UnityEngine.Random.seed = (int) DateTime.Now.Ticks;
         // Integer Range excludes its upper bound, so every index is valid; an empty list throws.
         return CarModels[UnityEngine.Random.Range(0, CarModels.Count)];
     }

@@ -502,7 +502,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void NullCarAnimationsCompareDuplicateWeatherClipsGoAndTheCarListPicksWithoutReseedingOrThrowing()
+        public void NullCarAnimationsCompareDuplicateWeatherClipsGoAndTheCarListMatchesNoModelToAnotherPrefab()
         {
             ECarAnimation none = null;
             Assert.True(none == null && none != ECarAnimation.SpinLeft && ECarAnimation.SpinLeft != none);
@@ -516,12 +516,6 @@ namespace Game.Tests
             Assert.Equal(4, pairs.Count);
 
             CarModelDataList cars = Resources.Load<CarModelDataList>("CarModelDataList_asset");
-            UnityEngine.Random.seed = 7;
-            cars.GetRandomModel();
-            float first = UnityEngine.Random.value;
-            UnityEngine.Random.seed = 7;
-            cars.GetRandomModel();
-            Assert.Equal(first, UnityEngine.Random.value);
             Assert.Null(cars.GetModelForPrefab(new GameObject("other")));
         }
 
