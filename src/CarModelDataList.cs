@@ -34,7 +34,7 @@ public class CarModelDataList : ScriptableObject {
     public CarModel GetModelForPrefab(GameObject p_prefab) {
         if (p_prefab == null) return null;
         for (int i = 0; i < CarModels.Count; i++)
-            if (CarModels[i].ModelPrefab.Equals(p_prefab))
+            if (p_prefab.Equals(CarModels[i].ModelPrefab))
                 return CarModels[i];
 
         return null;
