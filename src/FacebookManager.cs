@@ -182,7 +182,7 @@ public class FacebookManager {
 		}
 
 		JsonData list = JsonMapper.ToObject(result.RawResult);
-		JsonData data = list["friends"]["data"];
+		JsonData data = list.ContainsKey("friends") ? list["friends"]["data"] : null;
 		m_playerId = list["id"].ToString();
 		m_playerName = list["first_name"].ToString();
 		m_pictureCache.RetrieveUserPicture(m_playerId);

@@ -66,10 +66,10 @@ public class FacebookPictureCache
 		if ( p_success && p_picture != null )
 		{
 			m_userPictures[p_userId] = p_picture;
-			PictureRequest req = GetRequestForUserId(p_userId);
-			if (req != null)
-				m_requestQueue.Remove(req);
 		}
+		PictureRequest req = GetRequestForUserId(p_userId);
+		if (req != null)
+			m_requestQueue.Remove(req);
 		
 		m_runningRequests--;
 		ProcessQueue();
@@ -187,10 +187,11 @@ public class FacebookPictureCache
 			{
 				yield return connection;
 				
+				Texture2D picture;
 				if(string.IsNullOrEmpty(connection.error)
-					&& connection.texture != null)
+					&& (picture = connection.texture) != null)
 				{
-					PictureReceived(true, UserId, connection.texture);
+					PictureReceived(true, UserId, picture);
 				}
 				else
 				{

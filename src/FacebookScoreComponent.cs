@@ -76,20 +76,20 @@ public class FacebookScoreComponent : MonoBehaviour
             if (p_image.width > p_image.height)
             {
                 int dif = p_image.width - p_image.height;
-                float newUvOffset = (float)dif / (float)p_image.height;
+                float newUvOffset = (float)dif / (float)p_image.width;
 
                 Rect uv = m_imgPicture.uvRect;
-                uv.x = newUvOffset;
+                uv.x = newUvOffset / 2;
                 uv.width = 1 - newUvOffset;
                 m_imgPicture.uvRect = uv;
             }
             else if (p_image.width < p_image.height)
             {
                 int dif = p_image.height - p_image.width;
-                float newUvOffset = (float)dif / (float)p_image.width;
+                float newUvOffset = (float)dif / (float)p_image.height;
 
                 Rect uv = m_imgPicture.uvRect;
-                uv.y = newUvOffset;
+                uv.y = newUvOffset / 2;
                 uv.height = 1 - newUvOffset;
                 m_imgPicture.uvRect = uv;
             }

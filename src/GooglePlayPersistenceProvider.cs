@@ -90,7 +90,7 @@ public class GooglePlayPersistenceProvider : IUserProfilePersistenceProvider
     /// </summary>
     public void Load(Action<UserProfile> p_profileLoadedCallback)
     {
-        // The callback is attached before the checks so that every early exit below still reaches
+        // The callback is attached before the checks so that the sign-in exit below still reaches
         // it, with null, through DispatchProfileLoaded.
         this.m_onProfileLoaded += p_profileLoadedCallback;
 
@@ -106,7 +106,9 @@ public class GooglePlayPersistenceProvider : IUserProfilePersistenceProvider
         if (this.m_currentState != ActivityState.Idle)
         {
             Debug.Log("[GooglePlayPersistenceProvider] Error loading profile, profiler is busy: " + this.m_currentState);
-            this.DispatchProfileLoaded(null);
+            // Only this caller hears null; the operation in flight keeps its state and callbacks.
+            this.m_onProfileLoaded -= p_profileLoadedCallback;
+            p_profileLoadedCallback.SafeCall(null);
             return;
         }
 
@@ -121,7 +123,7 @@ public class GooglePlayPersistenceProvider : IUserProfilePersistenceProvider
     /// </summary>
     public void Save(UserProfile p_profile, Action<UserProfile> p_profileStoredCallback)
     {
-        // As in Load, attaching first lets the sign-in exit report null through
+        // As in Load, attaching first lets the sign-in and null-profile exits report null through
         // DispatchProfileSaved.
         this.m_onProfileStored += p_profileStoredCallback;
 
@@ -144,6 +146,7 @@ public class GooglePlayPersistenceProvider : IUserProfilePersistenceProvider
         if (p_profile == null)
         {
             Debug.Log("[GooglePlayPersistenceProvider] Error: cannot save a null profile, call ResetData instead.");
+            this.DispatchProfileSaved(null);
             return;
         }
 

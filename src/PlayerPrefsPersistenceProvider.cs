@@ -103,9 +103,16 @@ public class PlayerPrefsPersistenceProvider : IUserProfilePersistenceProvider
             }
             else
             {
-                profile = JsonMapper.ToObject<UserProfile>(json);
-                // The null check covers a conversion that produces no object, which again falls
-                // back to a default profile.
+                try
+                {
+                    profile = JsonMapper.ToObject<UserProfile>(json);
+                }
+                catch (JsonException)
+                {
+                    profile = null;
+                }
+                // The null check covers a conversion that fails or produces no object, which again
+                // falls back to a default profile.
                 if (profile == null)
                 {
                     Debug.LogError("PlayerPrefsPersistenceProvider::Load() Couldn't convert UserProfile from Json. Creating a new one instead.");

@@ -66,6 +66,7 @@ public abstract class SocialManager
 	{
 		if (IsAuthenticated)
 		{
+			m_onAuthentication += p_onAuthenticationCallback;
 			m_onAuthentication.SafeCall (true);
 			m_onAuthentication = null;
 		}

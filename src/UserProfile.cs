@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using com.branevia.retroracers.model.item.player.city;
 using com.branevia.retroracers.model.item.player.cup;
@@ -165,11 +166,31 @@ public class UserProfile {
 		return encodedProfile;
 	}
 
+	// The types a serialized profile is made of; Deserialize builds these and no others.
+	private static readonly Type[] SERIALIZED_TYPES = { typeof(UserProfile), typeof(TutorialSteps), typeof(SpeedConverterUtils.SpeedUnity),
+		typeof(EInputType), typeof(ProfileUnlockable), typeof(ProfileTelemetryData), typeof(PlayerCity), typeof(PlayerRace), typeof(PlayerCup),
+		typeof(PlayerUpgrade), typeof(PlayerCarModel), typeof(List<PlayerCity>), typeof(List<PlayerRace>), typeof(List<PlayerCup>),
+		typeof(List<PlayerUpgrade>), typeof(List<PlayerCarModel>), typeof(List<string>) };
+
+	private class ProfileBinder : SerializationBinder
+	{
+		public override Type BindToType(string p_assemblyName, string p_typeName)
+		{
+			Type type = Type.GetType(p_typeName + ", " + p_assemblyName);
+			if (Array.IndexOf(SERIALIZED_TYPES, type) < 0)
+			{
+				throw new SerializationException("Not a type of a profile: " + p_typeName);
+			}
+			return type;
+		}
+	}
+
 	public static UserProfile Deserialize(byte[] p_data)
 	{
 		UserProfile decodedProfile = null;
 		if (p_data.Length == 0) return null;
 		var bf = new BinaryFormatter ();
+		bf.Binder = new ProfileBinder ();
 		using (var ms = new System.IO.MemoryStream (p_data)) {
 			decodedProfile = (UserProfile)bf.Deserialize (ms);
 		}

@@ -25,8 +25,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// The online services: the map's service jobs through the player, then the rules in-process through
-    /// the game's own classes on scenes built from scene-table lines, with a fresh engine and nobody signed
-    /// in at the start of each test.
+    /// the game's own classes on scenes built from scene-table lines, with a fresh engine and profile store
+    /// and nobody signed in at the start of each test.
     /// </summary>
     public class ServicesTests : IDisposable
     {
@@ -38,6 +38,8 @@ namespace Game.Tests
         public ServicesTests()
         {
             Runtime.Reset();
+            // A fresh profile store: a cloud operation an earlier test left running lost its answer with the engine.
+            typeof(UserProfilePersistence).GetField("m_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             Social.Active = null;
             SocialManager.Cleanup();
             FB.LogOut();
@@ -354,6 +356,63 @@ namespace Game.Tests
             Program.Execute("call OptionsView.OnFacebookDisconnectPressed");
             Assert.False(FacebookManager.Instance.IsLoggedIn);
             Assert.False(UserProfilePersistence.Instance.UserProfile.IsLoggedToFacebook);
+        }
+
+        [Fact]
+        public void PicturesShowTheirCentredSquareAndAFailedOneIsAskedOnce()
+        {
+            LoadProfile();
+            LogInToFacebook("Wide: FacebookScoreComponent", "Tall: FacebookScoreComponent", "Friend: FacebookScoreComponent");
+            GameObject.Find("Wide").GetComponent<FacebookScoreComponent>().SetImage(new Texture2D(100, 50));
+            GameObject.Find("Tall").GetComponent<FacebookScoreComponent>().SetImage(new Texture2D(50, 100));
+            Rect wide = GameObject.Find("Wide").GetComponentInChildren<RawImage>().uvRect;
+            Rect tall = GameObject.Find("Tall").GetComponentInChildren<RawImage>().uvRect;
+            Assert.Equal((0.25f, 0f, 0.5f, 1f), (wide.x, wide.y, wide.width, wide.height));
+            Assert.Equal((0f, 0.25f, 1f, 0.5f), (tall.x, tall.y, tall.width, tall.height));
+
+            FacebookManager.Instance.GetUserPicture(FRIEND, GameObject.Find("Friend").GetComponent<FacebookScoreComponent>());
+            RunUntil(() => GameObject.Find("Friend").GetComponentInChildren<RawImage>().texture != null);
+            // A user the Graph does not know: his picture request fails, and is not sent again.
+            FacebookManager.Instance.GetUserPicture("100000000000009", null);
+            Program.Execute("frames 5");
+            Assert.Single(Log.Split('\n'), l => l.Contains("GET /100000000000009/picture"));
+        }
+
+        [Fact]
+        public void SignInAnswersACallerWhenAlreadySignedInAndABusyCloudRefusesOnlyTheNewLoad()
+        {
+            SignIn();
+            bool? signedIn = null;
+            SocialManager.Instance.Authenticate(p => signedIn = p);
+            Assert.True(signedIn);
+
+            LoadProfile();
+            UserProfilePersistence.Instance.CommitProfile();
+            RunUntil(() => Log.Contains("Game successfully saved."));
+            GooglePlayPersistenceProvider cloud = new GooglePlayPersistenceProvider();
+            UserProfile first = null;
+            UserProfile second = new UserProfile();
+            bool loaded = false;
+            cloud.Load(p => { first = p; loaded = true; });
+            cloud.Load(p => second = p);
+            Assert.Null(second);
+            RunUntil(() => loaded);
+            Assert.NotNull(first);
+        }
+
+        [Fact]
+        public void ARaceRecordsUpdateCopiesItsScoreAndAnUnreadableSaveStartsAFreshProfile()
+        {
+            PlayerRace kept = new PlayerRace();
+            kept.Update(new PlayerRace { TokensCollected = 6, CoinsCollected = 3, FuelRemaining = 2, HasProScore = true });
+            Assert.Equal(11, kept.Score);
+            Assert.True(kept.HasProScore);
+
+            // A save cut off halfway.
+            string json = JsonMapper.ToJson(new UserProfile());
+            PlayerPrefs.SetString("user_profile", json.Substring(0, json.Length / 2));
+            PlayerPrefs.Save();
+            Assert.Contains("[scene map]", m_player.Run("seconds 2;call TitleScreenFunctions.LoadMapDelayed 0;seconds 2;screen"));
         }
 
         [Fact]

@@ -65,7 +65,7 @@ namespace Branevia.hcapi.model.response.leaderboard
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return string.Format("{0}|{1}|{2}|{3}", id, position, time, car).GetHashCode();
         }
         #endregion
     }

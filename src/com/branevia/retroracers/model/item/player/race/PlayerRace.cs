@@ -52,6 +52,8 @@ namespace com.branevia.retroracers.model.item.player.race
             base.Update(other);
             BestPosition = other_race.BestPosition;
             BestTime = other_race.BestTime;
+            HasProScore = other_race.HasProScore;
+            TokensCollected = other_race.TokensCollected;
             CoinsCollected = other_race.CoinsCollected;
             FuelRemaining = other_race.FuelRemaining;
             TimesRaced = other_race.TimesRaced;
