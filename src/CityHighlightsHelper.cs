@@ -49,6 +49,7 @@ public class CityHighlightsHelper : MonoBehaviour
                 break;
         }
 
+        DisableHighlights();
         if (itemToActivate != null)
             itemToActivate.SetActive(true);
     }

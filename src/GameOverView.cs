@@ -85,7 +85,7 @@ public class GameOverView : MonoBehaviour
 		crList.Add(this.m_scene.PercentageCount.CountFromToCR(0f, percentageCompleted));
 		if (classicTuneUnlockable.Unlocked && !classicTuneUnlockable.SeenUnlock)
 		{
-			if (!m_simulate)
+			if (!m_simulate || !Application.isEditor)
 			{
 				UserProfilePersistence.Instance.SetSeenClassicTuneUnlockAnimation(true);
 				UserProfilePersistence.Instance.SetClassicTuneOn(true);
@@ -100,7 +100,7 @@ public class GameOverView : MonoBehaviour
 		}
 		if (finalCarUnlockable.Unlocked && !finalCarUnlockable.SeenUnlock)
 		{
-			if (!m_simulate)
+			if (!m_simulate || !Application.isEditor)
 			{
 				UserProfilePersistence.Instance.SetSeenFinalCarUnlockAnimation(true);
 			}
@@ -115,7 +115,7 @@ public class GameOverView : MonoBehaviour
 		}
 		if (pixelCameraUnlockable.Unlocked && !pixelCameraUnlockable.SeenUnlock)
 		{
-			if (!m_simulate)
+			if (!m_simulate || !Application.isEditor)
 			{
 				UserProfilePersistence.Instance.SetSeenPixelCameraUnlockAnimation(true);
 				UserProfilePersistence.Instance.SetPixelCameraEnabled(true);

@@ -50,7 +50,7 @@ public class LanguageFontManager : MonoBehaviour
             {
                 Text t = texts[i];
 
-                if (ShouldOverride(t.font))
+                if (t.font != null && ShouldOverride(t.font))
                 {
                     t.font = currentFont;
                     nbOverrides++;

@@ -422,7 +422,7 @@ public class ModalManager : MonoBehaviour
 		}
 
 		m_showingModal = true;
-		m_hidingBg = false;
+		m_hidingModal = false;
 
 		m_modalView.Animation[MODAL_ANIM].speed = 1.0f;
 		m_modalView.Animation.Rewind(MODAL_ANIM);

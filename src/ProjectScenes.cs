@@ -47,7 +47,7 @@ public static class ProjectSceneExtensionMethods
 		{
 			foreach (KeyValuePair<EProjectScene, string> _pair in m_stringMap)
 			{
-				if (_pair.Value.Equals (_sceneName, StringComparison.OrdinalIgnoreCase))
+				if (_pair.Key != EProjectScene.InvalidScene && _pair.Value.Equals (_sceneName, StringComparison.OrdinalIgnoreCase))
 				{
 					return _pair.Key;
 				}

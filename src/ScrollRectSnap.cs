@@ -221,6 +221,10 @@ public sealed class ScrollRectSnap :
 
         if (p_index >= 0 && p_index < m_snapTargets.Count)
         {
+            m_scrollRect.StopMovement();
+            StopCoasting();
+            StopSnapping();
+
             m_previousSnapIndex = m_currentSnapIndex;
             m_currentSnapIndex = p_index;
             m_contentTransform.anchoredPosition = m_snapTargets[p_index].Position;
@@ -368,7 +372,8 @@ public sealed class ScrollRectSnap :
             m_contentTransform.anchoredPosition = m_snapTo;
             StopSnapping();
 
-            m_onSnapTargetChange.Invoke(m_snapTargets[m_previousSnapIndex], m_snapTargets[m_currentSnapIndex]);
+            SnapTarget previousSnapTarget = 0 <= m_previousSnapIndex && m_previousSnapIndex < m_snapTargets.Count ? m_snapTargets[m_previousSnapIndex] : null;
+            m_onSnapTargetChange.Invoke(previousSnapTarget, m_snapTargets[m_currentSnapIndex]);
             m_onSnapEnter.Invoke(m_snapTargets[m_currentSnapIndex]);
         }
     }

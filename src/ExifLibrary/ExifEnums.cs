@@ -55,7 +55,7 @@ namespace ExifLibrary {
 	/// </summary>
 	public enum ColorSpace : ushort {
 		sRGB = (ushort)1,
-		Uncalibrated = (ushort)4095,
+		Uncalibrated = (ushort)65535,
 	}
 	
 	/// <summary>

@@ -33,15 +33,15 @@ namespace UnityEngine.UI
         private static Font s_defaultFont;
 
         [SerializeField]
-        private Font m_Font;
+        private Font m_Font = s_defaultFont ?? (s_defaultFont = new Font("Arial"));
 
         [SerializeField]
         private string m_Text = "";
 
-        /// <summary>A text laid out in a scene always has a font: Unity's built-in Arial until one is assigned.</summary>
+        /// <summary>A text starts in Unity's built-in Arial, as one added in the editor; a text set to no font has none.</summary>
         public Font font
         {
-            get { return m_Font ?? (m_Font = s_defaultFont ?? (s_defaultFont = new Font("Arial"))); }
+            get { return m_Font; }
             set { m_Font = value; }
         }
 

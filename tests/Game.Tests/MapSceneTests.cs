@@ -323,6 +323,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARefreshedCupShowsOneHighlightACityAndTheCarouselSnapsBackFromADragWithNoFirstSnap()
+        {
+            using (PlayerRun player = new PlayerRun())
+            {
+                Prepare(player, false, "san_francisco_01");
+                InProcess(player, MAP + ";seconds 1", () =>
+                {
+                    PlayerItemContainer.Instance.GetPlayerItemByTypeId<PlayerRace>("san_francisco_02").BestPosition = 1;
+                    UnityEngine.Object.FindObjectOfType<WorldMapView>().RefreshCup();
+                    foreach (CityHighlightsHelper city in UnityEngine.Object.FindObjectsOfType<CityHighlightsHelper>())
+                    {
+                        Assert.True(new[] { city.NeutralGO, city.BonusGO, city.PassedGO, city.GoldGO }.Count(h => h.activeSelf) <= 1, city.name);
+                    }
+                });
+            }
+            Runtime.Reset();
+            Runtime.RegisterScene("carousel", () => SceneTable.Build(new[] { "Carousel/Content: RectTransform", "Carousel: ScrollRect{\"m_Content\":\"Carousel/Content\"} ScrollRectSnap{\"m_forceFirstSnap\":false,"
+                + "\"m_snapTargets\":[{\"Name\":\"a\",\"Position\":{\"x\":0,\"y\":0}},{\"Name\":\"b\",\"Position\":{\"x\":-500,\"y\":0}}]}" }));
+            Runtime.LoadScene("carousel");
+            ScrollRectSnap snap = UnityEngine.Object.FindObjectOfType<ScrollRectSnap>();
+            string entered = null;
+            snap.OnSnapEnter.AddListener(t => entered = t.Name);
+            snap.OnBeginDrag(null);
+            ((RectTransform)GameObject.Find("Carousel/Content").transform).anchoredPosition = new Vector2(-40, 0);
+            snap.OnEndDrag(null);
+            Program.Execute("seconds 1");
+            Runtime.Reset();
+            Assert.Equal("a", entered);
+        }
+
+        [Fact]
         public void PopupsQueueByPriorityAndReturnAndEscapeAnswerOnlyTheButtonsShown()
         {
             using (PlayerRun player = new PlayerRun())

@@ -1,6 +1,8 @@
 using System.IO;
+using System.Linq;
 using com.branevia.platform;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -86,6 +88,33 @@ namespace Game.Tests
                 string output = player.Run("frames 2;press esc;screen;seconds 2;press esc;screen");
                 Assert.Single(System.Text.RegularExpressions.Regex.Matches(output, @"\[scene title\]"));
                 Assert.Contains("[Engine] Application.Quit", output);
+            }
+        }
+
+        [Fact]
+        public void TheTitleKnowsItIsTheTitleAndGivesItsFontToEveryTextThatHasOne()
+        {
+            using (PlayerRun player = new PlayerRun())
+            {
+                Application.persistentDataPath = player.SaveDir;
+                PlayerPrefs.Reload();
+                UserProfilePersistence.Instance.Load();
+                Runtime.Reset();
+                SceneTable.Register();
+                try
+                {
+                    PlayerRun.SkipStartup();
+                    Runtime.LoadScene("title");
+                    Assert.Equal(EProjectScene.Title, ProjectSceneExtensionMethods.GetCurrentScene());
+                    // A Text with no font assigned, met first by the font pass at the scene's start.
+                    GameObject.Find("Loading/Label").GetComponent<Text>().font = null;
+                    Runtime.Frame();
+                    Assert.Equal(new[] { null, "LibelSans_1" }, Resources.FindObjectsOfTypeAll<Text>().Select(t => t.font == null ? null : t.font.name));
+                }
+                finally
+                {
+                    Runtime.Reset();
+                }
             }
         }
 

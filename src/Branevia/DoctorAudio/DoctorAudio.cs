@@ -140,7 +140,10 @@ namespace Branevia.DoctorAudio
             SoundGroup group;
             if (m_groups.TryGetValue (p_name, out group)) {
                 AudioSource audio = group.Play();
-                return new PlayingSound(audio);
+                if (audio != null) {
+                    return new PlayingSound(audio);
+                }
+                return null;
 
             } else {
                 if (!p_allowFail) {
