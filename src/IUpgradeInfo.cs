@@ -2,8 +2,6 @@
  * An empty component: its Start and Update hooks do nothing, and it holds no state.
  */
 using UnityEngine;
-using Stability.Game;
-using Stability.Level;
 
 public class IUpgradeInfo : MonoBehaviour 
 {

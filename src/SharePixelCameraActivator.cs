@@ -2,8 +2,6 @@
  * Turns the share pixel camera on while this component is enabled, and off again when it is
  * disabled.
  */
-using Stability.Game;
-
 using UnityEngine;
 
 public class SharePixelCameraActivator : MonoBehaviour
