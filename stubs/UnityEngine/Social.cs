@@ -278,7 +278,6 @@ namespace UnityEngine.SocialPlatforms
 
 		/// <summary>
 		/// Runs an action on the next frame through a hidden object that survives scene loads.
-		/// To be replaced by the engine's own next-frame hook once it exists.
 		/// </summary>
 		private class NextFrame : MonoBehaviour
 		{
