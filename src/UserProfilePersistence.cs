@@ -565,10 +565,10 @@ public class UserProfilePersistence
 
 	public bool ShouldLoadGameOverScene()
 	{
-		bool flag = this.UserProfile.ClassicTuneUnlockable.Unlocked && !this.UserProfile.ClassicTuneUnlockable.SeenUnlock;
-		bool flag2 = this.UserProfile.FinalCarUnlockable.Unlocked && !this.UserProfile.FinalCarUnlockable.SeenUnlock;
-		bool flag3 = this.UserProfile.PixelCameraUnlockable.Unlocked && !this.UserProfile.PixelCameraUnlockable.SeenUnlock;
-		return flag || flag2 || flag3;
+		bool classicTuneUnseen = this.UserProfile.ClassicTuneUnlockable.Unlocked && !this.UserProfile.ClassicTuneUnlockable.SeenUnlock;
+		bool finalCarUnseen = this.UserProfile.FinalCarUnlockable.Unlocked && !this.UserProfile.FinalCarUnlockable.SeenUnlock;
+		bool pixelCameraUnseen = this.UserProfile.PixelCameraUnlockable.Unlocked && !this.UserProfile.PixelCameraUnlockable.SeenUnlock;
+		return classicTuneUnseen || finalCarUnseen || pixelCameraUnseen;
 	}
 
 	public bool HasShownCreditsBeforeGameOver()
