@@ -432,44 +432,44 @@ public class UserProfilePersistence
 
 	public void UpdateCongratulations(string p_cupId)
 	{
-		com.branevia.retroracers.model.item.game.cup.Cup gameItem = GameItemContainer.Instance.GetGameItem<com.branevia.retroracers.model.item.game.cup.Cup>(p_cupId);
-		if (gameItem == null)
+		com.branevia.retroracers.model.item.game.cup.Cup cup = GameItemContainer.Instance.GetGameItem<com.branevia.retroracers.model.item.game.cup.Cup>(p_cupId);
+		if (cup == null)
 		{
 			return;
 		}
-		if (PlayerItemUtils.HasFinishedCup(gameItem))
+		if (PlayerItemUtils.HasFinishedCup(cup))
 		{
 			if (!this.HasFinishedCupCongrats(p_cupId))
 			{
 				SocialManager.Instance.ReportCupCompletedAchievement(p_cupId);
 				this.AddPendingCongrats(p_cupId);
-				com.branevia.retroracers.model.item.player.cup.PlayerCup playerItemByTypeId = com.branevia.platform.PlayerItemContainer.Instance.GetPlayerItemByTypeId<com.branevia.retroracers.model.item.player.cup.PlayerCup>(gameItem.ItemId);
-				if (playerItemByTypeId != null)
+				com.branevia.retroracers.model.item.player.cup.PlayerCup playerCup = com.branevia.platform.PlayerItemContainer.Instance.GetPlayerItemByTypeId<com.branevia.retroracers.model.item.player.cup.PlayerCup>(cup.ItemId);
+				if (playerCup != null)
 				{
-					TelemetryManager.DispatchCupCompleted(Branevia.HorizonChase.Telemetry.Helper.TelemetryCompletionType.Completed, playerItemByTypeId.BaseGameItemId, playerItemByTypeId.TimesRaced, (int)playerItemByTypeId.TotalCupRaceTime);
+					TelemetryManager.DispatchCupCompleted(Branevia.HorizonChase.Telemetry.Helper.TelemetryCompletionType.Completed, playerCup.BaseGameItemId, playerCup.TimesRaced, (int)playerCup.TotalCupRaceTime);
 				}
 			}
 			this.AddFinishedCupCongrats(p_cupId);
 		}
-		if (PlayerItemUtils.HasCompletedCup(gameItem) && !this.HasGoldenCupCongrats(p_cupId))
+		if (PlayerItemUtils.HasCompletedCup(cup) && !this.HasGoldenCupCongrats(p_cupId))
 		{
-			com.branevia.retroracers.model.item.player.cup.PlayerCup playerItemByTypeId2 = com.branevia.platform.PlayerItemContainer.Instance.GetPlayerItemByTypeId<com.branevia.retroracers.model.item.player.cup.PlayerCup>(gameItem.ItemId);
-			if (playerItemByTypeId2 != null)
+			com.branevia.retroracers.model.item.player.cup.PlayerCup playerCup = com.branevia.platform.PlayerItemContainer.Instance.GetPlayerItemByTypeId<com.branevia.retroracers.model.item.player.cup.PlayerCup>(cup.ItemId);
+			if (playerCup != null)
 			{
-				TelemetryManager.DispatchCupCompleted(Branevia.HorizonChase.Telemetry.Helper.TelemetryCompletionType.CompletedGold, playerItemByTypeId2.BaseGameItemId, playerItemByTypeId2.TimesRaced, (int)playerItemByTypeId2.TotalCupRaceTime);
+				TelemetryManager.DispatchCupCompleted(Branevia.HorizonChase.Telemetry.Helper.TelemetryCompletionType.CompletedGold, playerCup.BaseGameItemId, playerCup.TimesRaced, (int)playerCup.TotalCupRaceTime);
 			}
 			this.AddGoldenCupCongrats(p_cupId);
 		}
-		if (PlayerItemUtils.HasCompletedCupPro(gameItem))
+		if (PlayerItemUtils.HasCompletedCupPro(cup))
 		{
 			if (!this.HasCompletedCupCongrats(p_cupId))
 			{
 				SocialManager.Instance.ReportCup100Achievement(p_cupId);
 				this.AddPendingCongrats(p_cupId);
-				com.branevia.retroracers.model.item.player.cup.PlayerCup playerItemByTypeId3 = com.branevia.platform.PlayerItemContainer.Instance.GetPlayerItemByTypeId<com.branevia.retroracers.model.item.player.cup.PlayerCup>(gameItem.ItemId);
-				if (playerItemByTypeId3 != null)
+				com.branevia.retroracers.model.item.player.cup.PlayerCup playerCup = com.branevia.platform.PlayerItemContainer.Instance.GetPlayerItemByTypeId<com.branevia.retroracers.model.item.player.cup.PlayerCup>(cup.ItemId);
+				if (playerCup != null)
 				{
-					TelemetryManager.DispatchCupCompleted(Branevia.HorizonChase.Telemetry.Helper.TelemetryCompletionType.CompletedPro, playerItemByTypeId3.BaseGameItemId, playerItemByTypeId3.TimesRaced, (int)playerItemByTypeId3.TotalCupRaceTime);
+					TelemetryManager.DispatchCupCompleted(Branevia.HorizonChase.Telemetry.Helper.TelemetryCompletionType.CompletedPro, playerCup.BaseGameItemId, playerCup.TimesRaced, (int)playerCup.TotalCupRaceTime);
 				}
 			}
 			this.AddCompletedCupCongrats(p_cupId);
@@ -651,17 +651,17 @@ public class UserProfilePersistence
 		com.branevia.retroracers.model.item.game.race.Race race;
 		if (this.GetValidRace(out race))
 		{
-			com.branevia.retroracers.model.item.player.race.PlayerRace playerItemByTypeId = com.branevia.platform.PlayerItemContainer.Instance.GetPlayerItemByTypeId<com.branevia.retroracers.model.item.player.race.PlayerRace>(race.ItemId);
-			if (playerItemByTypeId != null)
+			com.branevia.retroracers.model.item.player.race.PlayerRace playerRace = com.branevia.platform.PlayerItemContainer.Instance.GetPlayerItemByTypeId<com.branevia.retroracers.model.item.player.race.PlayerRace>(race.ItemId);
+			if (playerRace != null)
 			{
-				playerItemByTypeId.TimesRaced++;
+				playerRace.TimesRaced++;
 				this.UserProfile.TotalRaceCount++;
 				this.UserProfile.TelemetryData.SessionRaceCount++;
 			}
-			com.branevia.retroracers.model.item.player.cup.PlayerCup playerItemByTypeId2 = com.branevia.platform.PlayerItemContainer.Instance.GetPlayerItemByTypeId<com.branevia.retroracers.model.item.player.cup.PlayerCup>(race.CupId);
-			if (playerItemByTypeId2 != null)
+			com.branevia.retroracers.model.item.player.cup.PlayerCup playerCup = com.branevia.platform.PlayerItemContainer.Instance.GetPlayerItemByTypeId<com.branevia.retroracers.model.item.player.cup.PlayerCup>(race.CupId);
+			if (playerCup != null)
 			{
-				playerItemByTypeId2.TimesRaced++;
+				playerCup.TimesRaced++;
 			}
 			this.SaveCurrent();
 		}
@@ -673,10 +673,10 @@ public class UserProfilePersistence
 		if (this.GetValidRace(out race))
 		{
 			this.UserProfile.TotalRaceTime += p_raceTime;
-			com.branevia.retroracers.model.item.player.cup.PlayerCup playerItemByTypeId = com.branevia.platform.PlayerItemContainer.Instance.GetPlayerItemByTypeId<com.branevia.retroracers.model.item.player.cup.PlayerCup>(race.CupId);
-			if (playerItemByTypeId != null)
+			com.branevia.retroracers.model.item.player.cup.PlayerCup playerCup = com.branevia.platform.PlayerItemContainer.Instance.GetPlayerItemByTypeId<com.branevia.retroracers.model.item.player.cup.PlayerCup>(race.CupId);
+			if (playerCup != null)
 			{
-				playerItemByTypeId.TotalCupRaceTime += p_raceTime;
+				playerCup.TotalCupRaceTime += p_raceTime;
 			}
 			if (p_saveProfile)
 			{
