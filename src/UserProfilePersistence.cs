@@ -720,7 +720,7 @@ public class UserProfilePersistence
 
 	public void SetShouldDoSocialLogin(bool p_shouldLogin)
 	{
-		this.m_shouldDoSocialLogin = new bool?(p_shouldLogin);
+		this.m_shouldDoSocialLogin = p_shouldLogin;
 	}
 
 	public string GetLastChosenCar()
