@@ -254,15 +254,15 @@ public static class PlayerItemUtils
 	internal static int GetNumberOfDeservedUpgrades()
 	{
 		int totalDeservedUpgrades = 0;
-		var cups = GameItemContainer.Instance.GetItemsOfType<City>();
-		for (int i = 0; i < cups.Count; i++)
+		var cities = GameItemContainer.Instance.GetItemsOfType<City>();
+		for (int i = 0; i < cities.Count; i++)
 		{
-			if (!cups[i].IsBonus)
+			if (!cities[i].IsBonus)
 			{
 				continue;
 			}
 
-			var firstRace = PlayerItemContainer.Instance.GetPlayerItemByTypeId<PlayerRace>(cups[i].RacesIds[0]);
+			var firstRace = PlayerItemContainer.Instance.GetPlayerItemByTypeId<PlayerRace>(cities[i].RacesIds[0]);
 			if (firstRace == null)
 			{
 				continue;
