@@ -106,8 +106,8 @@ public static class PlayerItemUtils
 	private static bool HasCompletedRace(City p_city, PlayerRace p_race)
 	{
 		bool hasCompletedRace = p_race.BestPosition != 0;
-		hasCompletedRace &= p_city.IsBonus && p_race.BestPosition <= 3 || 
-			!p_city.IsBonus && !(p_race.BestPosition > 5);
+		hasCompletedRace &= p_city.IsBonus && p_race.BestPosition <= PlayerItemValidator.MIN_BONUS_RACE_POSITION_REQUIREMENT || 
+			!p_city.IsBonus && !(p_race.BestPosition > PlayerItemValidator.MIN_RACE_POSITION_REQUIREMENT);
 
 		return hasCompletedRace;
 	}
@@ -268,7 +268,7 @@ public static class PlayerItemUtils
 				continue;
 			}
 
-			if (firstRace.BestPosition <= 3 && firstRace.BestPosition != 0)
+			if (firstRace.BestPosition <= PlayerItemValidator.MIN_BONUS_RACE_POSITION_REQUIREMENT && firstRace.BestPosition != 0)
 			{
 				totalDeservedUpgrades++;
 			}
@@ -402,7 +402,7 @@ public static class PlayerItemUtils
 					progress.CarsUnlocked++;
 				}
 
-				if (pRace != null && pRace.BestPosition >= 1 && pRace.BestPosition <= 3)
+				if (pRace != null && pRace.BestPosition >= 1 && pRace.BestPosition <= PlayerItemValidator.MIN_BONUS_RACE_POSITION_REQUIREMENT)
 				{
 					progress.UpgradesUnlocked++;
 				}
@@ -598,7 +598,7 @@ public static class PlayerItemUtils
 				return false;
 			}
 
-			if (playerRace.BestPosition <= 0 || playerRace.BestPosition > 5)
+			if (playerRace.BestPosition <= 0 || playerRace.BestPosition > PlayerItemValidator.MIN_RACE_POSITION_REQUIREMENT)
 			{
 				return false;
 			}
