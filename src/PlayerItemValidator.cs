@@ -236,9 +236,9 @@ public static class PlayerItemValidator
             Race _previousGameRace = GameItemContainer.Instance.GetGameItem<Race>(city.RacesIds[Mathf.Clamp(_index - 1, 0, city.RacesIds.Count)]);
             PlayerRace _previousPlayerRace = PlayerItemContainer.Instance.GetPlayerItemByTypeId<PlayerRace>(_previousGameRace.ItemId);
 
-            bool _condition = _previousPlayerRace != null && _previousPlayerRace.BestPosition != 0 && _previousPlayerRace.BestPosition <= MIN_RACE_POSITION_REQUIREMENT;
+            bool _previousRaceQualifies = _previousPlayerRace != null && _previousPlayerRace.BestPosition != 0 && _previousPlayerRace.BestPosition <= MIN_RACE_POSITION_REQUIREMENT;
 
-            if (_index == 0 || _condition)
+            if (_index == 0 || _previousRaceQualifies)
             {
                 _newItemValidated = true;
                 _playerRace = new PlayerRace(_gameRace);
