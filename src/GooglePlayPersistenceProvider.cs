@@ -462,9 +462,9 @@ public class GooglePlayPersistenceProvider : IUserProfilePersistenceProvider
 
         ISavedGameClient savedGameClient = PlayGamesPlatform.Instance.SavedGame;
         // The metadata update changes only the played time and the description.
-        SavedGameMetadataUpdate builder = new SavedGameMetadataUpdate.Builder().WithUpdatedPlayedTime(p_totalPlaytime).WithUpdatedDescription(p_description).Build();
+        SavedGameMetadataUpdate metadataUpdate = new SavedGameMetadataUpdate.Builder().WithUpdatedPlayedTime(p_totalPlaytime).WithUpdatedDescription(p_description).Build();
 
-        savedGameClient.CommitUpdate(p_game, builder, p_saveData, this.OnSavedGameWritten);
+        savedGameClient.CommitUpdate(p_game, metadataUpdate, p_saveData, this.OnSavedGameWritten);
     }
 
     /// <summary>
