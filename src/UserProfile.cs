@@ -209,7 +209,7 @@ public class UserProfile {
 		resultProfile.TotalRaceTime = Mathf.Max(p_localProfile.TotalRaceTime, p_remoteProfile.TotalRaceTime);
 		resultProfile.TelemetryData = p_localProfile.TelemetryData;
 
-		resultProfile.Tutorial = (int)p_localProfile.Tutorial > (int)p_remoteProfile.Tutorial 
+		resultProfile.Tutorial = p_localProfile.Tutorial > p_remoteProfile.Tutorial 
 			? p_localProfile.Tutorial 
 			: p_remoteProfile.Tutorial;
 
