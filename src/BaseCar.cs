@@ -456,7 +456,7 @@ public abstract class BaseCar
 		m_engine.OverrideSpeedKPH(Mathf.Max(0f, speed * (1f - p_other.SpeedLoss)));
 
 		CarCollidable mine = View.ModelCollidable;
-		p_other.View.Controller.CarEngine.ApplySpeedBostKPH(mine.SpeedBoost + p_speedDiff * (mine.SpeedDifferenceFactor - 1f));
+		p_other.View.Controller.CarEngine.ApplySpeedBoostKPH(mine.SpeedBoost + p_speedDiff * (mine.SpeedDifferenceFactor - 1f));
 
 		View.AnimController.OverridePlay(ECarAnimation.CollisionFront);
 		p_other.View.AnimController.OverridePlay(ECarAnimation.CollisionBack);

@@ -190,7 +190,7 @@ public class CarEngine : Engine
         this.m_currentSpeed -= this.ReverseEngine.CurrentSpeed;
         this.m_auxiliarySpeeds = this.BoostEngine.CurrentSpeed + this.SlopeController.CurrentSpeed + this.DriftTractionEngine.CurrentSpeed;
     }
-    public override void ApplySpeedBostKPH(float p_boost)
+    public override void ApplySpeedBoostKPH(float p_boost)
     {
         this.ApplySpeedBoost(p_boost * KPH_TO_UNITS_PER_SECOND);
         if (this.m_controller.IsNitroOn)

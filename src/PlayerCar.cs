@@ -470,7 +470,7 @@ public class PlayerCar : BaseCar
 			}
 			else
 			{
-				m_engine.ApplySpeedBostKPH(p_collidable.SpeedBoost);
+				m_engine.ApplySpeedBoostKPH(p_collidable.SpeedBoost);
 			}
 
 			if(p_collidable.LateralImpact)
