@@ -34,7 +34,7 @@ public abstract class BaseCar
 	protected float m_lastNitroDuration;
 	protected bool m_accelOverride;
 
-	protected Dictionary<Collidable, int> _collisionMap = new Dictionary<Collidable, int>();
+	protected Dictionary<Collidable, int> m_collisionMap = new Dictionary<Collidable, int>();
 
 	private bool m_isActive;
 	private bool m_isNitroOn;
@@ -245,7 +245,7 @@ public abstract class BaseCar
 		m_driftTimer = m_driftTimerRunning ? m_driftTimer + TimeManager.deltaTime : 0f;
 		IsDrifting = (RRApplication.Instance.Configuration.DriftOnTolerance && m_driftTimerRunning && m_driftTimer >= DriftTimeTolerance) || m_isDriftingFromHardTurn;
 
-		if (_collisionMap.Count == 0 && m_hitByOthers == 0)
+		if (m_collisionMap.Count == 0 && m_hitByOthers == 0)
 		{
 			CollisionLastLateralOffset = LateralOffset;
 		}
@@ -379,7 +379,7 @@ public abstract class BaseCar
 	public void CollisionExit(Collider p_other)
 	{
 		Collidable collidable = p_other.GetComponent<Collidable>();
-		if (collidable != null && _collisionMap.ContainsKey(collidable))
+		if (collidable != null && m_collisionMap.ContainsKey(collidable))
 		{
 			TreatCollisionExit(collidable);
 		}
@@ -412,12 +412,12 @@ public abstract class BaseCar
 			{
 				other.View.Controller.DoFrontCollision(View.ModelCollidable, speedDiff);
 			}
-			_collisionMap[p_collidable] = FRONT_COLLISION;
+			m_collisionMap[p_collidable] = FRONT_COLLISION;
 		}
 		else
 		{
 			DoLateralCollision(other, View.Bounds.center.x < other.View.Bounds.center.x ? -1f : 1f);
-			_collisionMap[p_collidable] = LATERAL_COLLISION;
+			m_collisionMap[p_collidable] = LATERAL_COLLISION;
 		}
 		other.View.Controller.m_hitByOthers++;
 	}
@@ -436,7 +436,7 @@ public abstract class BaseCar
 
 	protected virtual void TreatCollisionExit(Collidable p_collidable)
 	{
-		_collisionMap.Remove(p_collidable);
+		m_collisionMap.Remove(p_collidable);
 
 		CarCollidable other = p_collidable as CarCollidable;
 		if (other != null && other.View.Controller.m_hitByOthers > 0)
