@@ -19,7 +19,7 @@ public abstract class BaseCar
 	private const float COLLISION_PARTICLE_LIFETIME = 1f;
 
 	private const int FRONT_COLLISION = 1;
-	private const int LATERAL_COLLISION = 2;
+	protected const int LATERAL_COLLISION = 2;
 
 	protected CarEngine m_engine;
 	protected CurvePosition m_curvePosition;

@@ -502,7 +502,7 @@ public class PlayerCar : BaseCar
 	{
 		if(p_collidable is CarCollidable)
 		{
-			if(m_collisionMap[p_collidable] == 2)
+			if(m_collisionMap[p_collidable] == LATERAL_COLLISION)
 			{
 				m_accelOverride = true;
 			}
