@@ -418,9 +418,9 @@ public class PlayerCar : BaseCar
 
 		m_lastCurveLateralForce = lateralCurveAmount;
 
-		float drfitThreshold = RRApplication.Instance.Configuration.TiltDriftingThreshold;
+		float driftThreshold = RRApplication.Instance.Configuration.TiltDriftingThreshold;
 
-		m_isDriftingFromHardTurn = RRApplication.Instance.Configuration.DriftOnHardTurn && Mathf.Abs(m_lastPlayerInput) >= drfitThreshold && Mathf.Abs(lateralCurveAmount) > Mathf.Abs(m_maxInputForce) && ((lateralCurveAmount >= 0) == (m_maxInputForce < 0)) && IsAboveDriftSpeedTolerance;
+		m_isDriftingFromHardTurn = RRApplication.Instance.Configuration.DriftOnHardTurn && Mathf.Abs(m_lastPlayerInput) >= driftThreshold && Mathf.Abs(lateralCurveAmount) > Mathf.Abs(m_maxInputForce) && ((lateralCurveAmount >= 0) == (m_maxInputForce < 0)) && IsAboveDriftSpeedTolerance;
 	}
 
 	protected float GetCurrentCurveForce()
@@ -550,10 +550,10 @@ public class PlayerCar : BaseCar
 	{
 		base.Collided(p_other);
 
-		RaceCollectible _collectible = p_other.gameObject.GetComponent<RaceCollectible>();
-		if (_collectible != null)
+		RaceCollectible collectible = p_other.gameObject.GetComponent<RaceCollectible>();
+		if (collectible != null)
 		{
-			_collectible.Collect();
+			collectible.Collect();
 		}
 	}
 
