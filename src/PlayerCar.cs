@@ -541,9 +541,7 @@ public class PlayerCar : BaseCar
 		float diff = 0.00012f;
 		float nextSlope = m_curvePosition.GetSlopeAt(currentPercent + diff);
 		float prevSlope = m_curvePosition.GetSlopeAt(currentPercent - diff);
-		float result = (nextSlope - prevSlope);
-
-		return result;
+		return nextSlope - prevSlope;
 	}
 
 	public override void Collided(Collider p_other)
