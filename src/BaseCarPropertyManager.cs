@@ -7,7 +7,7 @@ public class BaseCarPropertyManager : ICarPropertyManager
     private NitroEngineData m_nitroData;
     private SlopeEngineData m_slopeData;
     private DriftFrictionData m_driftFrictionData;
-    private List<float> _currentBonuses;
+    private List<float> m_currentBonuses;
     private CarModel m_carModel;
     public CarData BaseCarData
     {
@@ -59,19 +59,19 @@ public class BaseCarPropertyManager : ICarPropertyManager
             this.m_driftFrictionData = value;
         }
     }
-    private List<float> m_currentBonuses
+    private List<float> CurrentBonuses
     {
         get
         {
-            if (this._currentBonuses == null)
+            if (this.m_currentBonuses == null)
             {
                 this.Startup();
             }
-            return this._currentBonuses;
+            return this.m_currentBonuses;
         }
         set
         {
-            this._currentBonuses = value;
+            this.m_currentBonuses = value;
         }
     }
     public CarModel CarModel
@@ -107,19 +107,19 @@ public class BaseCarPropertyManager : ICarPropertyManager
     }
     private void Startup()
     {
-        this._currentBonuses = new List<float>(Enum.GetValues(typeof(UpgradeType)).Length);
-        for (int i = 0; i < this._currentBonuses.Capacity; i++)
+        this.m_currentBonuses = new List<float>(Enum.GetValues(typeof(UpgradeType)).Length);
+        for (int i = 0; i < this.m_currentBonuses.Capacity; i++)
         {
-            this._currentBonuses.Add(0f);
+            this.m_currentBonuses.Add(0f);
         }
     }
     public void SetUpgradeValues(List<float> p_values)
     {
-        this._currentBonuses = p_values;
+        this.m_currentBonuses = p_values;
     }
     public float GetUpgradeValue(UpgradeType p_type)
     {
-        return this.m_currentBonuses[(int)p_type];
+        return this.CurrentBonuses[(int)p_type];
     }
     public virtual float GetCurrentSpeedKPHMasked(CarEngine p_engine)
     {
