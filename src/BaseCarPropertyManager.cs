@@ -168,7 +168,7 @@ public class BaseCarPropertyManager : ICarPropertyManager
     }
     public float GetCarMaxSpeed()
     {
-        return this.GetCarMaxSpeedKPH() * 0.2777778f;
+        return this.GetCarMaxSpeedKPH() * Engine.KPH_TO_UNITS_PER_SECOND;
     }
     public float GetCarMaxSpeedKPH()
     {
