@@ -20,7 +20,7 @@ public class CarLateralController {
 		get {
 			if(m_maxOffset == 0) {
 				m_maxOffset = (RRApplication.Instance.RaceDataManager.GetMaxNumberOfLanes() + 3 ) 
-				* 1.527f;
+				* TrackManager.OFFSET_PER_LANE;
 			}
 			return m_maxOffset;
 		}
@@ -37,7 +37,7 @@ public class CarLateralController {
 	}
 
 	public void ForceMinimumMaxOffset() {
-		m_maxOffset = RRApplication.Instance.RaceDataManager.GetMinNumberOfLanes() * 1.527f * 0.95f;
+		m_maxOffset = RRApplication.Instance.RaceDataManager.GetMinNumberOfLanes() * TrackManager.OFFSET_PER_LANE * 0.95f;
 	}
 
 	public void ForceMaxOffset(float p_offset) {
@@ -76,7 +76,7 @@ public class CarLateralController {
 	}
 
 	private float GetMaxOffset() {
-		return (RRApplication.Instance.Track.GetNumberOfLanes() + 2) * 1.527f;
+		return (RRApplication.Instance.Track.GetNumberOfLanes() + 2) * TrackManager.OFFSET_PER_LANE;
 	}
 
 }
