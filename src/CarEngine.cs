@@ -78,9 +78,9 @@ public class CarEngine : Engine
         }
         set
         {
-            bool isAccelerating = this.m_isAccelerating;
+            bool wasAccelerating = this.m_isAccelerating;
             this.m_isAccelerating = value;
-            if (!isAccelerating && value)
+            if (!wasAccelerating && value)
             {
                 this.OnStartAccelerating();
                 this.ReverseEngine.RefreshGears();
@@ -145,9 +145,9 @@ public class CarEngine : Engine
         }
         else
         {
-            float outOfFuelStoppingTimer = this.m_outOfFuelStoppingTimer;
+            float previousStoppingTimer = this.m_outOfFuelStoppingTimer;
             this.m_outOfFuelStoppingTimer = 0f;
-            if (outOfFuelStoppingTimer != 0f)
+            if (previousStoppingTimer != 0f)
             {
                 this.UpdateAccelTimer();
             }
