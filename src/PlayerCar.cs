@@ -418,9 +418,9 @@ public class PlayerCar : BaseCar
 
 		m_lastCurveLateralForce = lateralCurveAmount;
 
-		float drfitThreshold = RRApplication.Instance.Configuration.TiltDriftingThreshold;
+		float driftThreshold = RRApplication.Instance.Configuration.TiltDriftingThreshold;
 
-		m_isDriftingFromHardTurn = RRApplication.Instance.Configuration.DriftOnHardTurn && Mathf.Abs(m_lastPlayerInput) >= drfitThreshold && Mathf.Abs(lateralCurveAmount) > Mathf.Abs(m_maxInputForce) && ((lateralCurveAmount >= 0) == (m_maxInputForce < 0)) && IsAboveDriftSpeedTolerance;
+		m_isDriftingFromHardTurn = RRApplication.Instance.Configuration.DriftOnHardTurn && Mathf.Abs(m_lastPlayerInput) >= driftThreshold && Mathf.Abs(lateralCurveAmount) > Mathf.Abs(m_maxInputForce) && ((lateralCurveAmount >= 0) == (m_maxInputForce < 0)) && IsAboveDriftSpeedTolerance;
 	}
 
 	protected float GetCurrentCurveForce()
@@ -470,7 +470,7 @@ public class PlayerCar : BaseCar
 			}
 			else
 			{
-				m_engine.ApplySpeedBostKPH(p_collidable.SpeedBoost);
+				m_engine.ApplySpeedBoostKPH(p_collidable.SpeedBoost);
 			}
 
 			if(p_collidable.LateralImpact)
@@ -502,7 +502,7 @@ public class PlayerCar : BaseCar
 	{
 		if(p_collidable is CarCollidable)
 		{
-			if(_collisionMap[p_collidable] == 2)
+			if(m_collisionMap[p_collidable] == LATERAL_COLLISION)
 			{
 				m_accelOverride = true;
 			}
@@ -541,19 +541,17 @@ public class PlayerCar : BaseCar
 		float diff = 0.00012f;
 		float nextSlope = m_curvePosition.GetSlopeAt(currentPercent + diff);
 		float prevSlope = m_curvePosition.GetSlopeAt(currentPercent - diff);
-		float result = (nextSlope - prevSlope);
-
-		return result;
+		return nextSlope - prevSlope;
 	}
 
 	public override void Collided(Collider p_other)
 	{
 		base.Collided(p_other);
 
-		RaceCollectible _collectible = p_other.gameObject.GetComponent<RaceCollectible>();
-		if (_collectible != null)
+		RaceCollectible collectible = p_other.gameObject.GetComponent<RaceCollectible>();
+		if (collectible != null)
 		{
-			_collectible.Collect();
+			collectible.Collect();
 		}
 	}
 
