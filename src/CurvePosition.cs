@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using RacingUtils.Curves;
 
 public class CurvePosition : MonoBehaviour , ICurveEvaluator{
 	[SerializeField] private Transform m_objectToMove;
