@@ -104,7 +104,7 @@ public class CurvePosition : MonoBehaviour , ICurveEvaluator{
 
 	void Update () {
 		if(m_carToFollow != null) {
-			HandleOffsetChange( m_carToFollow.CurrentSpeed * TimeManager.deltaTime * 0.108f );
+			HandleOffsetChange( m_carToFollow.CurrentSpeed * TimeManager.deltaTime * TrackManager.UNIT_TO_OFFSET );
 		}
 	}
 
@@ -129,6 +129,6 @@ public class CurvePosition : MonoBehaviour , ICurveEvaluator{
 	}
 
 	public float DistanceInMeters(float p_percent) {
-		return p_percent * (m_baked.CalculateLinearLength() / 0.1f);
+		return p_percent * (m_baked.CalculateLinearLength() / TrackManager.METERS_TO_CURVE_UNITS);
 	}
 }
