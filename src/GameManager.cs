@@ -429,8 +429,8 @@ public class GameManager : MonoBehaviour
         return m_allCars[p_index];
     }
 
-    internal BaseCar GetNextCar(int RacePosition) {
-        int carPos = RacePosition - 1;
+    internal BaseCar GetNextCar(int p_racePosition) {
+        int carPos = p_racePosition - 1;
         if (carPos < 0)
             return null;
         return m_allCars[carPos];

@@ -143,10 +143,10 @@ public class HudView : BaseView
         }
     }
 
-    public void SetPosition(PositionFields m_fields, int p_position, string p_ordinal)
+    public void SetPosition(PositionFields p_fields, int p_position, string p_ordinal)
     {
-        m_fields.txtPosition.text = p_position.ToString();
-        m_fields.txtSuffix.text = p_ordinal.ToUpper();
+        p_fields.txtPosition.text = p_position.ToString();
+        p_fields.txtSuffix.text = p_ordinal.ToUpper();
     }
 
     public void SetLapInfoCount(string p_count)

@@ -225,13 +225,13 @@ public class SpeechController : BaseController
 		return m_availableSpeechKeys[p_speechType].Count > 0;
 	}
 
-	void InitializeKeyList( List<string> m_keyList, SpeechType p_speechType, int p_valueCount )
+	void InitializeKeyList( List<string> p_keyList, SpeechType p_speechType, int p_valueCount )
 	{		
 		string carModelId = RRApplication.Instance.Game.PlayerCar.PlayerView.CarModelId;
 		
 		for( int index = 1; index <= p_valueCount; index++ )
 		{		
-			m_keyList.Add( BuildSpeechString( p_speechType, carModelId, index ) );
+			p_keyList.Add( BuildSpeechString( p_speechType, carModelId, index ) );
 		}
 	}
 

@@ -138,12 +138,12 @@ public class TrackManager : MonoBehaviour
         }
     }
 
-	internal void SetViewOffset(float p)
+	internal void SetViewOffset(float p_speed)
     {
 
-        // Scaled by frame time and by the unit factor: p = 100 over a 0.02 s frame gives 100 ×
+        // Scaled by frame time and by the unit factor: p_speed = 100 over a 0.02 s frame gives 100 ×
         // 0.02 × 0.108 = 0.216.
-        ThisFrameOffset = p * TimeManager.deltaTime * UNIT_TO_OFFSET;
+        ThisFrameOffset = p_speed * TimeManager.deltaTime * UNIT_TO_OFFSET;
         m_trackView.HandleOffsetChange(ThisFrameOffset);
     }
 
@@ -256,9 +256,9 @@ public class TrackManager : MonoBehaviour
         return (textureInfo != null) ? textureInfo.Value.TrackInfo.NumberOfLanes : m_trackView.GetCurrentNumberOfLanes();
     }
 
-    internal GameObject GetDirtParticle(Vector3 p_v3, float p_lateralOffset)
+    internal GameObject GetDirtParticle(Vector3 p_position, float p_lateralOffset)
     {
-        return m_trackView.GetDirtParticle(p_v3, p_lateralOffset);
+        return m_trackView.GetDirtParticle(p_position, p_lateralOffset);
     }
 
     public float CalculateSplinePercentageFromTrackZ(float p_z)
