@@ -401,19 +401,19 @@ public class GameManager : MonoBehaviour
         if (HasGameFinished)
             return;
 
-        int passingFlag = p_carThatWasPassed.RacePosition;
+        int passedCarPosition = p_carThatWasPassed.RacePosition;
 
-        m_allCars[passingFlag] = p_carThatPassed;
-        m_allCars[passingFlag + 1] = p_carThatWasPassed;
+        m_allCars[passedCarPosition] = p_carThatPassed;
+        m_allCars[passedCarPosition + 1] = p_carThatWasPassed;
 
-        p_carThatPassed.RacePosition = passingFlag;
-        p_carThatWasPassed.RacePosition = passingFlag + 1;
+        p_carThatPassed.RacePosition = passedCarPosition;
+        p_carThatWasPassed.RacePosition = passedCarPosition + 1;
 
         if (p_carThatWasPassed is PlayerCar)
-            onPlayerChangePosition.SafeCall(passingFlag + 2);
+            onPlayerChangePosition.SafeCall(passedCarPosition + 2);
         if (p_carThatPassed is PlayerCar)
         {
-            onPlayerChangePosition.SafeCall(passingFlag + 1);
+            onPlayerChangePosition.SafeCall(passedCarPosition + 1);
             OnOvertake.SafeCall();
         }
     }

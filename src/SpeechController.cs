@@ -211,13 +211,13 @@ public class SpeechController : BaseController
 	{	
 		List<string> options = m_availableSpeechKeys[p_speechType];
 		
-		int type = Random.Range( 0, options.Count );
+		int index = Random.Range( 0, options.Count );
 		
-		string keep = options[type];
+		string key = options[index];
 		
-		options.RemoveAt( type );
+		options.RemoveAt( index );
 		
-		return keep;
+		return key;
 	}
 	
 	bool HasSpeechesLeft( SpeechType p_speechType )
