@@ -126,7 +126,7 @@ public class ResultsRewardsView : BaseView
         m_rewardsComponent.SetTotalScore(receivedPoints, maxProScore);
         m_rewardsComponent.SetNewRecord(RRApplication.Instance.Game.HasNewScoreRecord);
 
-        m_rewardsComponent.SetBackButton(p_hasUpgrade, p_hasCarUnlock);
+        m_rewardsComponent.SetNextButton(p_hasUpgrade, p_hasCarUnlock);
     }
 
     private int GetRaceProScore()

@@ -91,7 +91,7 @@ public class RewardsComponent : MonoBehaviour
         m_goNewRecord.SetActive(p_newRecord);
     }
 
-    public void SetBackButton(bool p_hasUpgrade, bool p_hasCarUnlock)
+    public void SetNextButton(bool p_hasUpgrade, bool p_hasCarUnlock)
     {
         m_nextBoard = p_hasCarUnlock ? m_carRewardsBoard : p_hasUpgrade ? (MonoBehaviour)m_upgradeRewardsBoard : null;
     }
