@@ -146,7 +146,7 @@ namespace Game.Tests
         private const string REWARDS = "press enter;seconds 4";
 
         [Fact]
-        public void G14_TheResultsShowThePodiumAndTheRewardsCountUpToTheTokenTotal()
+        public void TheResultsShowThePodiumAndTheRewardsCountUpToTheTokenTotal()
         {
             Prepare(null);
             string[] screens = m_player.Run(PlayerRun.ToRace("san_francisco_01") + ";" + DRIVE + "seconds 4;screen;press enter;seconds 0.2;screen;seconds 4;screen")
@@ -167,7 +167,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G15_ABonusRaceWonOffersItsCarAndAnUpgradeWhichIsKeptAndSpeedsUpTheNextRace()
+        public void ABonusRaceWonOffersItsCarAndAnUpgradeWhichIsKeptAndSpeedsUpTheNextRace()
         {
             Prepare(null, "tutorial_01", "san_francisco_01", "san_francisco_02");
             Title();
@@ -188,7 +188,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G16_AfterAFacebookLoginTheRaceTimeIsPostedAndListedWithTheFriends()
+        public void AfterAFacebookLoginTheRaceTimeIsPostedAndListedWithTheFriends()
         {
             using (LeaderboardServerRun server = new LeaderboardServerRun())
             {
@@ -220,7 +220,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G17_SharingTheResultSendsTheRaceAndTimeThenRunsTheAfterShareTrigger()
+        public void SharingTheResultSendsTheRaceAndTimeThenRunsTheAfterShareTrigger()
         {
             Prepare(null);
             Title();
@@ -232,7 +232,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G18_RetryReplaysTheRaceWithItsOwnResultsAndMapLeadsToTheMap()
+        public void RetryReplaysTheRaceWithItsOwnResultsAndMapLeadsToTheMap()
         {
             // Two races in one run: the kept music and sounds serve the second, whose board shows and whose result is stored.
             Prepare(null, "tutorial_01");
@@ -249,7 +249,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void K1_AFinishedCupIsCongratulatedOnceWithTheCarsStingThenTheMap()
+        public void AFinishedCupIsCongratulatedOnceWithTheCarsStingThenTheMap()
         {
             Prepare(null, "tutorial_01", "san_francisco_01");
             Title();
@@ -264,7 +264,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void O1_GameOverCountsTheCompletionOpensTheNewExtrasMarksThemSeenThenTheMap()
+        public void GameOverCountsTheCompletionOpensTheNewExtrasMarksThemSeenThenTheMap()
         {
             Prepare(p => { p.SetClassicTuneUnlocked(true); p.SetFinalCarUnlocked(true); p.SetPixelCameraUnlocked(true); p.SetShownCreditsBeforeGameOver(true); }, "tutorial_01", "san_francisco_01");
             Title();
@@ -288,9 +288,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void C1_AFinishedGameGetsTheCreditsOnceWhichReturnToTheMapOnConfirmAfterTheirDelay()
+        public void AFinishedGameGetsTheCreditsOnceWhichReturnToTheMapOnConfirmAfterTheirDelay()
         {
-            // Once: the flag set here sends the next finished game to the game-over scene (O1).
+            // Once: the flag set here sends the next finished game to the game-over scene.
             Prepare(p => p.SetFinalCarUnlocked(true), "tutorial_01");
             Title();
             Finish("san_francisco_01");
@@ -302,7 +302,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L1_TheLoadingSceneShowsForAFrameBetweenScenes()
+        public void TheLoadingSceneShowsForAFrameBetweenScenes()
         {
             string output = m_player.Run("seconds 2;press enter;screen;frames 1;screen");
             Assert.Contains("[scene loading]\nLabel: Loading...", output.Replace("\r", ""));

@@ -113,7 +113,7 @@ namespace Game.Tests
         // ------------------------------------------------------------------------------------ jobs
 
         [Fact]
-        public void G1_TheRaceLoadsItsLevelBakesTheTrackAndPutsTheRivalsOnTheGrid()
+        public void TheRaceLoadsItsLevelBakesTheTrackAndPutsTheRivalsOnTheGrid()
         {
             using (PlayerRun player = new PlayerRun())
             {
@@ -128,7 +128,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G2_TheCountdownRunsBeforeTheCarMoves()
+        public void TheCountdownRunsBeforeTheCarMoves()
         {
             using (PlayerRun player = new PlayerRun())
             {
@@ -143,7 +143,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G3_TheCarAcceleratesBrakesAndSlowsOnTheDirt()
+        public void TheCarAcceleratesBrakesAndSlowsOnTheDirt()
         {
             using (PlayerRun player = new PlayerRun())
             {
@@ -155,7 +155,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G4_NitroUsesAreCountedAndBoostTheCar()
+        public void NitroUsesAreCountedAndBoostTheCar()
         {
             using (PlayerRun player = new PlayerRun())
             {
@@ -168,7 +168,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G5_RunningDryEndsTheRaceOutOfFuelCommitsTheProfileAndLeadsOnToTheMap()
+        public void RunningDryEndsTheRaceOutOfFuelCommitsTheProfileAndLeadsOnToTheMap()
         {
             using (PlayerRun player = new PlayerRun())
             {
@@ -188,7 +188,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G6_CoinsFuelAndNitroPickupsAreTaken()
+        public void CoinsFuelAndNitroPickupsAreTaken()
         {
             using (PlayerRun player = new PlayerRun())
             {
@@ -202,7 +202,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G7_HittingAConeOrARivalCostsSpeed()
+        public void HittingAConeOrARivalCostsSpeed()
         {
             using (PlayerRun player = new PlayerRun())
             {
@@ -214,7 +214,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G8_OvertakingTheRivalsMovesThePlayerUpTheOrder()
+        public void OvertakingTheRivalsMovesThePlayerUpTheOrder()
         {
             using (PlayerRun player = new PlayerRun())
             {
@@ -228,7 +228,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G9_TheHudShowsLapsLapTimesAndSpeedInTheChosenUnit()
+        public void TheHudShowsLapsLapTimesAndSpeedInTheChosenUnit()
         {
             using (PlayerRun player = new PlayerRun())
             {
@@ -244,7 +244,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G10_TheCoDriverSaysWhenTheNitroIsGone()
+        public void TheCoDriverSaysWhenTheNitroIsGone()
         {
             using (PlayerRun player = new PlayerRun())
             {
@@ -255,7 +255,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G11_TheFinishScoresTheRaceAndTheNextStartHoldsTheResult()
+        public void TheFinishScoresTheRaceAndTheNextStartHoldsTheResult()
         {
             using (PlayerRun player = new PlayerRun())
             {
@@ -274,7 +274,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G12_PauseStopsTheRaceAndResumeCountsDownFirst()
+        public void PauseStopsTheRaceAndResumeCountsDownFirst()
         {
             using (PlayerRun player = new PlayerRun())
             {
@@ -290,7 +290,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G12_ThePauseMenuSwitchesSoundAndEffectsAndItsControlsScreenPicksTheScheme()
+        public void ThePauseMenuSwitchesSoundAndEffectsAndItsControlsScreenPicksTheScheme()
         {
             using (PlayerRun player = new PlayerRun())
             {
@@ -319,7 +319,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G13_RetryAndQuitAskFirst()
+        public void RetryAndQuitAskFirst()
         {
             using (PlayerRun player = new PlayerRun())
             {
@@ -336,7 +336,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G19_RetroModeAndTheClassicTunePlayInTheRace()
+        public void RetroModeAndTheClassicTunePlayInTheRace()
         {
             using (PlayerRun player = new PlayerRun())
             {
@@ -348,7 +348,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G20_TheTutorialDrainsTheTankForTheFuelPickupAndIsMarkedPlayed()
+        public void TheTutorialDrainsTheTankForTheFuelPickupAndIsMarkedPlayed()
         {
             using (PlayerRun player = new PlayerRun())
             {
@@ -366,7 +366,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void E1_SanFrancisco1ShowsTheHeartAndPressingItLoadsTheHiddenScene()
+        public void SanFrancisco1ShowsTheHeartAndPressingItLoadsTheHiddenScene()
         {
             using (PlayerRun player = new PlayerRun())
             {
@@ -378,7 +378,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G14_TheBoardShowsTheCoinsThatWereCredited()
+        public void TheBoardShowsTheCoinsThatWereCredited()
         {
             using (PlayerRun player = new PlayerRun())
             {
