@@ -41,8 +41,8 @@ public class CurvePosition : MonoBehaviour , ICurveEvaluator{
 		return p_percent;
 	}
 
-	public static float LoopDistance(float p1, float p2) {
-		return (p1 - p2) <= 0 ? p2 - p1 : 1 - Mathf.Abs(p2 - p1);
+	public static float LoopDistance(float p_from, float p_to) {
+		return (p_from - p_to) <= 0 ? p_to - p_from : 1 - Mathf.Abs(p_to - p_from);
 	}
 
 	public Vector3 GetTangentAtCurvePercentOffset(float p_offset) {
