@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using RacingUtils.Curves;
 
 public class CurvePosition : MonoBehaviour , ICurveEvaluator{
 	[SerializeField] private Transform m_objectToMove;
@@ -42,8 +41,8 @@ public class CurvePosition : MonoBehaviour , ICurveEvaluator{
 		return p_percent;
 	}
 
-	public static float LoopDistance(float p1, float p2) {
-		return (p1 - p2) <= 0 ? p2 - p1 : 1 - Mathf.Abs(p2 - p1);
+	public static float LoopDistance(float p_from, float p_to) {
+		return (p_from - p_to) <= 0 ? p_to - p_from : 1 - Mathf.Abs(p_to - p_from);
 	}
 
 	public Vector3 GetTangentAtCurvePercentOffset(float p_offset) {
@@ -105,7 +104,7 @@ public class CurvePosition : MonoBehaviour , ICurveEvaluator{
 
 	void Update () {
 		if(m_carToFollow != null) {
-			HandleOffsetChange( m_carToFollow.CurrentSpeed * TimeManager.deltaTime * 0.108f );
+			HandleOffsetChange( m_carToFollow.CurrentSpeed * TimeManager.deltaTime * TrackManager.UNIT_TO_OFFSET );
 		}
 	}
 
@@ -130,6 +129,6 @@ public class CurvePosition : MonoBehaviour , ICurveEvaluator{
 	}
 
 	public float DistanceInMeters(float p_percent) {
-		return p_percent * (m_baked.CalculateLinearLength() / 0.1f);
+		return p_percent * (m_baked.CalculateLinearLength() / TrackManager.METERS_TO_CURVE_UNITS);
 	}
 }
