@@ -14,7 +14,7 @@ public class ModalManager : MonoBehaviour
 {
 	#region Consts
 
-	public const int CupUnlockedPriority = -2147483648;
+	public const int CupUnlockedPriority = int.MinValue;
 	public const int GamepadFoundPriority = -10;
 	public const int GamepadConnectedPriority = -9;
 	public const int NormalPriority = 1;
