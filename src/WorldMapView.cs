@@ -172,7 +172,7 @@ public class WorldMapView : MonoBehaviour
                 var title = TextLocalization.Localize(s_bonusUnlockedKey);
                 var message = TextLocalization.Localize(s_bonusUnlockedKey + city.ItemId.Substring(city.ItemId.IndexOf("_")));
 
-                ModalManager.AddModal(title, message, yesAction, 1, () =>
+                ModalManager.AddModal(title, message, yesAction, ModalManager.NormalPriority, () =>
                 {
                     StartCoroutine(BonusUnlockCR(bonusCup));
                 });
@@ -198,7 +198,7 @@ public class WorldMapView : MonoBehaviour
             var title = TextLocalization.Localize(s_tutorialRaceFinishedTitleKey);
             var message = TextLocalization.Localize(s_tutorialRaceFinishedKey);
 
-            ModalManager.AddModal(title, message, setSeenTutorialStep, 2, null);
+            ModalManager.AddModal(title, message, setSeenTutorialStep, ModalManager.TutorialPriority, null);
         }
 
         if (!profile.HasSeenTutorialStep(TutorialSteps.FirstBonusCity) && PlayerItemUtils.HasAtLeastOneBonusCity())
@@ -206,14 +206,14 @@ public class WorldMapView : MonoBehaviour
             var title = TextLocalization.Localize(s_tutorialUnlockedBonusTitleKey);
             var message = TextLocalization.Localize(s_tutorialUnlockedBonusKey);
 
-            ModalManager.AddModal(title, message, null, 2, null);
+            ModalManager.AddModal(title, message, null, ModalManager.TutorialPriority, null);
 
             UnityAction setSeenTutorialStep = () => UserProfilePersistence.Instance.SetSeenTutorialStep(TutorialSteps.FirstBonusCity);
 
             title = TextLocalization.Localize(s_tutorialBonusPurposeTitleKey);
             message = TextLocalization.Localize(s_tutorialBonusPurposeKey);
 
-            ModalManager.AddModal(title, message, setSeenTutorialStep, 2, null);
+            ModalManager.AddModal(title, message, setSeenTutorialStep, ModalManager.TutorialPriority, null);
         }
 
         if (!profile.HasSeenTutorialStep(TutorialSteps.FirstGoldCity) && PlayerItemUtils.HasAtLeastOneGoldenCity())
@@ -223,7 +223,7 @@ public class WorldMapView : MonoBehaviour
             var title = TextLocalization.Localize(s_tutorialGoldCityTitleKey);
             var message = TextLocalization.Localize(s_tutorialGoldCityKey);
 
-            ModalManager.AddModal(title, message, setSeenTutorialStep, 2, null);
+            ModalManager.AddModal(title, message, setSeenTutorialStep, ModalManager.TutorialPriority, null);
         }
     }
 
@@ -253,7 +253,7 @@ public class WorldMapView : MonoBehaviour
         {
             var title = TextLocalization.Localize(s_cupUnlockedKey);
             var message = TextLocalization.Localize(s_cupUnlockedKey + p_cup.ItemId.Substring(p_cup.ItemId.IndexOf("_")));
-            ModalManager.AddModal(title, message, null, int.MinValue, () => StartAnimatedTransition(p_cup, cupIndex));
+            ModalManager.AddModal(title, message, null, ModalManager.CupUnlockedPriority, () => StartAnimatedTransition(p_cup, cupIndex));
         }
     }
 
