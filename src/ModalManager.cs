@@ -254,12 +254,12 @@ public class ModalManager : MonoBehaviour
 	void ShowNextMessage()
 	{
 		// Get next message and remove from queue
-		ModalMessage p_message = m_modalMessageList[0];
+		ModalMessage l_message = m_modalMessageList[0];
 		m_modalMessageList.RemoveAt(0);
 
-		if(p_message.OnBeforeMessage == null)
+		if(l_message.OnBeforeMessage == null)
 		{
-			SetupModal(p_message);
+			SetupModal(l_message);
 			ShowBackground();
 			ShowModal();
 		}
@@ -268,7 +268,7 @@ public class ModalManager : MonoBehaviour
 			m_waitingMessage = true;
 			// will wait for this true bool except if we have it in queue.
 			m_receivedMessage = false;
-			StartCoroutine(SetupAndShowModalAfterMessage(p_message));
+			StartCoroutine(SetupAndShowModalAfterMessage(l_message));
 		}
 	}
 
