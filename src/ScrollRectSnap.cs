@@ -146,11 +146,10 @@ public sealed class ScrollRectSnap :
     void Awake()
     {
         m_scrollRect = GetComponent<ScrollRect>();
-        m_contentTransform = (RectTransform)m_scrollRect.content;
+        m_contentTransform = m_scrollRect.content;
 
-        RectTransform contentRectTransform = (RectTransform)m_scrollRect.content;
-        contentRectTransform.offsetMin = new Vector2(contentRectTransform.offsetMin.x, 0f);
-        contentRectTransform.offsetMax = new Vector2(contentRectTransform.offsetMax.x, 0f);
+        m_contentTransform.offsetMin = new Vector2(m_contentTransform.offsetMin.x, 0f);
+        m_contentTransform.offsetMax = new Vector2(m_contentTransform.offsetMax.x, 0f);
 
         SortSnapTargets();
 
