@@ -140,9 +140,9 @@ public class NormalRaceComponent : RaceComponent
             SetupTrackRenderer(m_unlockedButton.TrackParent, 
                 p_race.MinimapPoints, 
                 m_minimapTexture,
-                (float)p_race.MinimapRotation,
+                p_race.MinimapRotation,
                 p_race.RaceDistance,
-                (float)p_race.FinishLinePercentage);
+                p_race.FinishLinePercentage);
 
             SetupFacebookLeaderboard();
         }
