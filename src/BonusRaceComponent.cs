@@ -15,7 +15,7 @@ using com.branevia.retroracers.model.item.game;
 using System;
 using com.branevia.platform;
 
-public partial class BonusRaceComponent : RaceComponent
+public class BonusRaceComponent : RaceComponent
 {
 	#region Variables
 	[SerializeField]
@@ -110,8 +110,7 @@ public partial class BonusRaceComponent : RaceComponent
 		if (m_carImage != null){
 			// The path is car_previews/ plus the prize car id; a failed load gives null through
 			// the as cast, which clears the image.
-			Texture text = Resources.Load(String.Format("car_previews/{0}", prizeCarId)) as Texture;
-			m_carImage.texture = text;
+			m_carImage.texture = Resources.Load(String.Format("car_previews/{0}", prizeCarId)) as Texture;
 		}
 
 		SetupTrackRenderer(m_info.TrackParent, p_race.MinimapPoints, m_minimapTexture, p_race.MinimapRotation, p_race.RaceDistance, p_race.FinishLinePercentage);
