@@ -120,12 +120,12 @@ public class RRApplication : MonoBehaviour
         Application.targetFrameRate = this.TargetFrameRate;
         if (DateTime.UtcNow > new DateTime(2015, 10, 28))
         {
-            this.onInitializationComplete = (Action)Delegate.Combine(this.onInitializationComplete, new Action(this.ActivateEasterEgg));
+            this.onInitializationComplete += this.ActivateEasterEgg;
         }
     }
     private void ActivateEasterEgg()
     {
-        this.onInitializationComplete = (Action)Delegate.Remove(this.onInitializationComplete, new Action(this.ActivateEasterEgg));
+        this.onInitializationComplete -= this.ActivateEasterEgg;
         Transform transform = this.UI.IngameUITransform.FindChild("EasterEggHeart");
         if (Application.loadedLevelName.Equals("san_francisco_01", StringComparison.InvariantCultureIgnoreCase) && transform != null)
         {
@@ -164,7 +164,7 @@ public class RRApplication : MonoBehaviour
         {
             this.EnemyCars.InitSplineCars();
         }
-        this.Spline.onCurveFinishedBaking += new Action<BakedCurve>(this.InitializeAfterBake);
+        this.Spline.onCurveFinishedBaking += this.InitializeAfterBake;
     }
     internal void InitializeAfterBake(BakedCurve p_curve)
     {
