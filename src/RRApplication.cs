@@ -126,10 +126,10 @@ public class RRApplication : MonoBehaviour
     private void ActivateEasterEgg()
     {
         this.onInitializationComplete -= this.ActivateEasterEgg;
-        Transform transform = this.UI.IngameUITransform.FindChild("EasterEggHeart");
-        if (Application.loadedLevelName.Equals("san_francisco_01", StringComparison.InvariantCultureIgnoreCase) && transform != null)
+        Transform heart = this.UI.IngameUITransform.FindChild("EasterEggHeart");
+        if (Application.loadedLevelName.Equals("san_francisco_01", StringComparison.InvariantCultureIgnoreCase) && heart != null)
         {
-            transform.gameObject.SetActive(true);
+            heart.gameObject.SetActive(true);
         }
     }
     private void OnDestroy()
