@@ -61,25 +61,25 @@ namespace Branevia.DoctorAudio.View
 
         private float GetPlayVolume()
         {
-            float minVol = MinVolume;
+            float volume = MinVolume;
 
             if (MinVolume != MaxVolume && MinVolume < MaxVolume)
             {
-                minVol = Random.Range(MinVolume, MaxVolume);
+                volume = Random.Range(MinVolume, MaxVolume);
             }
 
-            return minVol;
+            return volume;
         }
 
         private float GetPlayPitch()
         {
-            float minPitch = MinPitch;
+            float pitch = MinPitch;
 
             if (MinPitch != MaxPitch && MinPitch < MaxPitch) {
-                minPitch = Random.Range(MinPitch, MaxPitch);
+                pitch = Random.Range(MinPitch, MaxPitch);
             }
 
-            return minPitch;
+            return pitch;
         }
         
         public AudioSource Play(Vector3 p_position, bool p_looped = false) 
