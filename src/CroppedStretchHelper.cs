@@ -24,8 +24,8 @@ public class CroppedStretchHelper : MonoBehaviour
             return;
         }
 
-        var deltaSizeRef = m_rectTransform.sizeDelta;
-        float currentRatio = deltaSizeRef.y / deltaSizeRef.x;
+        var currentSize = m_rectTransform.sizeDelta;
+        float currentRatio = currentSize.y / currentSize.x;
 
         var deltaSizeNew = ReferenceTransform.sizeDelta;
         deltaSizeNew.x = ReferenceTransform.sizeDelta.x;
