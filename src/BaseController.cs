@@ -49,11 +49,11 @@ public class BaseController : MonoBehaviour
 
 		if (t == null)
 		{
-			Debug.LogError((string.Format("Couldn't find view at path={0}", p_path)));
+			Debug.LogError(string.Format("Couldn't find view at path={0}", p_path));
 			return null;
 		}
 
-		return t.transform.GetComponent<BaseView>();
+		return t.GetComponent<BaseView>();
 	}
 
 	private void InitializeView()
