@@ -58,9 +58,9 @@ public class RRMap : MonoBehaviour
         for (int _i = 0; _i < RaceUIDataCache.Count; _i++)
         {
             RaceUIData _data = RaceUIDataCache[ _i ];
-            string _cupName = _data.name.Substring( 0, _data.name.IndexOf("_ui") );
+            string _raceId = _data.name.Substring( 0, _data.name.IndexOf("_ui") );
             
-            m_raceUiDataMap.Add( _cupName, _data ); 
+            m_raceUiDataMap.Add( _raceId, _data ); 
         }
     }
 	#endregion   
