@@ -145,7 +145,7 @@ public class InputSelectionView : MonoBehaviour
 
     private UnityAction<bool> ValueChangedUnityActionFactory(EInputType p_type)
     {
-        return (bool b) => { if (b) { SaveInputType(p_type); } };
+        return (bool isOn) => { if (isOn) { SaveInputType(p_type); } };
     }
 
     public void SaveInputType(EInputType p_type)
