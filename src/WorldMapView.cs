@@ -313,13 +313,13 @@ public class WorldMapView : MonoBehaviour
         SetupCityButtons(cup);
     }
 
-    private void SetCupTitle(Cup cup)
+    private void SetCupTitle(Cup p_cup)
     {
-        string title = cup.ItemName;
+        string title = p_cup.ItemName;
         title = title.Replace("cup_", "cup_title_");
         m_title.text = TextLocalization.Localize(title);
 
-        int percentageCompleted = (int)(100f * PlayerItemUtils.GetCupCompletionPercentage(cup));
+        int percentageCompleted = (int)(100f * PlayerItemUtils.GetCupCompletionPercentage(p_cup));
         m_completion.text = String.Format(TextLocalization.Localize("cup_completion_percentage"), percentageCompleted.ToString());
     }
 
