@@ -245,10 +245,7 @@ public class GameOverView : MonoBehaviour
 					this.m_popupAnimation.gameObject.SetActive(true);
 				}
 				yield return GameOverView.m_crSurrogate.StartCoroutine(this.m_popupAnimation.RewindAndWaitPlayCR(GameOverView.c_itemInAnimationName, AnimationExtensionMethods.PlayDirection.Forward, 1f));
-				this.m_okTrigger.AddTrigger(EventTriggerType.PointerClick, new UnityEngine.Events.UnityAction[]
-				{
-					OnOkClick
-				});
+				this.m_okTrigger.AddTrigger(EventTriggerType.PointerClick, OnOkClick);
 				while (!this.m_done)
 				{
 					yield return null;
@@ -261,10 +258,7 @@ public class GameOverView : MonoBehaviour
 		private void OnOkClick()
 		{
 			this.m_done = true;
-			this.m_okTrigger.RemoveTrigger(EventTriggerType.PointerClick, new UnityEngine.Events.UnityAction[]
-			{
-				OnOkClick
-			});
+			this.m_okTrigger.RemoveTrigger(EventTriggerType.PointerClick, OnOkClick);
 		}
 
 		public IEnumerator CloseRewardCR()
@@ -309,10 +303,7 @@ public class GameOverView : MonoBehaviour
 					this.m_popupAnimation.gameObject.SetActive(true);
 				}
 				yield return GameOverView.m_crSurrogate.StartCoroutine(this.m_popupAnimation.RewindAndWaitPlayCR(GameOverView.c_goalInAnimationName, AnimationExtensionMethods.PlayDirection.Forward, 1f));
-				this.m_okTrigger.AddTrigger(EventTriggerType.PointerClick, new UnityEngine.Events.UnityAction[]
-				{
-					OnOkClick
-				});
+				this.m_okTrigger.AddTrigger(EventTriggerType.PointerClick, OnOkClick);
 				while (!this.m_done)
 				{
 					yield return null;
@@ -325,10 +316,7 @@ public class GameOverView : MonoBehaviour
 		private void OnOkClick()
 		{
 			this.m_done = true;
-			this.m_okTrigger.RemoveTrigger(EventTriggerType.PointerClick, new UnityEngine.Events.UnityAction[]
-			{
-				OnOkClick
-			});
+			this.m_okTrigger.RemoveTrigger(EventTriggerType.PointerClick, OnOkClick);
 		}
 
 		public IEnumerator CloseGoalCR()
