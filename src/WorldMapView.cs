@@ -172,7 +172,7 @@ public class WorldMapView : MonoBehaviour
                 var title = TextLocalization.Localize(s_bonusUnlockedKey);
                 var message = TextLocalization.Localize(s_bonusUnlockedKey + city.ItemId.Substring(city.ItemId.IndexOf("_")));
 
-                ModalManager.AddModal(title, message, yesAction, 1, () =>
+                ModalManager.AddModal(title, message, yesAction, ModalManager.NormalPriority, () =>
                 {
                     StartCoroutine(BonusUnlockCR(bonusCup));
                 });
@@ -198,7 +198,7 @@ public class WorldMapView : MonoBehaviour
             var title = TextLocalization.Localize(s_tutorialRaceFinishedTitleKey);
             var message = TextLocalization.Localize(s_tutorialRaceFinishedKey);
 
-            ModalManager.AddModal(title, message, setSeenTutorialStep, 2, null);
+            ModalManager.AddModal(title, message, setSeenTutorialStep, ModalManager.TutorialPriority, null);
         }
 
         if (!profile.HasSeenTutorialStep(TutorialSteps.FirstBonusCity) && PlayerItemUtils.HasAtLeastOneBonusCity())
@@ -206,14 +206,14 @@ public class WorldMapView : MonoBehaviour
             var title = TextLocalization.Localize(s_tutorialUnlockedBonusTitleKey);
             var message = TextLocalization.Localize(s_tutorialUnlockedBonusKey);
 
-            ModalManager.AddModal(title, message, null, 2, null);
+            ModalManager.AddModal(title, message, null, ModalManager.TutorialPriority, null);
 
             UnityAction setSeenTutorialStep = () => UserProfilePersistence.Instance.SetSeenTutorialStep(TutorialSteps.FirstBonusCity);
 
             title = TextLocalization.Localize(s_tutorialBonusPurposeTitleKey);
             message = TextLocalization.Localize(s_tutorialBonusPurposeKey);
 
-            ModalManager.AddModal(title, message, setSeenTutorialStep, 2, null);
+            ModalManager.AddModal(title, message, setSeenTutorialStep, ModalManager.TutorialPriority, null);
         }
 
         if (!profile.HasSeenTutorialStep(TutorialSteps.FirstGoldCity) && PlayerItemUtils.HasAtLeastOneGoldenCity())
@@ -223,7 +223,7 @@ public class WorldMapView : MonoBehaviour
             var title = TextLocalization.Localize(s_tutorialGoldCityTitleKey);
             var message = TextLocalization.Localize(s_tutorialGoldCityKey);
 
-            ModalManager.AddModal(title, message, setSeenTutorialStep, 2, null);
+            ModalManager.AddModal(title, message, setSeenTutorialStep, ModalManager.TutorialPriority, null);
         }
     }
 
@@ -253,7 +253,7 @@ public class WorldMapView : MonoBehaviour
         {
             var title = TextLocalization.Localize(s_cupUnlockedKey);
             var message = TextLocalization.Localize(s_cupUnlockedKey + p_cup.ItemId.Substring(p_cup.ItemId.IndexOf("_")));
-            ModalManager.AddModal(title, message, null, int.MinValue, () => StartAnimatedTransition(p_cup, cupIndex));
+            ModalManager.AddModal(title, message, null, ModalManager.CupUnlockedPriority, () => StartAnimatedTransition(p_cup, cupIndex));
         }
     }
 
@@ -313,13 +313,13 @@ public class WorldMapView : MonoBehaviour
         SetupCityButtons(cup);
     }
 
-    private void SetCupTitle(Cup cup)
+    private void SetCupTitle(Cup p_cup)
     {
-        string title = cup.ItemName;
+        string title = p_cup.ItemName;
         title = title.Replace("cup_", "cup_title_");
         m_title.text = TextLocalization.Localize(title);
 
-        int percentageCompleted = (int)(100f * PlayerItemUtils.GetCupCompletionPercentage(cup));
+        int percentageCompleted = (int)(100f * PlayerItemUtils.GetCupCompletionPercentage(p_cup));
         m_completion.text = String.Format(TextLocalization.Localize("cup_completion_percentage"), percentageCompleted.ToString());
     }
 
