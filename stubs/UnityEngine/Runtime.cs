@@ -236,10 +236,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void ParentChanged(GameObject p_go)
-        {
-        }
-
         internal static IEnumerable<Component> FindComponents(Type p_type, bool p_includeInactive)
         {
             foreach (GameObject go in s_gameObjects.ToList())

@@ -62,7 +62,6 @@ namespace UnityEngine
             {
                 m_parent.m_children.Add(this);
             }
-            Runtime.ParentChanged(gameObject);
             if (p_worldPositionStays)
             {
                 position = worldPosition;
