@@ -316,10 +316,10 @@ namespace UnityEngine
                 }
                 s_behaviours.Remove(behaviour);
             }
-            Component component2 = p_object as Component;
-            if (component2 != null && component2.gameObject != null)
+            Component destroyedComponent = p_object as Component;
+            if (destroyedComponent != null && destroyedComponent.gameObject != null)
             {
-                component2.gameObject.m_components.Remove(component2);
+                destroyedComponent.gameObject.m_components.Remove(destroyedComponent);
             }
             p_object.m_destroyed = true;
         }
