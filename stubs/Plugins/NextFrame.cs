@@ -1,8 +1,7 @@
 /*
  * Shared by the SDK stand-ins in this folder: runs an action on the next frame, the way the real
  * SDKs deliver their answers asynchronously on Unity's main thread. A hidden object that survives
- * scene loads runs one coroutine per action. To be replaced by the engine's own next-frame hook
- * once it exists.
+ * scene loads runs one coroutine per action.
  */
 using System;
 using System.Collections;

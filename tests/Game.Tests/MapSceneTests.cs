@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The map scene from the player's start (title, start button, map): its jobs, and the progress, popup and navigation rules they rest on.</summary>
+    /// <summary>The map scene from the player's start (title, start button, map): what it does, and the progress, popup and navigation rules it rests on.</summary>
     public class MapSceneTests
     {
         // Title, then the start button; the map is up.
