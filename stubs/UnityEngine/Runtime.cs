@@ -40,8 +40,6 @@ namespace UnityEngine
 
         public static bool QuitRequested { get; internal set; }
 
-        public static int ErrorCount { get; internal set; }
-
         public static string LoadedScene { get; private set; } = "";
 
         public static int LoadedSceneIndex { get; private set; } = -1;
@@ -80,7 +78,6 @@ namespace UnityEngine
             LoadedScene = "";
             LoadedSceneIndex = -1;
             QuitRequested = false;
-            ErrorCount = 0;
             Time.Reset();
             Input.Reset();
             Resources.Reset();

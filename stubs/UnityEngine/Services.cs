@@ -234,10 +234,6 @@ namespace UnityEngine
         private static void Write(LogType p_type, object p_message)
         {
             string text = p_message == null ? "Null" : p_message.ToString();
-            if (p_type == LogType.Error || p_type == LogType.Exception)
-            {
-                Runtime.ErrorCount++;
-            }
             Console.Out.WriteLine(p_type == LogType.Log ? text : p_type + ": " + text);
             if (OnLog != null)
             {
