@@ -137,7 +137,7 @@ namespace Game.Tests
             return int.Parse(Regex.Match(p_screen, "^" + p_label + @": \+?(\d+)", RegexOptions.Multiline).Groups[1].Value);
         }
 
-        // ------------------------------------------------------------------------------------ jobs
+        // ------------------------------------------------------------------------------------ played
 
         // Accelerating, out to the free outer lane, a nudge left now and then against the curves: over the line of San Francisco 1.
         private static readonly string DRIVE = "hold up;seconds 3;" + string.Concat(Enumerable.Repeat("press right;", 8)) + string.Concat(Enumerable.Repeat("press left;seconds 2.5;", 26));

@@ -110,7 +110,7 @@ namespace Game.Tests
             Program.RunFrames(p_frames);
         }
 
-        // ------------------------------------------------------------------------------------ jobs
+        // ------------------------------------------------------------------------------------ played
 
         [Fact]
         public void TheRaceLoadsItsLevelBakesTheTrackAndPutsTheRivalsOnTheGrid()

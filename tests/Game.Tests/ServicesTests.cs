@@ -24,7 +24,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The online services: the map's service jobs through the player, then the rules in-process through
+    /// The online services: the map's services played through the player, then the rules in-process through
     /// the game's own classes on scenes built from scene-table lines, with a fresh engine and profile store
     /// and nobody signed in at the start of each test.
     /// </summary>
